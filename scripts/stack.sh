@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Starts (or stops) what the programs need, in the run folder $VG_RUN (default .run):
+# registry seed, PBX state, PostgreSQL + SQL Server stand-in, REST stand-in, and with "web" the site.
+# Usage: scripts/stack.sh start [web] | stop
+set -u
+cd "$(dirname "$0")/.."
+source scripts/settings.sh
+case "${1:-start}" in
+  start)
+    [ -d "$VG_PBX_STATE" ] || cp -r stubs/swyxpbx/seed "$VG_PBX_STATE" 2>/dev/null || true
+    for s in db rest; do [ -x scripts/$s.sh ] && { scripts/$s.sh start || exit 1; }; done
+    if [ "${2:-}" = web ] && [ -x scripts/web.sh ]; then scripts/web.sh start || exit 1; fi
+    ;;
+  stop)
+    for s in web rest db; do [ -x scripts/$s.sh ] && scripts/$s.sh stop; done
+    ;;
+esac
+exit 0
