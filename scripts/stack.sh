@@ -8,11 +8,11 @@ source scripts/settings.sh
 case "${1:-start}" in
   start)
     [ -d "$VG_PBX_STATE" ] || cp -r stubs/swyxpbx/seed "$VG_PBX_STATE" 2>/dev/null || true
-    for s in db rest; do [ -x scripts/$s.sh ] && { scripts/$s.sh start || exit 1; }; done
+    for s in db rest smtp ldap; do [ -x scripts/$s.sh ] && { scripts/$s.sh start || exit 1; }; done
     if [ "${2:-}" = web ] && [ -x scripts/web.sh ]; then scripts/web.sh start || exit 1; fi
     ;;
   stop)
-    for s in web rest db; do [ -x scripts/$s.sh ] && scripts/$s.sh stop; done
+    for s in web ldap smtp rest db; do [ -x scripts/$s.sh ] && scripts/$s.sh stop; done
     ;;
 esac
 exit 0
