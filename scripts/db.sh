@@ -1,12 +1,14 @@
 #!/bin/bash
 # Starts/stops the stand-in for Microsoft SQL Server: a private PostgreSQL 15 cluster (run as user
-# postgres, data in .run/pg, port 54329, database visualgroups with citext and database/visualgroups.sql)
+# postgres, data in /tmp/visualgroups-pg-*, port 54329, database visualgroups with citext and database/visualgroups.sql)
 # and the TDS server of stubs/tds on 127.0.0.1:14330 that Mono's SqlClient talks to.
 # usage: scripts/db.sh start | stop     (both idempotent; start reloads the schema when the file changed)
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 RUN=$ROOT/.run
-PGDATA=$RUN/pg
+# PostgreSQL runs as user postgres, which may not reach into the checkout (e.g. under /root): its folder is in /tmp
+PGHOME=/tmp/visualgroups-pg-$(echo "$RUN" | md5sum | cut -c1-8)
+PGDATA=$PGHOME/data
 PGBIN=/usr/lib/postgresql/15/bin
 PGPORT=54329
 TDSPORT=14330
@@ -20,12 +22,12 @@ start() {
   mkdir -p "$RUN"
   chmod o+x "$RUN"
   if [ ! -f "$PGDATA/PG_VERSION" ]; then
-    mkdir -p "$PGDATA"; chown postgres: "$PGDATA"; chmod 700 "$PGDATA"
+    rm -rf "$PGHOME"; mkdir -p "$PGDATA"; chown -R postgres: "$PGHOME"; chmod 700 "$PGDATA"
     as_pg "$PGBIN/initdb" -D "$PGDATA" -U postgres -A trust -E UTF8 --locale=C.UTF-8 >"$RUN/pg-initdb.log"
   fi
-  touch "$RUN/pg.log"; chown postgres: "$RUN/pg.log"
+  touch "$PGHOME/pg.log"; chown postgres: "$PGHOME/pg.log"
   if ! as_pg "$PGBIN/pg_ctl" -D "$PGDATA" status >/dev/null 2>&1; then
-    as_pg "$PGBIN/pg_ctl" -D "$PGDATA" -l "$RUN/pg.log" -w -t 60 \
+    as_pg "$PGBIN/pg_ctl" -D "$PGDATA" -l "$PGHOME/pg.log" -w -t 60 \
       -o "-p $PGPORT -c listen_addresses=127.0.0.1 -c unix_socket_directories='' -c max_connections=300" start >/dev/null
   fi
   # (re)create the database when it is missing or the schema file changed since it was loaded
