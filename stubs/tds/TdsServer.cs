@@ -210,7 +210,13 @@ class TdsServer
             string sql = "select * from " + string.Join(".", name.Split('.').Select(x => "\"" + x + "\"")) + "(" +
                 string.Join(", ", ins.Select((p, i) => "\"" + Pn(p.name) + "\" => $" + (i + 1))) + ")";
             Res res;
-            try { res = Exec(sql, ins.Select(p => p.value).ToList()); }
+            try
+            {
+                res = Exec(sql, ins.Select(p => p.value).ToList());
+                // a procedure whose result columns differ per call returns a cursor: its rows are the result set
+                if (res.names.Count == 1 && res.pgtypes[0] == "refcursor" && res.rows.Count == 1 && res.rows[0][0] is string cur)
+                { string q = "\"" + cur.Replace("\"", "\"\"") + "\""; res = Exec("fetch all from " + q, new List<object>()); Exec("close " + q, new List<object>()); }
+            }
             catch (Exception e) { w.Error(e is PostgresException pe ? Num(pe) : 50000, Msg(e), 16, name); w.Done(0xFE, (ushort)(2 | (more ? 1 : 0)), 0xE0, 0); return; }
             object Col(string n)
             {
