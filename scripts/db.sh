@@ -5,13 +5,13 @@
 # usage: scripts/db.sh start | stop     (both idempotent; start reloads the schema when the file changed)
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
-RUN=$ROOT/.run
+RUN=${VG_RUN:-$ROOT/.run}
 # PostgreSQL runs as user postgres, which may not reach into the checkout (e.g. under /root): its folder is in /tmp
 PGHOME=/tmp/visualgroups-pg-$(echo "$RUN" | md5sum | cut -c1-8)
 PGDATA=$PGHOME/data
 PGBIN=/usr/lib/postgresql/15/bin
-PGPORT=54329
-TDSPORT=14330
+PGPORT=${VG_PG_PORT:-54329}
+TDSPORT=${VG_TDS_PORT:-14330}
 DB=visualgroups
 SCHEMA=$ROOT/database/visualgroups.sql
 PIDFILE=$RUN/tds.pid

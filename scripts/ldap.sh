@@ -23,8 +23,8 @@ rootpw vgldap
 directory $D/db
 CONF
     slapadd -f "$D/slapd.conf" -l tests/ldap/directory.ldif >/dev/null 2>&1 || exit 1
-    slapd -f "$D/slapd.conf" -h "ldap://127.0.0.1:3389/" || exit 1
-    for i in $(seq 1 20); do (exec 3<>/dev/tcp/127.0.0.1/3389) 2>/dev/null && break; sleep 0.5; done
+    slapd -f "$D/slapd.conf" -h "ldap://127.0.0.1:$VG_LDAP_PORT/" || exit 1
+    for i in $(seq 1 20); do (exec 3<>/dev/tcp/127.0.0.1/$VG_LDAP_PORT) 2>/dev/null && break; sleep 0.5; done
     ;;
   stop)
     [ -f "$D/slapd.pid" ] && kill $(cat "$D/slapd.pid") 2>/dev/null

@@ -4,7 +4,7 @@
 #        SWYXREST_TOKEN_SECONDS sets the access-token lifetime, default 3600)
 set -e
 source "$(dirname "${BASH_SOURCE[0]}")/settings.sh"
-PORT="${SWYXREST_PORT:-19201}"
+PORT="${SWYXREST_PORT:-${VG_REST_PORT:-19201}}"
 EXE="$ROOT/stubs/swyxrest/bin/SwyxRest/SwyxRest.exe"
 PID="$VG_RUN/swyxrest.pid"
 LOG="$VG_RUN/logs/swyxrest.log"

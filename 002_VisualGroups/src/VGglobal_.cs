@@ -13,17 +13,12 @@ using System.Net.Security;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
-using Configuration;
-using IpPbxCDSClientLib;
 
 using SWConfigDataClientLib;
 using SWConfigDataClientLib.Proxies;
 using SWConfigDataClientLib.Proxies.Admin;
-using SWConfigDataClientLib.Proxies.CallForwarding;
-using SWConfigDataClientLib.Proxies.Contacts;
 using SWConfigDataClientLib.Proxies.Files;
 using SWConfigDataClientLib.Proxies.GlobalConfig;
-using SWConfigDataClientLib.Proxies.SecSettings;
 using System.Data.SqlClient;
 using System.Data;
 
@@ -45,7 +40,7 @@ public partial class VGglobal
 		try
 		{
 			global_log_to_file(callingmodule, string.Format("get_accesstoken_for_swyxon_and_onetimeuse: X{0}X", loginusername), 9775, 4);
-			string userdomain = get_registry_swyxapiuserdomain(callingmodule);
+			string userdomain = get_registry_swyxapiuserdomain(callingmodule, false);
 			if (userdomain.Trim().Length > 0 && loginusername.IndexOf("@") < 0)
 			{
 				if (userdomain.StartsWith("@"))
@@ -239,7 +234,7 @@ public partial class VGglobal
 		if (accesstoken != string.Empty)
 		{
 			string url = string.Empty;
-			if (get_registry_swyxapiuserdomain(callingmodule) != string.Empty)
+			if (get_registry_swyxapiuserdomain(callingmodule, false) != string.Empty)
 			{
 				url = string.Format("{0}tenant/users", get_registry_swyxapiendpoint(callingmodule));
 			}

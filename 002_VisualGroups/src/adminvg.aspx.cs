@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI;
-using IpPbxClT;
 using System.Net.Mail;
 using System.Text;
 using System.Net.Mime;

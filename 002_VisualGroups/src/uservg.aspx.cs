@@ -13,7 +13,9 @@ public partial class uservg : System.Web.UI.Page
 	protected System.Web.UI.HtmlControls.HtmlLink cssStyle;
 	protected System.Web.UI.HtmlControls.HtmlGenericControl body1;
 	protected System.Web.UI.HtmlControls.HtmlForm form1;
-	protected System.Web.UI.ScriptManager PageScripts;
+	protected System.Web.UI.ScriptManager SM1;
+	// the generated page sets ValidateRequestMode, which Mono's System.Web.UI.Control lacks (request validation is off in web.config)
+	protected new System.Web.UI.ValidateRequestMode ValidateRequestMode { get; set; }
 	protected System.Web.UI.UpdatePanel UpdatePanel1;
 	protected System.Web.UI.Timer Timer1;
 	protected System.Web.UI.WebControls.TextBox wheelenable;

@@ -9,7 +9,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using VisualGroups;
 using System.Net.Sockets;
 using System.Threading;
 using System.Web.Configuration;
@@ -19,7 +18,7 @@ using System.Data.Common;
 namespace ASP
 {
     [System.Runtime.CompilerServices.CompilerGlobalScope]
-    public class adminvg_aspx : VisualGroups.adminvg, System.Web.SessionState.IRequiresSessionState, System.Web.IHttpHandler
+    public class adminvg_aspx : global::adminvg, System.Web.SessionState.IRequiresSessionState, System.Web.IHttpHandler
     {
         private static bool __initialized;
 
@@ -1552,7 +1551,7 @@ namespace ASP
 #line hidden
 
 #line 1946 "adminvg.aspx"
-            ((System.Web.UI.IAttributeAccessor)(__ctrl)).SetAttribute("class", "updatepan");
+            (((object)(__ctrl)) as System.Web.UI.IAttributeAccessor)?.SetAttribute("class", "updatepan");
 
 #line default
 #line hidden

@@ -11,7 +11,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using System.DirectoryServices;
-using VisualGroups;
 
 namespace ASP
 {
@@ -65,7 +64,7 @@ namespace ASP
 
                 string connectionstring = VGglobal.get_registry_generalconnectionstring("ecr");
 
-                if (rid == "RID_PLACEHOLDER")
+                if (rid == "9398517249")
                 {
                     try
                     {

@@ -8,6 +8,34 @@ static class Harness
 {
     public static readonly string Root = find_root();
     public static readonly string Run = Environment.GetEnvironmentVariable("VG_RUN") ?? Path.Combine(Root, ".run");
+    // the site and the database as scripts/stack.sh started them (ports from scripts/settings.sh)
+    public static readonly string Web = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("VG_WEB_PORT") ?? "8080") + "/";
+    public static string ConnectionString =>
+        (string)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Swyx\VisualGroups").GetValue("queuegeneralcon");
+
+    public static string Get(string path)
+    {
+        using (var wc = new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }) return wc.DownloadString(Web + path);
+    }
+
+    // A page method (POST page.aspx/method, JSON) as the pages' scripts call it; returns the JSON answer.
+    public static string PageMethod(string page, string method, string json)
+    {
+        using (var wc = new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 })
+        {
+            wc.Headers[System.Net.HttpRequestHeader.ContentType] = "application/json; charset=utf-8";
+            return wc.UploadString(Web + page + "/" + method, json);
+        }
+    }
+
+    public static object Scalar(string sql)
+    {
+        using (var conn = new System.Data.SqlClient.SqlConnection(ConnectionString))
+        {
+            conn.Open();
+            using (var cmd = new System.Data.SqlClient.SqlCommand(sql, conn)) return cmd.ExecuteScalar();
+        }
+    }
 
     static string find_root()
     {

@@ -652,4 +652,36 @@ public partial class adminvg : System.Web.UI.Page
         create_doublepanel(pan0, addusermode, -1);
 
     }
+
+    public static string get_skilldescription(SqlConnection con, int userid, int queueid, int queueskills, ref int skilllevelfactor)
+    {
+        // the user's levels in the queue's skills (in the queue's skill sequence): skilllevel = sum((level - 1) * 4^(queueskills - sequence))
+        // as update_skilllevel computes it, and the description "skill level, skill level, ..."
+        string skilldescription = string.Empty;
+        string sql = string.Format("select svg_ta_skills.name, svg_ta_userskills.skilllevel, svg_ta_queueskills.sequence from svg_ta_queueskills inner join svg_ta_userskills on svg_ta_queueskills.skillid = svg_ta_userskills.skillid inner join svg_ta_skills on svg_ta_skills.skillid = svg_ta_queueskills.skillid where svg_ta_queueskills.queuenameid = {0} and svg_ta_userskills.userid = {1} order by svg_ta_queueskills.sequence", queueid, userid);
+        skilllevelfactor = 0;
+        try
+        {
+            VGglobal.global_log_to_file("admin", sql, 191246, 4);
+            using (SqlCommand cmd = new SqlCommand(sql, con))
+            {
+                using (SqlDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        int level = reader.IsDBNull(1) ? 1 : reader.GetInt32(1);
+                        int sequence = reader.IsDBNull(2) ? queueskills : reader.GetInt32(2);
+                        skilllevelfactor += (level - 1) * (int)Math.Pow(4, queueskills - sequence);
+                        if (skilldescription.Length > 0) skilldescription += ", ";
+                        skilldescription += string.Format("{0} {1}", HttpUtility.HtmlDecode(reader.IsDBNull(0) ? string.Empty : reader.GetString(0)), level);
+                    }
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in get_skilldescription: {0}", ex.Message), 191247, 0);
+        }
+        return skilldescription.Length > 255 ? skilldescription.Substring(0, 255) : skilldescription;
+    }
 }

@@ -9,10 +9,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.Security;
 using System.Data.SqlClient;
 using System.Web.Script.Serialization;
-using IpPbxBLOB32;
-using IpPbx.Configuration.Model;
-using IpPbxCDSClientLib;
-using IpPbxCDSSharedLib;
 using System.Web.Configuration;
 
 public partial class adminvg : System.Web.UI.Page

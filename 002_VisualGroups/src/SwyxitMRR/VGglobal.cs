@@ -1,5 +1,3 @@
-using IpPbxCDSSharedLib;
-using IpPbxCDSSharedLib.Object;
 using System;
 using System.Collections.Generic;
 using System.IO;

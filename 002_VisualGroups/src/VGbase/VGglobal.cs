@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using System.Drawing;
 using System.Net;
 using Microsoft.Win32;
-using IpPbxCDSClientLib;
 using SWConfigDataClientLib;
 using System.Web.Security;
 using System.Linq;
@@ -47,6 +46,41 @@ public partial class VGglobal : Object
     protected static byte[] ldap_entropy_reser = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
     protected static byte[] token_entropy_reser = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
     protected static byte[] coulance_entropy = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+
+    // log levels for global_log_to_file (a message is written when its level <= the module's level in the registry: 0 = errors, 4 = full trace)
+    public const long DEBUG = 0;
+    public const long EXTENSIVE = 4;
+    public const long LOG_LEVEL_INCIDENT = 0;
+    public const long LOG_LEVEL_TCPDEBUG = 4;
+    public const long logging_log_detailed = 4;
+    public const long logging_log_function_in = 4;
+    public const long logging_log_function_in_called = 4;
+    public enum bookmarkdebugtypes { BOOKMARK_DEBUG_LEVEL_0_ERRORS_EXCEPTIONS = 0, BOOKMARK_DEBUG_LEVEL_3_FUNCTION_INFOS = 3 }
+    public enum log_level { ERROR = 0, DETAILED = 4 }
+    public enum logserver { errorexit = 789 }
+
+    // admin portal: list / edit / double panel types (the menu numbers of the admin page)
+    public enum vgadmintypes { adminusers_vg = 3, adminqueues_vg = 4, adminreports_vg = 6, adminwallboards_vg = 9, adminusers_swyx = 11, admincallcats_vg = 14, adminskills_vg = 15, adminsupers_vg = 21, adminsupers_vgfromswyx = 31 }
+    public enum VG_admintype { ADMIN_USER = 3, ADMIN_ACDQUEUES = 4, ADMIN_REPORTS = 6, ADMIN_WALLBOARD = 9, ADMIN_CALLCATEGORIES = 14, ADMIN_SKILLS = 15, ADMIN_SPECIALROLES = 21 }
+    public enum enum_admintype { agent = 1, userqueues = 3, usergroups = 4, pcuser = 11 }
+    public const int gencallrouteid_query = 3;
+    public const int genreportid_query = 6;
+    public const int genwallboardid_query = 9;
+    public const int gensupervisorid_query = 21;
+    public const int enqueuecallstrategy3 = 3;
+    // jump time of a queue member (svg_ta_queuemembers.mode / 100)
+    public const int genjumptime_none = 0;
+    public const int genjumptime_always = 1;
+    public const int genjumptime_6sec = 2;
+    public const int genjumptime_30sec = 3;
+    public const int genjumptime_60sec = 4;
+    public const int genjumptime_120sec = 5;
+    public const int genjumptime_180sec = 6;
+    public const int genjumptime_backtoqueue = 7;
+    public enum languagetypes { German = 0, English = 1, Dutch = 2, French = 3, Italian = 4, Danish = 5 }
+    public enum VG_licensetype { LICENSE_REPORTING = 3 }
+    public enum VG_roletype { SWYX_SPEC_ROLE_LEADER = 2 }
+    public enum VGTable { svg_ta_skills }
 
     public static void check_parallel_alreadyexisting(string callingmodule)
     {
@@ -433,4 +467,17 @@ public partial class VGglobal : Object
         }
         return registryvalue;
     }
+}
+
+// trace areas (log levels) of the VGglobal helpers
+public class Constants
+{
+    public const long TRACEAREA_ERROR = 0;
+    public const long TRACEAREA_STANDARD = 3;
+    public const long TRACEAREA_TRACE = 4;
+
+    // reporting service (003): report frequency (svg_ta_reportdefinitions.frequencytype), its log levels, subscription type
+    public enum freqtypeEnum { freqDag = 0, freqWeek = 1, freqXWeek = 2, freq4Week = 3, freqMaand = 4 }
+    public enum logEnum { Information = 1, Insert = 3 }
+    public enum subsEnum { eStandard = 0 }
 }

@@ -13,6 +13,16 @@ using System.Security.Cryptography;
 
 public partial class adminvg : System.Web.UI.Page
 {
+    // admin list types (menu numbers), licence question/origin, report frequency types and agent states used by the lists
+    public class globalvar
+    {
+        public enum frmadmintables { ADMIN_AGENTS = 3, ADMIN_GROUPS = 4, ADMIN_REPORTS = 6, ADMIN_WALLBOARD = 9, ADMIN_CALLCATEGORIES = 14, ADMIN_SKILLS = 15, ADMIN_SUPERVISOR = 21 }
+        public enum saccesslevels { sec_level_visualadmin = 3 }
+        public enum license_version_level { vg_3 = 3, vg_5 = 5 }
+        public enum reportfrequency { frequencyonce = 0, frequencyhourly = 1, frequencyadaily = 4 }
+        public enum queueuserstatus { agentLogin = 0, agentLogout = 1, agentReady = 2, agentNotReady = 3, agentinCall = 4, agentWrapUp = 5 }
+    }
+
     void create_admintable(System.Web.UI.WebControls.Panel pan, bool only_header, int admintype)
     {
         Int64 maxcol = 0;

@@ -8,8 +8,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Drawing;
 using System.Data.SqlClient;
-using IpPbxCDSSharedLib;
-using static VisualGroups.VGglobal;
+using static VGglobal;
 
 public partial class adminvg : Page
 {

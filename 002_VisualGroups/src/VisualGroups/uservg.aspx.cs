@@ -7,11 +7,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using SharedVGLib;
-using IPBXConfigreationLib;
 using System.Linq;
-using VisualGroups;
-using static SharedVGLib.VGglobal;
+using static VGglobal;
 
 public partial class uservg
 {
@@ -831,4 +828,50 @@ public partial class uservg
 		return i - 1L;
 	}
 
+
+	// how far the agent may set his own queue preferences (svg_ta_queuenames.allowuserstochangepreferences of his active queues):
+	// 0 = in all his queues (criteria and notification), 1 = only in some (no notification settings), 2 = in none (criteria tab not clickable)
+	public int voorkeurenlevel()
+	{
+		int queues = 0;
+		int allowed = 0;
+		string sqlstring = "select count(*), isnull(sum(case when isnull(svg_ta_queuenames.allowuserstochangepreferences, 1) = 1 then 1 else 0 end), 0) " +
+			"from svg_ta_queuemembers inner join svg_ta_queuenames on svg_ta_queuenames.queuenameid = svg_ta_queuemembers.queuenameid " +
+			"where svg_ta_queuemembers.userid = @userid and svg_ta_queuenames.active = 1";
+		long userid = get_userid();
+		if (userid <= 0)
+		{
+			return 2;
+		}
+		try
+		{
+			using (SqlConnection connection = new SqlConnection(VGglobal.get_registry_generalconnectionstring("user")))
+			{
+				connection.Open();
+				using (SqlCommand sqlc = new SqlCommand(sqlstring, connection))
+				{
+					sqlc.Parameters.AddWithValue("@userid", (int)userid);
+					VGglobal.global_log_to_file("user", sqlstring, 1016, 4);
+					using (SqlDataReader reader = sqlc.ExecuteReader())
+					{
+						if (reader.Read())
+						{
+							queues = reader.IsDBNull(0) ? 0 : Convert.ToInt32(reader.GetValue(0));
+							allowed = reader.IsDBNull(1) ? 0 : Convert.ToInt32(reader.GetValue(1));
+						}
+					}
+				}
+			}
+		}
+		catch (Exception e)
+		{
+			VGglobal.global_log_to_file("user", string.Format("Error in voorkeurenlevel: {0}", e.Message), 1017, 0);
+			return 2;
+		}
+		if (queues == 0 || allowed == 0)
+		{
+			return 2;
+		}
+		return (allowed == queues) ? 0 : 1;
+	}
 }

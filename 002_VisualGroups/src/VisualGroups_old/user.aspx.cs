@@ -1,4 +1,3 @@
-using IpPbxCDSClientLib;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -654,7 +653,7 @@ public partial class uservg : System.Web.UI.Page
                                 {
                                     if (!rdrc.IsDBNull(0))
                                     {
-                                        VGglobal.update_swyx_group_parallel("user", rdrc.GetInt32(0), swyxuserid, redrawscreen, 1);
+                                        VGglobal.update_velvodex_group_parallel("user", rdrc.GetInt32(0), swyxuserid, redrawscreen, 1);
                                     }
                                 } while (rdrc.Read());
 
@@ -671,7 +670,7 @@ public partial class uservg : System.Web.UI.Page
             newprioindex = newprioindex % 1000;
             if (campaignid > 0 && swyxsyteminboundmode == 5)
             {
-                VGglobal.update_swyx_group_parallel("user", campaignid, swyxuserid, redrawscreen, 2);
+                VGglobal.update_velvodex_group_parallel("user", campaignid, swyxuserid, redrawscreen, 2);
             }
             UpdatePanel4.Update();
             Timer1.Interval = 100;
@@ -784,7 +783,7 @@ public partial class uservg : System.Web.UI.Page
                                 {
                                     if (!rdrc.IsDBNull(0))
                                     {
-                                        VGglobal.update_swyx_group_parallel("user", rdrc.GetInt32(0), swyxuserid, redrawscreen, 3);
+                                        VGglobal.update_velvodex_group_parallel("user", rdrc.GetInt32(0), swyxuserid, redrawscreen, 3);
                                     }
                                 } while (rdrc.Read());
 
@@ -801,7 +800,7 @@ public partial class uservg : System.Web.UI.Page
             newprioindex = newprioindex % 1000;
             if (campaignid > 0 && swyxsyteminboundmode == 5)
             {
-                VGglobal.update_swyx_group_parallel("user", campaignid, swyxuserid, redrawscreen, 4);
+                VGglobal.update_velvodex_group_parallel("user", campaignid, swyxuserid, redrawscreen, 4);
             }
             UpdatePanel4.Update();
             Timer1.Interval = 100;

@@ -7,9 +7,6 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
-using IpPbxCDSClientLib;
-using IpPbxBLOB32;
-using IpPbx.Configuration.Model;
 
 public partial class adminvg : System.Web.UI.Page
 {

@@ -7,18 +7,20 @@ using System.Net.Sockets;
 using System.Text;
 using System.Web;
 
-using IpPbxBlobLib;
-using IpPbxDatabaseTasks;
-using IpPbxCDSClientLib;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
-using IpPbxCDSSharedLib;
-using IpPbx.Configuration.Model;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.Common;
 
 public partial class adminvg : Page
 {
+    // log levels of the settings pages
+    public class global
+    {
+        public const long GENERIC_TRACE_ALL = 4;
+        public const long GENERIC_TRACE_NON_KILL = 0;
+    }
+
     private void create_settings_wallboard(Panel panadmincontenttop)
     {
         int trace = 0;

@@ -11,7 +11,6 @@ using System.Web.Configuration;
 using System.Web.SessionState;
 using System.Security.Principal;
 using System.Security.Policy;
-using CDS;
 
 public partial class uservg : System.Web.UI.Page
 {

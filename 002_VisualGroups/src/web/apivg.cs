@@ -1,4 +1,3 @@
-using QueueInfoDepl;
 using System;
 using System.Linq;
 using System.Web;

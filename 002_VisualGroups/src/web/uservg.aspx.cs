@@ -803,4 +803,285 @@ public void get_gemist_details()
   }
   UpdatePanel1.Update();
 }
+
+// =============================================================================
+
+// -----------------------------------------------------------------------------
+// colours are stored as R * 1000000 + G * 1000 + B; true when the value is such a colour
+
+private bool check_rgb(int rgbcolor)
+{
+  if (rgbcolor < 0)
+  {
+    return false;
+  }
+  return (rgbcolor / 1000000) <= 255 && ((rgbcolor % 1000000) / 1000) <= 255 && (rgbcolor % 1000) <= 255;
+}
+
+// -----------------------------------------------------------------------------
+// shows or hides the missed calls of the queue of the pressed tick (queue 0 = all queues)
+
+private void update_queue_missedcalls(object sender, ImageClickEventArgs e)
+{
+  int inboundmode = 0;
+  ImageButton clicked = (ImageButton)sender;
+
+  if (clicked.ImageUrl == "images\\Vink_UIT_500.png")
+  {
+    inboundmode = 8001;
+  }
+  else
+  {
+    inboundmode = 8000;
+  }
+  update_missedcalls_inboundmode(clicked.ID, inboundmode);
+}
+
+// -----------------------------------------------------------------------------
+// shows or hides the missed calls of the queue of the pressed queue name
+
+private void update_queue_missedcalls_button(object sender, EventArgs e)
+{
+  int inboundmode = 0;
+  Button butt = (Button)sender;
+
+  ImageButton totstati = (ImageButton)Page.FindControl("totstati_" + butt.ID.Substring(9));
+  if (totstati != null && totstati.ImageUrl == "images\\Vink_UIT_500.png")
+  {
+    inboundmode = 8001;
+  }
+  else
+  {
+    inboundmode = 8000;
+  }
+  update_missedcalls_inboundmode(butt.ID, inboundmode);
+}
+
+private void update_missedcalls_inboundmode(string controlid, int inboundmode)
+{
+  int queueid = 0;
+  try
+  {
+    if (controlid.Length > 9)
+    {
+      queueid = Convert.ToInt32(controlid.Substring(9));
+    }
+    VGglobal.global_log_to_file("user", string.Format("update missed calls for queueid {0} to {1}", queueid, inboundmode), 1070, 4);
+    string connectionString = VGglobal.get_registry_generalconnectionstring("user");
+    using (SqlConnection conn = new SqlConnection(connectionString))
+    {
+      conn.Open();
+      using (SqlCommand comm = new SqlCommand("svg_sp_setuserinboundmode", conn))
+      {
+        comm.CommandType = CommandType.StoredProcedure;
+        comm.Parameters.AddWithValue("@userid", get_userid());
+        comm.Parameters[0].SqlDbType = SqlDbType.Int;
+        comm.Parameters[0].Direction = ParameterDirection.Input;
+        comm.Parameters.AddWithValue("@queuenameid", queueid);
+        comm.Parameters[1].SqlDbType = SqlDbType.Int;
+        comm.Parameters[1].Direction = ParameterDirection.Input;
+        comm.Parameters.AddWithValue("@inboundmode", inboundmode);
+        comm.Parameters[2].SqlDbType = SqlDbType.Int;
+        comm.Parameters[2].Direction = ParameterDirection.Input;
+        comm.ExecuteNonQuery();
+      }
+    }
+  }
+  catch (Exception ex)
+  {
+    VGglobal.global_log_to_file("user", ex.Message, 1071, 0);
+  }
+  Timer1.Interval = 100;
+  Timer1.Enabled = true;
+}
+
+// -----------------------------------------------------------------------------
+// the missed calls of my queues (those whose missed calls I show) since today minus the extra days
+// the administrator set (svg_ta_globalsettings extramissedcallsdays); a click calls the caller back
+
+public void get_gemist()
+{
+  int number_of_rows = 7;
+  int offset = 0;
+  int last;
+  string querytext = string.Empty;
+  List<MISQUEUE> missedlist = new List<MISQUEUE>();
+  try
+  {
+    number_of_rows = get_urlrows();
+  }
+  catch (Exception)
+  {
+    number_of_rows = 7;
+  }
+  if (number_of_rows < 5)
+  {
+    number_of_rows = 7;
+  }
+
+  Label header1 = new Label();
+  header1.Text = get_tekst(45);
+  header1.EnableViewState = false;
+  header1.CssClass = "leftblock , height18pad , width72 , colorwhite , backcolortabfocus , colorwhite ";
+  UpdatePanel1.ContentTemplateContainer.Controls.Add(header1);
+  Label header2 = new Label();
+  header2.Text = get_tekst(4);
+  header2.EnableViewState = false;
+  header2.CssClass = "normalblock , height18pad , width72 , colorwhite , backcolortabfocus , colorwhite";
+  UpdatePanel1.ContentTemplateContainer.Controls.Add(header2);
+  Label header3 = new Label();
+  header3.Text = get_tekst(49);
+  header3.EnableViewState = false;
+  header3.CssClass = "normalblock , height18pad , width234 , colorwhite , backcolortabfocus , colorwhite";
+  UpdatePanel1.ContentTemplateContainer.Controls.Add(header3);
+  Panel headerpanel = new Panel();
+  headerpanel.CssClass = "bothblock , height0 , width0";
+  headerpanel.EnableViewState = false;
+  UpdatePanel1.ContentTemplateContainer.Controls.Add(headerpanel);
+
+  try
+  {
+    using (SqlConnection conn = new SqlConnection(VGglobal.get_registry_generalconnectionstring("user")))
+    {
+      conn.Open();
+      int extradays = 0;
+      querytext = "select isnull(settingvalue, '0') from svg_ta_globalsettings where settingname = 'extramissedcallsdays'";
+      using (SqlCommand cmd = new SqlCommand(querytext, conn))
+      {
+        VGglobal.global_log_to_file("user", querytext, 1072, 4);
+        object value = cmd.ExecuteScalar();
+        if (value != null && value != DBNull.Value) extradays = Convert.ToInt32(value);
+      }
+      querytext = "select svg_ta_queue.queueid, svg_ta_queue.callid, svg_ta_queue.result, svg_ta_queue.phone, svg_ta_queue.starttime, " +
+        "svg_ta_queue.queuenameid, svg_ta_queuenames.queuename, svg_ta_queue.calling, svg_ta_queue.callingname, svg_ta_queue.disconnectiontime " +
+        "from svg_ta_queue inner join svg_ta_queuenames on svg_ta_queuenames.queuenameid = svg_ta_queue.queuenameid " +
+        "inner join svg_ta_queuemembers on svg_ta_queuemembers.queuenameid = svg_ta_queue.queuenameid " +
+        "where svg_ta_queuemembers.userid = @userid and svg_ta_queuemembers.missedcalls <> 0 and svg_ta_queuenames.active = 1 " +
+        "and svg_ta_queue.result >= 10 and svg_ta_queue.result <= 14 and svg_ta_queue.starttime >= @since " +
+        "order by svg_ta_queue.starttime desc";
+      using (SqlCommand cmd = new SqlCommand(querytext, conn))
+      {
+        cmd.Parameters.AddWithValue("@userid", (int)get_userid());
+        cmd.Parameters.AddWithValue("@since", DateTime.Today.AddDays(-extradays));
+        VGglobal.global_log_to_file("user", querytext, 1073, 4);
+        using (SqlDataReader reader = cmd.ExecuteReader())
+        {
+          while (reader.Read())
+          {
+            MISQUEUE missed = new MISQUEUE();
+            missed.queueid = reader.IsDBNull(0) ? 0 : reader.GetInt32(0);
+            missed.callid = reader.IsDBNull(1) ? 0 : reader.GetInt32(1);
+            missed.result = reader.IsDBNull(2) ? 0 : reader.GetInt32(2);
+            missed.phone = reader.IsDBNull(3) ? string.Empty : reader.GetString(3);
+            missed.starttime = reader.IsDBNull(4) ? DateTime.Now : reader.GetDateTime(4);
+            missed.queuenameid = reader.IsDBNull(5) ? 0 : reader.GetInt32(5);
+            missed.queuename = reader.IsDBNull(6) ? string.Empty : reader.GetString(6);
+            missed.calling = reader.IsDBNull(7) ? string.Empty : reader.GetString(7);
+            missed.callingname = reader.IsDBNull(8) ? string.Empty : reader.GetString(8);
+            missed.campaignid = missed.queuenameid;
+            missed.disconnectiontime = reader.IsDBNull(9) ? missed.starttime : reader.GetDateTime(9);
+            missedlist.Add(missed);
+          }
+        }
+      }
+    }
+
+    last = (missedlist.Count > number_of_rows) ? number_of_rows - 1 : missedlist.Count - 1;
+    if (missedlist.Count <= number_of_rows)
+    {
+      wheelsum.Text = "";
+    }
+    else if (wheelsum.Text.Length > 0)
+    {
+      try
+      {
+        int page = Convert.ToInt32(wheelsum.Text);
+        if (missedlist.Count < (page * number_of_rows))
+        {
+          page = (missedlist.Count - 1) / number_of_rows;
+          wheelsum.Text = Convert.ToString(page);
+        }
+        offset = page * number_of_rows;
+        last = offset + number_of_rows - 1;
+        if (last >= missedlist.Count) last = missedlist.Count - 1;
+      }
+      catch (Exception) { }
+    }
+
+    if (missedlist.Count == 0)
+    {
+      Label nomissed = new Label();
+      nomissed.Text = get_tekst(46);
+      nomissed.EnableViewState = false;
+      nomissed.CssClass = "leftblock , height18pad , width396 , colorwhite , backcolorgreen , colorwhite";
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(nomissed);
+      Panel nomissedpanel = new Panel();
+      nomissedpanel.CssClass = "bothblock , height0 , width0";
+      nomissedpanel.EnableViewState = false;
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(nomissedpanel);
+      create_empty_callinfo_rows(number_of_rows - 1, false, false, 0, 0, 0, number_of_rows);
+      return;
+    }
+
+    for (int i = offset; i <= last; i++)
+    {
+      string evenodd = ((i - offset) % 2 == 1) ? "backcoloreven" : "backcoloroneven";
+      string callback = missedlist[i].calling.Length > 0 ? string.Format("bellen(\"{0}\"); return false;", missedlist[i].calling.Replace("\"", "")) : "return false;";
+
+      Button missedtime = new Button();
+      missedtime.ID = "mist" + Convert.ToString(missedlist[i].queueid);
+      missedtime.Text = (missedlist[i].starttime.Date == DateTime.Today) ?
+        string.Format("{0}:{1:00}", missedlist[i].starttime.Hour, missedlist[i].starttime.Minute) :
+        string.Format("{0}.{1:00} {2}:{3:00}", missedlist[i].starttime.Day, missedlist[i].starttime.Month, missedlist[i].starttime.Hour, missedlist[i].starttime.Minute);
+      missedtime.EnableViewState = false;
+      missedtime.CssClass = "leftblock , height18 , width72 , " + evenodd + " , colorletter";
+      missedtime.OnClientClick = callback;
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(missedtime);
+
+      Button missedqueue = new Button();
+      missedqueue.ID = "misq" + Convert.ToString(missedlist[i].queueid);
+      missedqueue.Text = missedlist[i].queuename;
+      missedqueue.EnableViewState = false;
+      missedqueue.CssClass = "normalblock , height18 , width72 , " + evenodd + " , colorletterl";
+      missedqueue.OnClientClick = callback;
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(missedqueue);
+
+      string caller;
+      if (missedlist[i].calling.Length == 0 && missedlist[i].callingname.Length == 0)
+      { caller = get_tekst(59); }
+      else if (missedlist[i].calling.Length == 0)
+      { caller = missedlist[i].callingname; }
+      else if (missedlist[i].callingname.Length == 0)
+      { caller = missedlist[i].calling; }
+      else
+      { caller = missedlist[i].callingname + " - " + missedlist[i].calling; }
+      Button missedcaller = new Button();
+      missedcaller.ID = "misc" + Convert.ToString(missedlist[i].queueid);
+      missedcaller.Text = caller;
+      missedcaller.ToolTip = caller;
+      missedcaller.EnableViewState = false;
+      missedcaller.CssClass = "normalblocknomargin , height18 , padwidthtriple , " + evenodd + " , colorletterl , nowrapstyle";
+      missedcaller.OnClientClick = callback;
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(missedcaller);
+
+      Panel rowpanel = new Panel();
+      rowpanel.CssClass = "bothblock , height0 , width0";
+      rowpanel.EnableViewState = false;
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(rowpanel);
+    }
+    if (missedlist.Count <= number_of_rows)
+    {
+      create_empty_callinfo_rows(number_of_rows - missedlist.Count, false, false, missedlist.Count, 0, 0, number_of_rows);
+    }
+    else
+    {
+      create_empty_callinfo_rows(number_of_rows - 1 - (last - offset), offset > 0, last < (missedlist.Count - 1), missedlist.Count, 0, 0, number_of_rows);
+    }
+  }
+  catch (Exception ex)
+  {
+    VGglobal.global_log_to_file("user", string.Format("Error in get_gemist: {0} executing {1}", ex.Message, querytext), 1074, 0);
+  }
+  UpdatePanel1.Update();
+}
 }

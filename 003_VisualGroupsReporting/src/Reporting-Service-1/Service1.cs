@@ -1,6 +1,4 @@
 using Spire.Pdf;
-using Spire.Pdf.HtmlConverter;
-using Spire.Pdf.HtmlConverter.Qt;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -132,6 +130,105 @@ namespace EvvaNia
             catch (Exception e)
             {
                 VGglobal.global_log_to_file("reporting", string.Format("Error in get_avatarbitmaps {0}", e.Message), 1200, 0);
+            }
+        }
+
+        // Retention settings of the admin (svg_ta_globalsettings, days; missing or 0 = keep): remove privacy sensitive data older than that.
+        private void do_privacy_things()
+        {
+            int pos = 0;
+            int callerinformationretentiondays = 0, mailinformationretentiondays = 0, userinformationretentiondays = 0;
+            List<string> queries = new List<string>();
+            try
+            {
+                using (SqlConnection con = new SqlConnection(get_registry_generalconnectionstring()))
+                {
+                    con.Open();
+                    pos = 1;
+                    using (SqlCommand comm0 = new SqlCommand("select [settingname], [settingvalue] from svg_ta_globalsettings where settingname = 'callerinformationretentiondays' or settingname = 'mailinformationretentiondays' or settingname = 'userinformationretentiondays'", con))
+                    {
+                        SqlDataReader rdr = comm0.ExecuteReader();
+                        while (rdr.Read())
+                        {
+                            int days;
+                            if (rdr.IsDBNull(0) || rdr.IsDBNull(1) || !int.TryParse(rdr.GetString(1).Trim(), out days))
+                                continue;
+                            switch (rdr.GetString(0).ToLower())
+                            {
+                                case "callerinformationretentiondays": callerinformationretentiondays = days; break;
+                                case "mailinformationretentiondays": mailinformationretentiondays = days; break;
+                                case "userinformationretentiondays": userinformationretentiondays = days; break;
+                            }
+                        }
+                        rdr.Close();
+                    }
+                    global_log_to_file(string.Format("do_privacy_things: caller {0} mail {1} user {2} days", callerinformationretentiondays, mailinformationretentiondays, userinformationretentiondays), 1020, 3);
+                    pos = 2;
+                    if (callerinformationretentiondays > 0)
+                    {
+                        // who called: number and name of the caller in the call history and in the agents' call logs
+                        queries.Add(string.Format("update svg_ta_queue set [calling] = null, [callingname] = null where [starttime] < dateadd(day, -{0}, getdate()) and ([calling] is not null or [callingname] is not null)", callerinformationretentiondays));
+                        queries.Add(string.Format("update svg_ta_usercalls set [peersnumber] = null, [peerspabxusername] = null where [starttime] < dateadd(day, -{0}, getdate()) and ([peersnumber] is not null or [peerspabxusername] is not null)", callerinformationretentiondays));
+                    }
+                    if (mailinformationretentiondays > 0)
+                    {
+                        // the report mails (recipients, bodies, attachment paths); the report files follow below
+                        queries.Add(string.Format("delete from svg_ta_smtpmails where [startdatetime] < dateadd(day, -{0}, getdate())", mailinformationretentiondays));
+                    }
+                    if (userinformationretentiondays > 0)
+                    {
+                        // what the agents did: closed login sessions and their call logs
+                        queries.Add(string.Format("delete from svg_ta_userslog where [logout] is not null and [logout] < dateadd(day, -{0}, getdate())", userinformationretentiondays));
+                        queries.Add(string.Format("delete from svg_ta_usercalls where [starttime] < dateadd(day, -{0}, getdate())", userinformationretentiondays));
+                    }
+                    pos = 3;
+                    foreach (string query in queries)
+                    {
+                        try
+                        {
+                            global_log_to_file(query, 1021, 3);
+                            using (SqlCommand comm1 = new SqlCommand(query, con))
+                            {
+                                comm1.ExecuteNonQuery();
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            global_log_to_file(string.Format("Error in do_privacy_things (query = {1}): {0}", e.Message, query), 7547, 0);
+                        }
+                    }
+                    pos = 4;
+                    if (mailinformationretentiondays > 0)
+                    {
+                        // the report files, in the folder create_filename writes them to
+                        string mappath = string.Empty;
+                        using (SqlCommand comm2 = new SqlCommand("select settingvalue from [dbo].[svg_ta_globalsettings] where [settingname] = 'reportbasepath'", con))
+                        {
+                            object o = comm2.ExecuteScalar();
+                            if (o != null && o != DBNull.Value)
+                                mappath = o.ToString().Trim();
+                        }
+                        if (mappath.Length == 0 || !Directory.Exists(mappath))
+                        {
+                            mappath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                            if (!mappath.EndsWith("\\"))
+                                mappath = mappath + @"\";
+                        }
+                        mappath = mappath + @"Swyx\VisualGroups\reporting";
+                        pos = 5;
+                        if (Directory.Exists(mappath))
+                        {
+                            foreach (string subdirectory in Directory.GetDirectories(mappath))
+                            {
+                                ProcessDirectory(subdirectory, mailinformationretentiondays);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                global_log_to_file(string.Format("Error in do_privacy_things (pos = {0}): {1}", pos, e.Message), 7548, 0);
             }
         }
 
@@ -669,6 +766,19 @@ namespace EvvaNia
             }
             global_log_to_file("ending update_userslog()", 1000, 3);
         }
+
+        public struct USERLOGST
+        {
+            public int userid;
+            public DateTime heartbeat;
+        }
+
+        // DPAPI entropies and AES IV of the settings encryption (same sizes and values as the copies in warningmonitor and VGglobal)
+        protected static byte[] sql_entropy = new byte[10];
+        protected static byte[] smtp_entropy = new byte[9];
+        protected static byte[] smtp_entropy_reser = new byte[16];
+
+        private System.ComponentModel.IContainer components = null;
 
         /// <summary> 
         /// Clean up any resources being used.

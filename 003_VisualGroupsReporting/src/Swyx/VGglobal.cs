@@ -11,8 +11,6 @@ using System.Web.Script.Serialization;
 using Microsoft.IdentityModel.Tokens;
 using Microsoft.IdentityModel.JsonWebTokens;
 
-namespace Visualgroups
-{
     public partial class VGglobal
     {
         public static int get_accesstoken_by_login(string callingmodule, ref String accesstoken, bool licenseuser, int calling)
@@ -195,5 +193,7 @@ namespace Visualgroups
             }
             return (int)(BitConverter.ToUInt32(buffer, 0) % (uint)maxvalue);
         }
+        // log levels and return codes of the REST login helpers
+        public enum VGLOGCATEGORIES { ErrLogCategoryError = 0, ErrLogCategoryTrace = 4, ErrLogCategoryJson = 6 }
+        public enum swyxhttpreturn { SWYX_STATUS_OK = 0, SWYX_CONNECT_ERR = -2, SWYX_EXCEPTION = -3, SWYX_PASSWORD_EXPIRED = -7 }
     }
-}

@@ -805,5 +805,13 @@ namespace EvvaNia {
             }
             return result;
         }
+
+        // where the mail queue lives: database and table names put into the SQL of actual_send_email
+        public class W2ASMTP {
+            public string smtpmaildatabase;
+            public string smtpconfigurationdatabase;
+            public string smtpconfigurationtable;
+            public string smtpmailtable;
+        }
     }//class
 }//namespace

@@ -9,10 +9,8 @@ using System.Timers;
 using System.Data;
 using System.Data.SqlClient;
 using Microsoft.Win32;
-using SwyxWebService;
 
 using Spire.Pdf;
-using Spire.Pdf.General;
 using Spire.Pdf.Graphics;
 using System.Drawing;
 
@@ -774,6 +772,33 @@ namespace EvvaNia
             {
                 global_log_to_file(string.Format("Exception: Problem with report: {0} ", exc.Message), 890);
             }
+        }
+
+        // one row of svg_sp_queuepdfreport: col 0 queuenameid (report type 1 only), then the texts of the columns
+        public struct STATQUEUE
+        {
+            public int queuenameid;
+            public string statqueuestring0, statqueuestring1, statqueuestring2, statqueuestring3, statqueuestring4, statqueuestring5, statqueuestring6, statqueuestring7;
+        }
+
+        // one row of svg_ta_reportdefinitions (+ svg_ta_reportrequests for requests)
+        public struct REPORTSTRUCT
+        {
+            public int m_reportid;
+            public string m_name;
+            public int m_frequencytype;
+            public int m_frequencydaysofweek;
+            public DateTime m_frequencyexecutiontime;
+            public int m_reportdatetype;
+            public string m_torecipients, m_ccrecipients, m_bccrecipients, m_subject, m_body;
+            public bool m_htmllayout, m_importance, m_readconfirmation;
+            public string m_attachments, m_hiddenattachments;
+            public int m_smtpconfigurationid;
+            public int m_language;
+            public DateTime m_starttime_officehours, m_endtime_officehours;
+            public int m_interval_in_minutes;
+            public string m_request;
+            public int m_requestid;
         }
     }
 }

@@ -32,6 +32,8 @@ public partial class adminvg : System.Web.UI.Page
     protected System.Web.UI.WebControls.TextBox HiddenDoubleSort1;
     protected System.Web.UI.WebControls.Button CancelRef;
     protected System.Web.UI.WebControls.TextBox Hiddenexport;
+    // the generated page sets ValidateRequestMode, which Mono's System.Web.UI.Control lacks (request validation is off in web.config)
+    protected new System.Web.UI.ValidateRequestMode ValidateRequestMode { get; set; }
 
     private const string backgroundcolor_light = "#f6ecfc";
     private const string color_dark = "#58099d";
@@ -555,4 +557,137 @@ public partial class adminvg : System.Web.UI.Page
                 VGglobal.global_log_to_file("admin", "Ending page load", 999);
             }
         }
+
+    private int get_number_of_active_queues()
+    {
+        int active_queues = 0;
+        string queryString = "select count(*) from svg_ta_queuenames where active = 1";
+        try
+        {
+            using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                con.Open();
+                using (SqlCommand cmd = new SqlCommand(queryString, con))
+                {
+                    VGglobal.global_log_to_file("admin", queryString, 8889, 4);
+                    active_queues = Convert.ToInt32(cmd.ExecuteScalar());
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in get_number_of_active_queues {0}", ex.Message), 8890, 0);
+        }
+        return active_queues;
+    }
+
+    private void update_scripts_from_version_1_0()
+    {
+        // while svg_ta_globalsettings 'upgrade_script_1_0' is pending (row without value) the call-routing scripts
+        // of every active queue user are uploaded again (the current version from the installation folder), then it is marked done
+        string queryString = string.Empty;
+        int pending = 0;
+        List<int> queueusers = new List<int>();
+        try
+        {
+            using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                con.Open();
+                queryString = "select count(*) from svg_ta_globalsettings where settingname = 'upgrade_script_1_0' and settingvalue is null";
+                using (SqlCommand cmd = new SqlCommand(queryString, con))
+                {
+                    VGglobal.global_log_to_file("admin", queryString, 4651, 4);
+                    pending = Convert.ToInt32(cmd.ExecuteScalar());
+                }
+                if (pending == 0)
+                {
+                    return;
+                }
+                queryString = "select swyxuserid from svg_ta_queuenames where active = 1 and swyxuserid > 0";
+                using (SqlCommand cmd = new SqlCommand(queryString, con))
+                {
+                    VGglobal.global_log_to_file("admin", queryString, 4652, 4);
+                    using (SqlDataReader reader = cmd.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            if (!reader.IsDBNull(0)) queueusers.Add(reader.GetInt32(0));
+                        }
+                    }
+                }
+                using (SWConfigDataClientLib.LibManager libManager = new SWConfigDataClientLib.LibManager())
+                {
+                    libManager.AuthenticationMode = SWConfigDataClientLib.SProxyObject.AuthenticationMode.usingCDSWSAPI;
+                    libManager.WSBaseUrl = VGglobal.get_registry_swyxadmin("admin");
+                    libManager.Username = Convert.ToString(Session["Username"]);
+                    libManager.Password = Convert.ToString(Session["password"]);
+                    foreach (int swyxuserid in queueusers)
+                    {
+                        string errormessage = string.Empty;
+                        if (uploadfiles(libManager, swyxuserid, ref errormessage, true) < 0)
+                        {
+                            VGglobal.global_log_to_file("admin", string.Format("update_scripts_from_version_1_0: scripts of swyxuserid {0} not updated: {1}", swyxuserid, errormessage), 4653, 0);
+                        }
+                    }
+                }
+                DateTime now = DateTime.Now;
+                queryString = string.Format("update svg_ta_globalsettings set settingvalue = '{0}-{1:00}-{2:00} {3:00}-{4:00}-{5:00}' where settingname = 'upgrade_script_1_0'",
+                    now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
+                using (SqlCommand cmd = new SqlCommand(queryString, con))
+                {
+                    VGglobal.global_log_to_file("admin", queryString, 4654, 4);
+                    cmd.ExecuteNonQuery();
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in update_scripts_from_version_1_0 {0} executing {1}", ex.Message, queryString), 4655, 0);
+        }
+    }
+
+    protected void Logoff_Click(object sender, System.Web.UI.ImageClickEventArgs e)
+    {
+        // log off with the log-off button: the same as the automatic log-off after screentimeout_inseconds
+        VGglobal.global_log_to_file("admin", string.Format("Logoff clicked {0},{1}", e.X.ToString(), e.Y.ToString()), 3003, 4);
+        if (e.X > 0 && e.Y > 0)
+        {
+            logoff.Style.Add(HtmlTextWriterStyle.Visibility, "hidden");
+            warningsign.Style.Add(HtmlTextWriterStyle.Visibility, "hidden");
+            Session.Remove("userstate");
+            Session.Remove("userreaction");
+            Session.Remove("queuecreator");
+            Session.Remove("Secondslast");
+            Session.Remove("invaliduser");
+            Session.Remove("licenseenhanced");
+            Session.Remove("licensenumber");
+            Session.Remove("wizardqueueerror");
+            Session.Remove("reporttypevar");
+            englishflag.ImageUrl = "images/english_unselected.png";
+            germanflag.ImageUrl = "images/german_unselected.png";
+            HiddenFieldfunction.Text = "";
+            hiddenrecordid.Text = "";
+            hiddendeleterecordid.Text = "";
+            UpdatePanel1.Update();
+            Timer1.Interval = 100;
+            Timer1.Enabled = true;
+            VGglobal.global_log_to_file("admin", string.Format("Enabling Timer1 to {0}", 100), 2288, 4);
+        }
+    }
+
+    protected void Warning_Click(object sender, System.Web.UI.ImageClickEventArgs e)
+    {
+        // the licence warning sign leads to the home page, which shows the licence status
+        VGglobal.global_log_to_file("admin", string.Format("Warning sign clicked {0},{1}", e.X.ToString(), e.Y.ToString()), 3004, 4);
+        if (Convert.ToString(Session["userstate"]) == "3")
+        {
+            HiddenFieldfunction.Text = "7+";
+            hiddenrecordid.Text = "";
+            hiddendeleterecordid.Text = "";
+            UpdatePanel1.Update();
+            Timer1.Interval = 100;
+            Timer1.Enabled = true;
+            VGglobal.global_log_to_file("admin", string.Format("Enabling Timer1 to {0}", 100), 2288, 4);
+        }
+    }
 }

@@ -13,13 +13,18 @@ using System.Web.Hosting;
  using SWConfigDataClientLib;      //gör referens och skapa ett clientobject
  using SWConfigDataClientLib.WSConfigManager;
  using SWConfigDataClientLib.Proxies.Admin;
- using SWConfigDataClientLib.Proxies.Shared; 
 
-using SWConfigDataClientLib.SProxyObject;
+using static SWConfigDataClientLib.SProxyObject;
 
 
 public partial class adminvg : System.Web.UI.Page
 {
+    // log levels of the login page
+    public class LogLevels
+    {
+        public const long logERROR = 0;
+        public const long logINFO = 1;
+    }
  
     protected virtual void cdslogin(object sender, EventArgs e)
     {
@@ -416,4 +421,45 @@ VGglobal.global_log_to_file("admin", "userok = false, ActiveCallsAdminRO = false
         }
     }
 
+
+    private bool use_appooluser_to_cds()
+    {
+        // the pages reach the PBX configuration with the identity they run under (the AppPool account added as PBX administrator),
+        // unless svg_ta_globalsettings 'usewindowsuser' = '0' (adding that account failed)
+        return VGglobal.check_usewindowsuser_in_cds("admin");
+    }
+
+    private int add_swyxuser_for_aspxpages(LibManager lib, int profileid)
+    {
+        // add the account the pages run under as PBX administrator with the given admin profile
+        string account = string.Format("{0}\\{1}", Environment.UserDomainName, Environment.UserName);
+        try
+        {
+            lib.GetAdminFacade().AddAdminUser(account, profileid);
+            VGglobal.global_log_to_file("admin", string.Format("adding user {0} to {1}", account, profileid), 30031, LogLevels.logINFO);
+            return 0;
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error adding user {0} for the pages: {1}", account, ex.Message), 30032, LogLevels.logERROR);
+            return -1;
+        }
+    }
+
+    private void set_swyxserver_registry(string server)
+    {
+        // the PBX server entered at the login is kept for later logins (HKCU, read by VGglobal.get_swyxserver_registry_cu)
+        try
+        {
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\Swyx\\VisualGroups"))
+            {
+                key.SetValue("swyxserver", server);
+            }
+            VGglobal.global_log_to_file("admin", string.Format("swyxserver {0} stored", server), 30033, LogLevels.logINFO);
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error storing swyxserver {0}: {1}", server, ex.Message), 30034, LogLevels.logERROR);
+        }
+    }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using IpPbxCDSClientLib;
 
 public partial class adminvg : Page
 {

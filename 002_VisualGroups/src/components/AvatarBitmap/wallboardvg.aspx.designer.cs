@@ -21,4 +21,7 @@ public partial class wallboardvg
     protected global::System.Web.UI.HtmlControls.HtmlGenericControl Wallboardcontent2;
 
     protected global::System.Web.UI.Timer Timer1;
+
+    // the generated page sets ValidateRequestMode, which Mono's System.Web.UI.Control lacks (request validation is off in web.config)
+    protected new global::System.Web.UI.ValidateRequestMode ValidateRequestMode { get; set; }
 }

@@ -1,5 +1,3 @@
-namespace VG
-{ // begin namespace VG
 
 	public partial class adminvg : System.Web.UI.Page
 	{  // begin class adminvg 
@@ -791,4 +789,3 @@ namespace VG
 
 	}  // end class adminvg
  
-} // end namespace VG 

@@ -8,11 +8,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Text;
-using IpPbxCDSSharedLib.DataAccess.Query;
 using System.Web.Configuration;
 using System.Web.Services;
-using IpPbxCDSClientLib.DataAccess;
-using IpPbx.Configuration.Model;
 using System.Security.Cryptography.X509Certificates;
 
 public partial class adminvg : System.Web.UI.Page

@@ -12,13 +12,8 @@ using System.Web.Configuration;
 using System.Web.Services;
 using System.Web.Script.Serialization;
 using System.Linq;
-using IpPbxBLOB32;
-using IpPbxCDSClientLib;
-using IpPbxCDSClientLib.Interface;
-using IpPbxCDSSharedLib;
 using System.Security.Cryptography;
 
-using IpPbx.HelperClasses;
 
 public partial class adminvg : System.Web.UI.Page
 {

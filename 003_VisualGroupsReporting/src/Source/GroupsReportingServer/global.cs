@@ -8,15 +8,6 @@ using System.Collections;
 using System.ServiceProcess;
 
 
-using IpPbxCdsClientLib;
-using IpPbxCdsClientLib.Proxies;
-using IpPbxCdsClientLib.Proxies.ConfigConstants;
-using IpPbxCdsClientLib.Proxies.SubProxies;
-using IpPbxCdsSharedLib;
-using IpPbxCdsSharedLib.ServiceArguments;
-using IpPbxCdsSharedLib.ServiceArguments.DataModifierArguments;
-using IpPbxCdsSharedLib.ServiceArguments.ActionArguments;
-using IpPbxCdsSharedLib.ServiceArguments.DataArguments;
 using Microsoft.Win32;
 
 using System.Drawing.Drawing2D;
@@ -38,8 +29,6 @@ using Microsoft.IdentityModel.JsonWebTokens;
 
 using System.ComponentModel.Design;
 using System.Security.Cryptography;
-using IpPbxConfigurationModel;
-using Spire.Pdf;
 
 public partial class VGglobal
 {
@@ -690,6 +679,14 @@ public partial class VGglobal
                 return decrypted_password;
 
             }
+
+        public static bool clientusercalllogging = get_clientusercalllogging();
+
+        // log level of PBX group membership changes
+        public static class SeverityLevels
+        {
+                public const long Warning = 3;
+        }
 
         public static bool get_clientusercalllogging()
         {

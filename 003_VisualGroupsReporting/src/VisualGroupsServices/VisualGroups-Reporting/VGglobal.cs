@@ -587,6 +587,12 @@ public partial class VGglobal
 
         }
 
+    // without a log level the message is written at trace level (4); without a position at position 0
+    public static void global_log_to_file(string callingmodule, string message, long pos = 0)
+        {
+        global_log_to_file(callingmodule, message, (int)pos, 4L);
+        }
+
 
     private static void get_log_environment(string callingmodule, ref string logfile, ref long loglevel, long messageloglevel)
         {

@@ -946,6 +946,80 @@ namespace EvvaNia
             }
         }
 
+        // closing note of a report (text 44) below the last table, on a new page when it does not fit above the page footer
+        private void create_lastinfo(PdfDocument doc, ref PdfPageBase page, ref float y, Spire.Pdf.Graphics.PdfMargins margin, int reporttype,
+            int repcolumns, List<STATQUEUE> livi, int startrow, int endrow, DateTime starttime, DateTime endtime,
+            int frequency, string headtext, STATQUEUE stattotal, STATQUEUE metroblockheader, string bedrijfslogo, float y_bedrijfslogo, float zoom_bedrijfslogo,
+            int queuenameid, string textsentence, bool lastrowfont, bool schedulemode)
+        {
+            float dottedline_xleft = 0, dottedline_xright = 0;
+            try
+            {
+                PdfTrueTypeFont myfont = new PdfTrueTypeFont(new Font("Calibri", lastrowfont ? 7 : 9, FontStyle.Regular));
+                PdfStringFormat alignleft = new PdfStringFormat(PdfTextAlignment.Left);
+                string[] lines = textsentence.Split('\n');
+                if (y + 10 + lines.Length * myfont.Height > page.Canvas.ClientSize.Height - 32)
+                {
+                    page = doc.Pages.Add(PdfPageSize.A4, margin);
+                    create_header(page, margin, ref y, ref dottedline_xleft, ref dottedline_xright, starttime, endtime, frequency, headtext,
+                        stattotal, metroblockheader, bedrijfslogo, y_bedrijfslogo, zoom_bedrijfslogo, queuenameid, schedulemode);
+                }
+                y += 10;
+                foreach (string line in lines)
+                {
+                    page.Canvas.DrawString(line, myfont, PdfBrushes.DarkGray, 0, y, alignleft);
+                    y += myfont.Height;
+                }
+                global_log_to_file(string.Format("create_lastinfo reporttype {0}: {1}", reporttype, textsentence), 1701, 4);
+            }
+            catch (Exception ex)
+            {
+                global_log_to_file(string.Format("Error in create_lastinfo: {0}", ex.Message), 1702);
+            }
+        }
 
+        // report texts by number (get_tekst, svg(n) tags): 1-3 report kind, 4-9 header labels, 10/11 head texts, 19/20 page x of y,
+        // 24-30 weekdays, 31-42 months, 43 file name of the overall report, 44 closing note, 50 type-5 line, 54 "on request";
+        // the others are column labels for the svg(n) tags of svg_sp_queuepdfreport
+        static string[] german = {
+            /*  0 */ "", "Tagesbericht", "Wochenbericht", "Monatsbericht", "Bericht", "Erstellung", "Geplant", "Beginn des Zeitraums", "Ende des Zeitraums", "Erstellt am",
+            /* 10 */ "Warteschlange", "Alle Warteschlangen", "Warteschlange", "Anrufe", "Angenommen", "Nicht angenommen", "Rechtzeitig angenommen", "Durchschnittliche Wartezeit", "Längste Wartezeit", "Seite",
+            /* 20 */ "von", "Intervall", "Datum", "Agent", "Montag", "Dienstag", "Mittwoch", "Donnerstag", "Freitag", "Samstag",
+            /* 30 */ "Sonntag", "Januar", "Februar", "März", "April", "Mai", "Juni", "Juli", "August", "September",
+            /* 40 */ "Oktober", "November", "Dezember", "Übersicht", "Dieser Bericht wurde automatisch von Swyx VisualGroups erstellt. Alle Zeiten sind Ortszeiten des Servers.", "Angemeldet", "Gesprächszeit", "Anrufkategorie", "Nicht kategorisiert", "Gesamt",
+            /* 50 */ "Anrufe außerhalb der Geschäftszeiten:", "Servicelevel", "Abgebrochen", "Rückrufe", "Auf Anfrage", "Wartezeit", "Durchschnittliche Gesprächszeit", "Stunde", "Prozentsatz", "Tag",
+            /* 60 */ "Nachbearbeitungszeit", "Besetzt", "Verfügbar", "Verpasste Anrufe", "Ausgehende Anrufe", "Gesamte Anmeldezeit" };
+        static string[] english = {
+            /*  0 */ "", "Daily report", "Weekly report", "Monthly report", "Report", "Generation", "Scheduled", "Period start", "Period end", "Created on",
+            /* 10 */ "Queue", "All queues", "Queue", "Calls", "Answered", "Not answered", "Answered in time", "Average waiting time", "Longest waiting time", "Page",
+            /* 20 */ "of", "Interval", "Date", "Agent", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday",
+            /* 30 */ "Sunday", "January", "February", "March", "April", "May", "June", "July", "August", "September",
+            /* 40 */ "October", "November", "December", "Overview", "This report was generated automatically by Swyx VisualGroups. All times are local times of the server.", "Logged in", "Talk time", "Call category", "Not categorised", "Total",
+            /* 50 */ "Calls outside office hours:", "Service level", "Abandoned", "Callbacks", "On request", "Waiting time", "Average talk time", "Hour", "Percentage", "Day",
+            /* 60 */ "Wrap-up time", "Busy", "Available", "Missed calls", "Outgoing calls", "Total login time" };
+        static string[] dutch = {
+            /*  0 */ "", "Dagrapportage", "Weekrapportage", "Maandrapportage", "Rapportage", "Aanmaak", "Gepland", "Begin van de periode", "Einde van de periode", "Gemaakt op",
+            /* 10 */ "Wachtrij", "Alle wachtrijen", "Wachtrij", "Gesprekken", "Beantwoord", "Niet beantwoord", "Op tijd beantwoord", "Gemiddelde wachttijd", "Langste wachttijd", "Pagina",
+            /* 20 */ "van", "Interval", "Datum", "Agent", "maandag", "dinsdag", "woensdag", "donderdag", "vrijdag", "zaterdag",
+            /* 30 */ "zondag", "januari", "februari", "maart", "april", "mei", "juni", "juli", "augustus", "september",
+            /* 40 */ "oktober", "november", "december", "Overzicht", "Deze rapportage is automatisch gemaakt door Swyx VisualGroups. Alle tijden zijn lokale tijden van de server.", "Aangemeld", "Gesprekstijd", "Gesprekscategorie", "Niet gecategoriseerd", "Totaal",
+            /* 50 */ "Gesprekken buiten kantooruren:", "Serviceniveau", "Afgebroken", "Terugbelverzoeken", "Op aanvraag", "Wachttijd", "Gemiddelde gesprekstijd", "Uur", "Percentage", "Dag",
+            /* 60 */ "Nawerktijd", "Bezet", "Beschikbaar", "Gemiste gesprekken", "Uitgaande gesprekken", "Totale aanmeldtijd" };
+        static string[] francais = {
+            /*  0 */ "", "Rapport journalier", "Rapport hebdomadaire", "Rapport mensuel", "Rapport", "Création", "Planifié", "Début de la période", "Fin de la période", "Créé le",
+            /* 10 */ "File d'attente", "Toutes les files d'attente", "File d'attente", "Appels", "Répondus", "Non répondus", "Répondus à temps", "Temps d'attente moyen", "Temps d'attente maximal", "Page",
+            /* 20 */ "sur", "Intervalle", "Date", "Agent", "lundi", "mardi", "mercredi", "jeudi", "vendredi", "samedi",
+            /* 30 */ "dimanche", "janvier", "février", "mars", "avril", "mai", "juin", "juillet", "août", "septembre",
+            /* 40 */ "octobre", "novembre", "décembre", "Vue d'ensemble", "Ce rapport a été généré automatiquement par Swyx VisualGroups. Toutes les heures sont les heures locales du serveur.", "Connecté", "Durée de conversation", "Catégorie d'appel", "Non catégorisé", "Total",
+            /* 50 */ "Appels en dehors des heures d'ouverture :", "Niveau de service", "Abandonnés", "Rappels", "Sur demande", "Temps d'attente", "Durée moyenne de conversation", "Heure", "Pourcentage", "Jour",
+            /* 60 */ "Temps de post-traitement", "Occupé", "Disponible", "Appels manqués", "Appels sortants", "Durée totale de connexion" };
+        static string[] italiano = {
+            /*  0 */ "", "Rapporto giornaliero", "Rapporto settimanale", "Rapporto mensile", "Rapporto", "Creazione", "Pianificato", "Inizio del periodo", "Fine del periodo", "Creato il",
+            /* 10 */ "Coda", "Tutte le code", "Coda", "Chiamate", "Risposte", "Senza risposta", "Risposte in tempo", "Tempo di attesa medio", "Tempo di attesa massimo", "Pagina",
+            /* 20 */ "di", "Intervallo", "Data", "Agente", "lunedì", "martedì", "mercoledì", "giovedì", "venerdì", "sabato",
+            /* 30 */ "domenica", "gennaio", "febbraio", "marzo", "aprile", "maggio", "giugno", "luglio", "agosto", "settembre",
+            /* 40 */ "ottobre", "novembre", "dicembre", "Panoramica", "Questo rapporto è stato generato automaticamente da Swyx VisualGroups. Tutti gli orari sono orari locali del server.", "Connesso", "Tempo di conversazione", "Categoria di chiamata", "Non categorizzato", "Totale",
+            /* 50 */ "Chiamate fuori orario d'ufficio:", "Livello di servizio", "Abbandonate", "Richiamate", "Su richiesta", "Tempo di attesa", "Tempo medio di conversazione", "Ora", "Percentuale", "Giorno",
+            /* 60 */ "Tempo di post-elaborazione", "Occupato", "Disponibile", "Chiamate perse", "Chiamate in uscita", "Tempo totale di connessione" };
     }
 }

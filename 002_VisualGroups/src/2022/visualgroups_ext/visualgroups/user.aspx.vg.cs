@@ -10,8 +10,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 
-using _visualgroups_;
-using _contains1_;
 
 public partial class uservg : System.Web.UI.Page
 {

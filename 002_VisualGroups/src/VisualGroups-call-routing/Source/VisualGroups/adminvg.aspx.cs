@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Net;
 using System.Security.Cryptography;
-using IpPbxBLOB32;
 
 
 public partial class adminvg : System.Web.UI.Page

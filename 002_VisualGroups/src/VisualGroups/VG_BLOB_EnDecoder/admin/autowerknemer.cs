@@ -5,7 +5,6 @@ using System.Web.Services;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using IpPbxCDSClientLib;
 
 using SWConfigDataClientLib;
 using SWConfigDataClientLib.Proxies;
@@ -310,7 +309,7 @@ public partial class adminvg : System.Web.UI.Page
                             swyxuserid = Convert.ToInt32(cmd.ExecuteScalar());
                             VGglobal.global_log_to_file("admin", string.Format("Found swyxuserid {0}", swyxuserid), 239, 4);
                         }
-                        retvalue = swyx_currentqueueuser_newname(null, queuename.Text.Trim(), ref errmessage, swyxuserid);
+                        retvalue = swyx_currentqueueuser_newname_static(null, queuename.Text.Trim(), ref errmessage, swyxuserid);
                         if (retvalue < 0)
                         {
 
@@ -750,6 +749,91 @@ public partial class adminvg : System.Web.UI.Page
             {
                 Session.Remove("wizardqueueerror");
                 VGglobal.global_log_to_file("admin", string.Format("Removing session var"), 8523, 4);
+            }
+            catch (Exception)
+            {
+            }
+            Timer1.Interval = 200;
+            Timer1.Enabled = true;
+            VGglobal.global_log_to_file("admin", string.Format("Enabling Timer1 to {0}", 200), 2288, 4);
+        }
+    }
+
+    public static string get_tekst_static(long nr)
+    {
+        // get_tekst for the static WebMethods: the language of the session (Session / svg_ta_globalsettings.adminlanguage)
+        if (nr < 0 || nr > MAX_TEXT)
+        {
+            return (get_language() == 0) ? "Keine text" : "No text";
+        }
+        try
+        {
+            switch (get_language())
+            {
+                case 1:
+                    return adminvg.english[nr];
+                default:
+                    return adminvg.deutsch[nr];
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in get_tekst_static {0} max nr {1}: {2}", nr, MAX_TEXT, ex.Message), 519, 0);
+            return adminvg.deutsch[nr];
+        }
+    }
+    private void set_language_database(int language)
+    {
+        // the portal language (0 German, 1 English) is kept in svg_ta_globalsettings.adminlanguage
+        int countrows = 0;
+        string sqlstring = string.Empty;
+        try
+        {
+            using (SqlConnection vgconnection = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                vgconnection.Open();
+                sqlstring = "select count(*) from svg_ta_globalsettings where settingname = 'adminlanguage'";
+                using (SqlCommand cmd = new SqlCommand(sqlstring, vgconnection))
+                {
+                    VGglobal.global_log_to_file("admin", sqlstring, 345, 4);
+                    countrows = Convert.ToInt32(cmd.ExecuteScalar());
+                }
+                if (countrows == 0)
+                {
+                    sqlstring = "insert into svg_ta_globalsettings (settingname, settingvalue) values ('adminlanguage', @language)";
+                }
+                else
+                {
+                    sqlstring = "update svg_ta_globalsettings set settingvalue = @language where settingname = 'adminlanguage'";
+                }
+                using (SqlCommand cmd = new SqlCommand(sqlstring, vgconnection))
+                {
+                    cmd.Parameters.AddWithValue("@language", Convert.ToString(language));
+                    VGglobal.global_log_to_file("admin", sqlstring, 345, 4);
+                    cmd.ExecuteNonQuery();
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in set_language_database {0} executing {1}", ex.Message, sqlstring), 9124, 0);
+        }
+    }
+    protected virtual void German_Click(object sender, System.Web.UI.ImageClickEventArgs e)
+    {
+
+        VGglobal.global_log_to_file("admin", string.Format("setting langguage to german, clicked {0},{1}", e.X.ToString(), e.Y.ToString()), 3002, 4);
+        if (e.X > 0 && e.Y > 0)
+        {
+            englishflag.ImageUrl = "images/english_unselected.png";
+            germanflag.ImageUrl = "images/german_selected.png";
+            Session["language"] = System.Convert.ToString("0");
+            set_language_database(0);
+            warningsign.ToolTip = get_tekst(323);
+            try
+            {
+                Session.Remove("wizardqueueerror");
+                VGglobal.global_log_to_file("admin", string.Format("Removing session var"), 8524, 4);
             }
             catch (Exception)
             {

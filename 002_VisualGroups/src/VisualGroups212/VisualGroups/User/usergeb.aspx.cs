@@ -616,4 +616,159 @@ public partial class uservg : System.Web.UI.Page
       }
       catch (Exception) {}
     }
+
+    // "Users" tab: the colleagues in my queues with their state (logged out / available / busy / away / do not disturb,
+    // inactive in the queue) and the queue, in the queue's colour
+    public void show_agents_in_queue()
+    {
+      int rows = 7;
+      int offset = 0;
+      int last;
+      string sqlstring = string.Empty;
+      string cssfile = get_cssfile();
+      List<GEBRUIKERS> agents = new List<GEBRUIKERS>();
+      try { rows = get_urlrows(); } catch (Exception) { rows = 7; }
+      if (rows < 5) { rows = 7; }
+
+      Label header1 = new Label();
+      header1.Text = get_tekst(41);
+      header1.EnableViewState = false;
+      header1.CssClass = "leftblock , height18pad , width153 , colorwhite , backcolortabfocus , colorwhite";
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(header1);
+      Label header2 = new Label();
+      header2.Text = get_tekst(42);
+      header2.EnableViewState = false;
+      header2.CssClass = "normalblock , height18pad , width72 , colorwhite , backcolortabfocus , colorwhite";
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(header2);
+      Label header3 = new Label();
+      header3.Text = get_tekst(0);
+      header3.EnableViewState = false;
+      header3.CssClass = "normalblock , height18pad , width153 , colorwhite , backcolortabfocus , colorwhite";
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(header3);
+      Panel headerpanel = new Panel();
+      headerpanel.CssClass = "bothblock , height0 , width0";
+      headerpanel.EnableViewState = false;
+      UpdatePanel1.ContentTemplateContainer.Controls.Add(headerpanel);
+
+      try
+      {
+        sqlstring = "select svg_ta_users.userid, svg_ta_users.name, svg_ta_queuenames.queuenameid, svg_ta_queuenames.queuename, " +
+          "svg_ta_queuemembers.mode, svg_ta_queuemembers.priority, isnull(svg_ta_queuewaitingusers.ucstatus, 0), " +
+          "case when svg_ta_queuewaitingusers.ucloginstatus = 1 or dateadd(minute, 1, svg_ta_queuewaitingusers.heartbeat) > getdate() then 1 else 0 end, " +
+          "isnull(svg_ta_queuewaitingusers.busystatus, 0), isnull(svg_ta_queuenames.queuecolorbg, 0), isnull(svg_ta_queuemembers.skilllevel, -1), svg_ta_queuemembers.skilldescription " +
+          "from svg_ta_queuemembers inner join svg_ta_users on svg_ta_users.userid = svg_ta_queuemembers.userid " +
+          "inner join svg_ta_queuenames on svg_ta_queuenames.queuenameid = svg_ta_queuemembers.queuenameid " +
+          "left join svg_ta_queuewaitingusers on svg_ta_queuewaitingusers.userid = svg_ta_queuemembers.userid " +
+          "where svg_ta_users.active = 1 and svg_ta_queuenames.active = 1 and svg_ta_queuemembers.queuenameid in " +
+          "(select queuenameid from svg_ta_queuemembers where userid = @userid) " +
+          "order by svg_ta_queuenames.queuename, svg_ta_users.name";
+        using (SqlConnection conn = new SqlConnection(VGglobal.get_registry_generalconnectionstring("user")))
+        {
+          conn.Open();
+          using (SqlCommand cmd = new SqlCommand(sqlstring, conn))
+          {
+            cmd.Parameters.AddWithValue("@userid", (int)get_userid());
+            VGglobal.global_log_to_file("user", sqlstring, 1075, 4);
+            using (SqlDataReader reader = cmd.ExecuteReader())
+            {
+              while (reader.Read())
+              {
+                GEBRUIKERS agent = new GEBRUIKERS();
+                agent.agentid = reader.GetInt32(0);
+                agent.agentname = reader.IsDBNull(1) ? string.Empty : reader.GetString(1);
+                agent.campaignid = reader.GetInt32(2);
+                agent.campaignname = reader.IsDBNull(3) ? string.Empty : reader.GetString(3);
+                agent.mode = reader.IsDBNull(4) ? 0 : reader.GetInt32(4);
+                agent.priority = reader.IsDBNull(5) ? 5 : reader.GetInt32(5);
+                agent.state = Convert.ToInt32(reader.GetValue(7)) == 1 ? Convert.ToInt32(reader.GetValue(6)) : 0;
+                agent.busystate = Convert.ToInt32(reader.GetValue(8));
+                agent.rgbcolor = Convert.ToInt32(reader.GetValue(9));
+                agent.skilllevel = Convert.ToInt32(reader.GetValue(10));
+                agent.skilldescription = reader.IsDBNull(11) ? string.Empty : reader.GetString(11);
+                if (agent.state == 0)
+                  agent.statusname = get_tekst(56);        // logged out
+                else if (agent.priority == 0)
+                  agent.statusname = get_tekst(58);        // inactive in this queue
+                else if (agent.state == 2 || agent.busystate > 0)
+                  agent.statusname = get_tekst(83);        // busy
+                else if (agent.state == 4)
+                  agent.statusname = get_tekst(54);        // away
+                else if (agent.state == 5)
+                  agent.statusname = get_tekst(55);        // do not disturb
+                else
+                  agent.statusname = get_tekst(53);        // available
+                agents.Add(agent);
+              }
+            }
+          }
+        }
+
+        last = (agents.Count > rows) ? rows - 1 : agents.Count - 1;
+        if (agents.Count <= rows)
+        {
+          wheelsum.Text = "";
+        }
+        else if (wheelsum.Text.Length > 0)
+        {
+          try
+          {
+            int page = Convert.ToInt32(wheelsum.Text);
+            if (agents.Count < (page * rows))
+            {
+              page = (agents.Count - 1) / rows;
+              wheelsum.Text = Convert.ToString(page);
+            }
+            offset = page * rows;
+            last = offset + rows - 1;
+            if (last >= agents.Count) last = agents.Count - 1;
+          }
+          catch (Exception) { }
+        }
+
+        for (int i = offset; i <= last; i++)
+        {
+          string evenodd = ((i - offset) % 2 == 1) ? "backcoloreven" : "backcoloroneven";
+          Label agentname = new Label();
+          agentname.Text = System.Web.HttpUtility.HtmlEncode(agents[i].agentname);
+          agentname.ToolTip = agents[i].skilldescription;
+          agentname.EnableViewState = false;
+          agentname.CssClass = "leftblock , height18 , width153 , " + evenodd + " , colorletterl , nowrapstyle";
+          UpdatePanel1.ContentTemplateContainer.Controls.Add(agentname);
+
+          Label agentstate = new Label();
+          agentstate.Text = agents[i].statusname;
+          agentstate.EnableViewState = false;
+          agentstate.CssClass = "normalblock , height18 , width72 , " + evenodd + " , colorletter";
+          UpdatePanel1.ContentTemplateContainer.Controls.Add(agentstate);
+
+          Label agentqueue = new Label();
+          agentqueue.Text = System.Web.HttpUtility.HtmlEncode(agents[i].campaignname);
+          agentqueue.EnableViewState = false;
+          agentqueue.CssClass = "normalblock , height18 , width153 , colorwhite , colorwhitel , nowrapstyle";
+          if (check_rgb(agents[i].rgbcolor))
+          {
+            agentqueue.BackColor = VGglobal.get_correct_color(agents[i].rgbcolor / 1000000, (agents[i].rgbcolor % 1000000) / 1000, agents[i].rgbcolor % 1000, cssfile);
+          }
+          UpdatePanel1.ContentTemplateContainer.Controls.Add(agentqueue);
+
+          Panel rowpanel = new Panel();
+          rowpanel.CssClass = "bothblock , height0 , width0";
+          rowpanel.EnableViewState = false;
+          UpdatePanel1.ContentTemplateContainer.Controls.Add(rowpanel);
+        }
+        if (agents.Count <= rows)
+        {
+          create_empty_gebruikersrows(rows - agents.Count, false, false, agents.Count, rows);
+        }
+        else
+        {
+          create_empty_gebruikersrows(rows - 1 - (last - offset), offset > 0, last < (agents.Count - 1), agents.Count, rows);
+        }
+      }
+      catch (Exception ex)
+      {
+        VGglobal.global_log_to_file("user", string.Format("Error in show_agents_in_queue: {0} executing {1}", ex.Message, sqlstring), 1076, 0);
+      }
+      UpdatePanel1.Update();
+    }
 }

@@ -714,12 +714,12 @@ public partial class adminvg : System.Web.UI.Page
                                     if (swyxbatrestpbxserversid != 3)
                                     {
                                         VGglobal.global_log_to_file("admin", "create_swyx_queueuser_static", 1956, 4);
-                                        returncode = create_swyx_queueuser_static(loc_resturl, reccontrol.Text.Trim(), ref UserPass, ref new_queueid, true, user, pass);
+                                        returncode = create_swyx_queueuser(loc_resturl, reccontrol.Text.Trim(), ref UserPass, ref new_queueid);
                                     }
                                     else
                                     {
                                         VGglobal.global_log_to_file("admin", "create_swyx_queueuser_via_restapi_static", 1956, 4);
-                                        returncode = VGglobal.create_swyx_queueuser_via_restapi_static("admin", reccontrol.Text.Trim(), ref UserPass, ref new_queueid, user, pass, true);
+                                        returncode = VGglobal.create_velvodex_queueuser_via_restapi_static("admin", reccontrol.Text.Trim(), ref UserPass, ref new_queueid, user, pass, true);
                                     }
 
                                     if (returncode == 0)

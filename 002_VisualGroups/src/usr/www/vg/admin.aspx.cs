@@ -5,7 +5,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Web.Services;
 using System.Web.Services.Protocols;
-using IpPbxCDSClientLib;
 using System.Net.NetworkInformation;
 
 public partial class adminvg : System.Web.UI.Page

@@ -5,15 +5,9 @@ using System.Configuration.Install;
 using System.Xml; // XmlDocument voor Language
 using System.IO.Compression;
 #region spirebegin
-using Spire.Pdf.Security;
 using Spire.Pdf;
 using Spire.Pdf.Graphics;
-using Spire.Pdf.Widget;
-using Spire.Pdf.Fields;
-using Spire.Pdf.General;
-using Spire.Pdf.Annotations;
 using System.Drawing;
-using Spire.Pdf.Tables;
 using System.Net.Mail;
 using System.Net.NetworkInformation;
 #endregion spirebegin

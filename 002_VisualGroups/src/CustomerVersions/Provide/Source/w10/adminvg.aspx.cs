@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Text;
 using System.Security.Cryptography;
 using System.Net.Mail;
-using IpPbx.Configuration.Model;
 using SWConfigDataClientLib;
 
 
@@ -295,7 +294,7 @@ public partial class adminvg : System.Web.UI.Page
                                 if (errortest)
                                 {
                                     qname2 = string.Empty;
-                                    swyx_currentqueueuser_newname(lm, qname, ref qname2, userid);
+                                    swyx_currentqueueuser_newname_static(lm, qname, ref qname2, userid);
                                 }
                                 else
                                 {

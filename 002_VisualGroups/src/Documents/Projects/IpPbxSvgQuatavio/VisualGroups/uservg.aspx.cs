@@ -724,4 +724,51 @@ public partial class uservg : System.Web.UI.Page
             Stati1.Items.Add(agentlist_item);
         }
     }
+
+    // identity check of the agent page: the SwyxIt! client control posts the user name (HiddenField0A), the name of the
+    // Swyx server it is logged on to (HiddenField0B) and a checksum over both (HiddenField0C): the sum of the character codes
+    // of the lower-case user name followed by the lower-case server name, modulo 100.
+    // 0 = the server is the one of this VisualGroups environment (registry swyxserver) and the checksum matches,
+    // -1 = another Swyx server, -2 = the checksum does not match (invalid session),
+    // -1000 = the environment (database) cannot be reached: nothing is shown, the client retries.
+    private long get_sqlenvironment()
+    {
+        long result = 0;
+        long checksum = 0;
+        string username = HiddenField0A.Text.Trim();
+        string servername = HiddenField0B.Text.Trim();
+        try
+        {
+            foreach (char c in (username + servername).ToLowerInvariant())
+            {
+                checksum = checksum + c;
+            }
+            checksum = checksum % 100;
+            long posted = -1;
+            if (!long.TryParse(HiddenField0C.Text.Trim(), out posted) || posted != checksum)
+            {
+                VGglobal.global_log_to_file("user", string.Format("get_sqlenvironment: checksum {0} does not match for user {1} server {2}", HiddenField0C.Text, username, servername), 1027, 0);
+                return -2;
+            }
+
+            string registered = VGglobal.get_registry_swyxadmin("user").Trim();
+            if (string.Compare(registered, servername, true) != 0 &&
+                string.Compare(registered.Split('.')[0], servername.Split('.')[0], true) != 0)
+            {
+                VGglobal.global_log_to_file("user", string.Format("get_sqlenvironment: server {0} is not the registered server {1}", servername, registered), 1028, 0);
+                return -1;
+            }
+
+            using (SqlConnection conn = new SqlConnection(VGglobal.get_registry_generalconnectionstring("user")))
+            {
+                conn.Open();
+            }
+        }
+        catch (Exception error)
+        {
+            VGglobal.global_log_to_file("user", string.Format("Error in get_sqlenvironment() {0} ", error.Message), 1029, 0);
+            result = -1000;
+        }
+        return result;
+    }
 }

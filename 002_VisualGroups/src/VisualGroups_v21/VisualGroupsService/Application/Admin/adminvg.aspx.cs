@@ -23,7 +23,7 @@ public partial class adminvg : System.Web.UI.Page
     [WebMethod]
     public static void remove_in_singlepanel(int paneltype, int id1 )
     {
-        VGglobal.global_log_to_file("admin", String.Format("Starting remove_in_singlepanel  for admintype {0} and recordid {1}", paneltype, id1), (long)7325, 4);
+        VGglobal.global_log_to_file("admin", String.Format("Starting remove_in_singlepanel  for admintype {0} and recordid {1}", paneltype, id1), 7325, 4);
 
         /* A specific record in the panel have been selected for delete. That is done here.
             Panel type defines which panel and the recordid specifies which record
@@ -195,7 +195,7 @@ public partial class adminvg : System.Web.UI.Page
                     string password = string.Empty;
                     string group_name = "VisualGroups_Status";
                     int group_id = -1;
-                    bool b_ok = VGglobal.get_swyxuserinfo("reporting", out user_id, out login, out password, true);
+                    bool b_ok = VGglobal.get_swyxuserinfo("reporting", ref user_id, ref login, ref password, true);
                     if (b_ok == true)
                     {
                         using (LibManager rootMgmtlibraryMgr = new SWConfigDataClientLib.LibManager())
@@ -453,7 +453,7 @@ public partial class adminvg : System.Web.UI.Page
                     int ret = 0;
                     SqlDataReader sqldr;
                     int limit = 0;
-                    VGglobal.get_licenses_glob("admin", (int)VGglobal.VG_licensetype.LICENSE_REPORTING, -1, out bOK, out count, out guaranteed, out licensetoget, out additional, 1002);
+                    VGglobal.get_licenses_glob("admin", (int)VGglobal.VG_licensetype.LICENSE_REPORTING, -1, ref bOK, ref count, ref guaranteed, ref licensetoget, ref additional, 1002);
                     Strsql = string.Format("select count(*) from svg_ta_users where role = 2 and userid <> {0}", curuserid);
                     using (SqlCommand cmd = new SqlCommand(Strsql, Connection))
                     {

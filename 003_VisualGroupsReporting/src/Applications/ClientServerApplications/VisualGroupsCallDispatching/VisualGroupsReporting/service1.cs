@@ -12,16 +12,12 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Sockets = System.Net.Sockets;
 using System.Net.NetworkInformation;
-using IpPbxCDSClientLib.DataTypes;
 using System.Net.Security;
-using IpPbxCDSSharedLib.DataTypes;
-using IpPbxCDSSharedLib.RemotingObjects.ConstructionData;
 using Spire.Pdf;
 using Spire.Pdf.Grid;
 using Spire.Pdf.Graphics;
 using System.Drawing.Drawing2D;
 using PdfGraphicsUnit = Spire.Pdf.Graphics.PdfGraphicsUnit;
-using Spire.Pdf.Widget;
 using System.Net.Http;
 using System.Windows.Forms.DataVisualization.Charting;
 

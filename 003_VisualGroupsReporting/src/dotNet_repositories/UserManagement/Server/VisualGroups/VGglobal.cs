@@ -1,7 +1,4 @@
-using IpPbx.Configuration.Model.Communication;
 using Microsoft.Win32;
-using Spire.Pdf.General.Find;
-using Swyx.CDS.Common.Security.Passwords;
 using SWConfigDataClientLib;
 using System;
 using System.Data;
@@ -601,7 +598,7 @@ public partial class VGglobal
 
 
                 libManager.WSBaseUrl = get_registry_swyxadmin(callingmodule);
-                GlobalConfigItems globalConfigItems = libManager.GetGlobalConfigItems();
+                SWConfigDataClientLib.Proxies.GlobalConfig.GlobalConfigItems globalConfigItems = libManager.GetGlobalConfigItems();
                 Guid guidVal = globalConfigItems.ReadGlobalConfigGuidItem("Server", "Licensing", "ClientID", Guid.Empty);
                 return Convert.ToString(guidVal);
             }
@@ -742,4 +739,11 @@ public partial class VGglobal
         }
         return false;
     }
+    // result codes and log positions of the REST/token helpers
+    public class ReportingConstants
+    {
+        public enum ReportingResult { ReportingResultOK = 0, ReportingResultServerGenericError = -1, ReportingResultServerGetConnectionError = -2, ReportingResultServerEmailPasswordError = -3 }
+        public enum MessagesEnum { Sending = 443, Getting = 1039, LayerDebug = 4299, DebugEntry = 41526 }
+    }
+    public enum AssembliesLogMessagesCodes { VGglobal = 443, VGglobalget_groupinfo = 772, VGglobalget_accesstoken_by_refresh = 773, VGglobalservicemain = 1001, VGglobalsaveswyxtokenstodatabase = 10033, VGglobalaccesstoken = 10035, VGglobalrefreshtoken = 10036 }
 }

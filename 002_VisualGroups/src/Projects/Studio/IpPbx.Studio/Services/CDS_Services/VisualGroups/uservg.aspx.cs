@@ -11,9 +11,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using System.Security.Principal;
-using IpPbxCDSClientLib;
-using IpPbxCDSClientLib.Visualgroups;
-using IpPbx.Configuration.Model;
 
 public partial class uservg : System.Web.UI.Page
 {
