@@ -122,10 +122,12 @@ public partial class adminvg : System.Web.UI.Page
         else if (admintype == (int)VGglobal.vgadmintypes.adminqueues_vg)        // queues
         {
             saveedit.OnClientClick = String.Format("return write_queuedata({0},0);", admintype);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminwallboards_vg)       // wallboards
         {
             saveedit.OnClientClick = String.Format("return write_wallboarddata({0},0);", admintype);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminreports_vg)       // reports
         {
@@ -138,14 +140,17 @@ public partial class adminvg : System.Web.UI.Page
         else if (admintype == (int)VGglobal.vgadmintypes.adminskills_vg)       // skills
         {
             saveedit.OnClientClick = String.Format("return write_skilldata({0},0);", admintype);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminusers_vg)       // users
         {
             saveedit.OnClientClick = String.Format("return addorsaveuser({0});", admintype);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminsupers_vg)       // supervisors
         {
             saveedit.OnClientClick = String.Format("return addorsavesupervisor({0});", admintype);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminsupers_vgfromswyx)
         {
@@ -179,6 +184,7 @@ public partial class adminvg : System.Web.UI.Page
 
             VGglobal.global_log_to_file("admin", String.Format("return sulic_write_doublepaneldata({0},0, {1}, {2});", admintype, maximum, loggedinsupers), 2255, 4);
             saveedit.OnClientClick = String.Format("return sulic_write_doublepaneldata({0},0, {1}, {2});", admintype, maximum, loggedinsupers);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else
         {
@@ -237,6 +243,7 @@ public partial class adminvg : System.Web.UI.Page
         {
             save_skin_for_user(userid);     // save skin/language
             save_doublepanel(admintype, userid);
+            save_doublepanel_data(admintype, userid);
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminqueues_vg)       // queues to save for
         {
@@ -244,6 +251,22 @@ public partial class adminvg : System.Web.UI.Page
                 return;
 
             save_doublepanel(admintype, userid);
+            save_queue_settings(userid);
+            save_doublepanel_data(admintype, userid);
+        }
+        else if (admintype == (int)VGglobal.vgadmintypes.adminwallboards_vg)       // wallboards
+        {
+            if ((userid = save_wallboard_vars(userid)) < 1)
+                return;
+
+            save_doublepanel_data(admintype, userid);
+            save_wallboard_subsettings(userid);
+        }
+        else if (admintype == (int)VGglobal.vgadmintypes.adminskills_vg || admintype == (int)VGglobal.vgadmintypes.adminsupers_vg ||
+            admintype == (int)VGglobal.vgadmintypes.adminsupers_vgfromswyx)       // users of a skill, queues and users of a supervisor, new supervisors
+        {
+            if (!save_doublepanel_data(admintype, userid))
+                return;
         }
         else if (admintype == (int)VGglobal.vgadmintypes.adminreports_vg)       // reports for
         {
@@ -264,6 +287,204 @@ public partial class adminvg : System.Web.UI.Page
         Timer1.Interval = 300;
         Timer1.Enabled = true;
         VGglobal.global_log_to_file("admin", String.Format("Enabling Timer1 to {0}", 300), 2288, 4);
+    }
+
+    // The assigned (right) side of a double panel as the page's script wrote it into hiddendelete:
+    // "<type>:<owner>:<row>;<row>..." joined by "|", row = "<id1>,<id2>[,<value of each drop-down>]". null: the form has no such panel
+    private List<int[]> get_doublepanel_rows(int paneltype)
+    {
+        foreach (string panel in hiddendelete.Text.Split('|'))
+        {
+            string[] parts = panel.Split(':');
+            if (parts.Length == 3 && parts[0] == Convert.ToString(paneltype))
+            {
+                List<int[]> rows = new List<int[]>();
+                foreach (string row in parts[2].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] values = row.Split(',');
+                    int[] ids = new int[values.Length];
+                    for (int i = 0; i < values.Length; i++)
+                        int.TryParse(values[i], out ids[i]);
+                    rows.Add(ids);
+                }
+                return rows;
+            }
+        }
+        VGglobal.global_log_to_file("admin", String.Format("Double panel {0} not found in hiddendelete", paneltype), 5291, 4);
+        return null;
+    }
+
+    // Keeps the relation table of a double panel as the form shows it: rows no longer assigned are deleted, new ones inserted,
+    // the others get the values of their drop-downs or their place in the list (sequence)
+    private void save_doublepanel_relation(SqlConnection con, int paneltype, string table, string ownercolumn, int owner, string membercolumn, int idindex)
+    {
+        List<int[]> rows = get_doublepanel_rows(paneltype);
+        if (rows == null || owner < 1)
+            return;
+        string members = "0";
+        int sequence = 0;
+        foreach (int[] row in rows)
+        {
+            if (row.Length <= idindex || row[idindex] < 1)
+                continue;
+            members += "," + Convert.ToString(row[idindex]);
+            sequence++;
+            List<string> columns = new List<string>();
+            List<string> values = new List<string>();
+            if ((paneltype == 3 || paneltype == 4) && row.Length >= 5)
+            {
+                // drop-downs: calls before moving on (mode % 100 / 2), jump time (mode / 100), call-back priority
+                columns.Add("mode"); values.Add(Convert.ToString(row[3] * 100 + row[2] * 2));
+                columns.Add("priority"); values.Add(Convert.ToString(row[4]));
+            }
+            else if ((paneltype == 103 || paneltype == 15) && row.Length >= 3)
+            {
+                columns.Add("skilllevel"); values.Add(Convert.ToString(row[2]));
+            }
+            else if (paneltype != 121)
+            {
+                columns.Add("sequence"); values.Add(Convert.ToString(sequence));
+            }
+            string sql = String.Format("select count(*) from {0} where {1} = {2} and {3} = {4}", table, ownercolumn, owner, membercolumn, row[idindex]);
+            int found;
+            using (SqlCommand cmd = new SqlCommand(sql, con))
+                found = Convert.ToInt32(cmd.ExecuteScalar());
+            if (found == 0)
+                sql = String.Format("insert into {0} ({1}, {2}{3}) values ({4}, {5}{6})", table, ownercolumn, membercolumn,
+                    columns.Count > 0 ? ", " + String.Join(", ", columns) : "", owner, row[idindex], values.Count > 0 ? ", " + String.Join(", ", values) : "");
+            else if (columns.Count > 0)
+                sql = String.Format("update {0} set {1} where {2} = {3} and {4} = {5}", table,
+                    String.Join(", ", columns.Select((c, i) => c + " = " + values[i])), ownercolumn, owner, membercolumn, row[idindex]);
+            else
+                continue;
+            VGglobal.global_log_to_file("admin", sql, 5292, 4);
+            using (SqlCommand cmd = new SqlCommand(sql, con))
+                cmd.ExecuteNonQuery();
+        }
+        string delete = String.Format("delete from {0} where {1} = {2} and {3} not in ({4})", table, ownercolumn, owner, membercolumn, members);
+        VGglobal.global_log_to_file("admin", delete, 5293, 4);
+        using (SqlCommand cmd = new SqlCommand(delete, con))
+            cmd.ExecuteNonQuery();
+    }
+
+    // Saves the double panels of an edit form (hiddendelete) for the record saved (recordid), and what follows from them:
+    // new VisualGroups users from the PBX, skill-based queue members, the PBX parallel group of a queue, new supervisors
+    private bool save_doublepanel_data(int admintype, int recordid)
+    {
+        string sql = string.Empty;
+        List<int> skillqueues = new List<int>();
+        int callstrategy = 0;
+        int ignore_away = 0;
+        VGglobal.global_log_to_file("admin", String.Format("save_doublepanel_data for admintype {0} and recordid {1}: {2}", admintype, recordid, hiddendelete.Text), 5294, 4);
+        try
+        {
+            using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                con.Open();
+                if (admintype == (int)VGglobal.vgadmintypes.adminusers_swyx)
+                {
+                    // users from the PBX become (again) active VisualGroups users with the chosen wrap-up time mode and skin
+                    DropDownList aftercall = (DropDownList)Page.FindControl("aftercall11");
+                    DropDownList skin = (DropDownList)Page.FindControl("skin11");
+                    foreach (int[] row in get_doublepanel_rows(admintype) ?? new List<int[]>())
+                    {
+                        int userid = (int)check_user_already_in_usertabel(con, row[0]);
+                        if (userid == 0)
+                            sql = "insert into svg_ta_users (swyxuserid, name, aftercalltimemode) select swyxuserid, swyxusername, @aftercall from svg_ta_swyxusers where swyxuserid = @swyxuserid";
+                        else
+                            sql = "update svg_ta_users set active = 1, deactivationdate = null, aftercalltimemode = @aftercall where userid = @userid";
+                        VGglobal.global_log_to_file("admin", sql, 5295, 4);
+                        using (SqlCommand cmd = new SqlCommand(sql, con))
+                        {
+                            cmd.Parameters.AddWithValue("@aftercall", aftercall != null ? Convert.ToInt32(aftercall.SelectedValue) : 1);
+                            cmd.Parameters.AddWithValue("@swyxuserid", row[0]);
+                            cmd.Parameters.AddWithValue("@userid", userid);
+                            cmd.ExecuteNonQuery();
+                        }
+                        if (userid == 0)
+                        {
+                            using (SqlCommand cmd = new SqlCommand("SELECT CAST(SCOPE_IDENTITY() AS INT)", con))
+                                userid = Convert.ToInt32(cmd.ExecuteScalar());
+                        }
+                        if (skin != null && skin.SelectedValue != "")
+                            saveskinforuser(userid, skin.SelectedValue);
+                    }
+                }
+                if (admintype == (int)VGglobal.vgadmintypes.adminusers_vg)
+                {
+                    save_doublepanel_relation(con, 3, "svg_ta_queuemembers", "userid", recordid, "queuenameid", 0);
+                    save_doublepanel_relation(con, 103, "svg_ta_userskills", "userid", recordid, "skillid", 0);
+                }
+                if (admintype == (int)VGglobal.vgadmintypes.adminqueues_vg)
+                {
+                    save_doublepanel_relation(con, 4, "svg_ta_queuemembers", "queuenameid", recordid, "userid", 1);
+                    save_doublepanel_relation(con, 204, "svg_ta_queueskills", "queuenameid", recordid, "skillid", 0);
+                    save_doublepanel_relation(con, 104, "svg_ta_queuecallcategories", "queuenameid", recordid, "callcategoryid", 0);
+                }
+                if (admintype == (int)VGglobal.vgadmintypes.adminwallboards_vg)
+                {
+                    save_doublepanel_relation(con, 9, "svg_ta_wallboardqueues", "wallboardid", recordid, "queuenameid", 0);
+                    save_doublepanel_relation(con, 109, "svg_ta_wallboardusers", "wallboardid", recordid, "userid", 1);
+                }
+                if (admintype == (int)VGglobal.vgadmintypes.adminskills_vg)
+                    save_doublepanel_relation(con, 15, "svg_ta_userskills", "skillid", recordid, "userid", 0);
+                if (admintype == (int)VGglobal.vgadmintypes.adminsupers_vg)
+                {
+                    save_doublepanel_relation(con, 21, "svg_ta_supervisorqueues", "supervisorid", recordid, "queuenameid", 0);
+                    save_doublepanel_relation(con, 121, "svg_ta_supervisorusers", "supervisorid", recordid, "userid", 1);
+                }
+                if (admintype == (int)VGglobal.vgadmintypes.adminsupers_vgfromswyx)
+                {
+                    // the supervisor role, as far as the supervisor licence allows (saveuserinforole refuses beyond it)
+                    foreach (int[] row in get_doublepanel_rows(admintype) ?? new List<int[]>())
+                    {
+                        sql = String.Format("select aftercalltimemode from svg_ta_users where userid = {0}", row[1]);
+                        int aftercallmode;
+                        using (SqlCommand cmd = new SqlCommand(sql, con))
+                            aftercallmode = Convert.ToInt32(cmd.ExecuteScalar());
+                        string answer = saveuserinforole(row[1], aftercallmode, false, (int)VGglobal.VG_roletype.SWYX_SPEC_ROLE_LEADER);
+                        if (answer.StartsWith("-1:"))
+                        {
+                            create_adminerrormessage(answer.Substring(3));
+                            return false;
+                        }
+                    }
+                }
+                // members of skill-based queues follow the skills of queues and users
+                sql = "select queuenameid from svg_ta_queuenames where active = 1 and callstrategy >= 4";
+                using (SqlCommand cmd = new SqlCommand(sql, con))
+                using (SqlDataReader reader = cmd.ExecuteReader())
+                    while (reader.Read())
+                        skillqueues.Add(reader.GetInt32(0));
+                sql = String.Format("select callstrategy, case when ignore_away = 1 then 1 else 0 end from svg_ta_queuenames where queuenameid = {0}", recordid);
+                using (SqlCommand cmd = new SqlCommand(sql, con))
+                using (SqlDataReader reader = cmd.ExecuteReader())
+                    if (admintype == (int)VGglobal.vgadmintypes.adminqueues_vg && reader.Read())
+                    {
+                        callstrategy = reader.GetInt32(0);
+                        ignore_away = reader.GetInt32(1);
+                    }
+            }
+            if (admintype == (int)VGglobal.vgadmintypes.adminusers_vg || admintype == (int)VGglobal.vgadmintypes.adminskills_vg)
+                foreach (int queuenameid in skillqueues)
+                    update_skilllevel(queuenameid, 0);
+            if (admintype == (int)VGglobal.vgadmintypes.adminqueues_vg)
+            {
+                update_skilllevel(recordid, 0);
+                // the PBX group "VisualGroups parallel <id>" of a queue with strategy 5 (parallel) follows its members
+                string groupmembers = string.Empty;
+                foreach (int[] row in get_doublepanel_rows(4) ?? new List<int[]>())
+                    groupmembers += String.Format("{0}-", row[1]);
+                check_pargroup(4, recordid, groupmembers);
+                if (callstrategy == 5)
+                    wallboardtrace(recordid, callstrategy, ignore_away, 0);
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", String.Format("Error in save_doublepanel_data for admintype {0} and recordid {1}: {2} executing {3}", admintype, recordid, ex.Message, sql), 5296, 0);
+        }
+        return true;
     }
 
     private void create_edit_user(Panel panadmincontenttop, int recordid)

@@ -102,7 +102,7 @@ public partial class adminvg : System.Web.UI.Page
                                 cmd.ExecuteNonQuery();
                             }
 
-                            strsql = String.Format("insert into svg_ta_queuemembers ([queuenameid],[userid],[mode],[waitingnrcrit],[waitingtimecrit],[notifynrcrit],[notifytimecrit],[dashboard],[missedcalls],[priority],[visualpriority], [skilllevel]) select '{0}', userid, '100' , '0' , '1', '2', '30', '1', '1', '5', '5', '0' from svg_ta_userskills where   ((select count(*) from svg_ta_userskills inner join svg_ta_queueskills on svg_ta_userskills.skillid = svg_ta_queueskills.skillid where   svg_ta_queueskills.queuenameid = {0}) = {1}) and userid not in (select userid from svg_ta_queuemembers where queuenameid = {0})",
+                            strsql = String.Format("insert into svg_ta_queuemembers ([queuenameid],[userid],[mode],[waitingnrcrit],[waitingtimecrit],[notifynrcrit],[notifytimecrit],[dashboard],[missedcalls],[priority],[visualpriority], [skilllevel]) select '{0}', userid, '100' , '0' , '1', '2', '30', '1', '1', '5', '5', '0' from svg_ta_users where   ((select count(*) from svg_ta_userskills inner join svg_ta_queueskills on svg_ta_userskills.skillid = svg_ta_queueskills.skillid where svg_ta_userskills.userid = svg_ta_users.userid and svg_ta_queueskills.queuenameid = {0}) = {1}) and userid not in (select userid from svg_ta_queuemembers where queuenameid = {0})",
                                queuenameid, skillcounttotal);
                             debuginfo = String.Format("insert query: {0}", strsql);
                             VGglobal.global_log_to_file("admin", debuginfo, 11043,

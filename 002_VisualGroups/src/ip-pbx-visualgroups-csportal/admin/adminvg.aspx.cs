@@ -1101,4 +1101,73 @@ public partial class adminvg : System.Web.UI.Page
             VGglobal.global_log_to_file("admin", string.Format("eoor in edit wallboard on pos: {0} error: {1}", poz, e0.Message), 223, 0);
         }
     }
+
+    // Saves the settings create_edit_wallboard shows into svg_ta_wallboardconfigurations; returns the wallboard id (new: inserted)
+    private int save_wallboard_vars(int wallboardid)
+    {
+        string sql = string.Empty;
+        string name = form_value("namewallboard");
+        string refresh = form_value("refresh");
+        int number;
+        VGglobal.global_log_to_file("admin", string.Format("save_wallboard_vars for wallboardid {0}", wallboardid), 9235, 4);
+        try
+        {
+            if (name == null || name.Length == 0 || (form_value("displayname") ?? string.Empty).Length == 0)
+            {
+                create_adminerrormessage(get_tekst(name == null || name.Length == 0 ? 384 : 385));     // name / display name cannot be empty
+                return -1;
+            }
+            if (wallboardid < 1)
+                sql = "insert into svg_ta_wallboardconfigurations ([wallboardname], [displayname], [design], [language], [refreshinseconds], [waiting_parameter], [agentsbusy_parameter], [agentsavailable_parameter], [avgwaitingtime_parameter], [servicelevel_parameter], [missed_parameter], [wallboardtype], [authorisation], [no_userdetails]) " +
+                    "values (@wallboardname, @displayname, @design, @language, @refreshinseconds, @waiting, @agentsbusy, @agav, @avwa, @sele, @missed, @wallboardtype, @authorisation, @no_userdetails)";
+            else
+                sql = "update svg_ta_wallboardconfigurations set [wallboardname] = @wallboardname, [displayname] = @displayname, [design] = @design, [language] = @language, [refreshinseconds] = @refreshinseconds, [waiting_parameter] = @waiting, [agentsbusy_parameter] = @agentsbusy, " +
+                    "[agentsavailable_parameter] = @agav, [avgwaitingtime_parameter] = @avwa, [servicelevel_parameter] = @sele, [missed_parameter] = @missed, [wallboardtype] = @wallboardtype, [authorisation] = @authorisation, [no_userdetails] = @no_userdetails where [wallboardid] = @wallboardid";
+            VGglobal.global_log_to_file("admin", sql, 9236, 4);
+            using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                con.Open();
+                using (SqlCommand cmd = new SqlCommand(sql, con))
+                {
+                    cmd.Parameters.AddWithValue("@wallboardname", name);
+                    cmd.Parameters.AddWithValue("@displayname", form_value("displayname") ?? string.Empty);
+                    cmd.Parameters.AddWithValue("@refreshinseconds", int.TryParse(refresh, out number) ? number : 5);
+                    foreach (string field in new string[] { "design", "language", "wallboardtype", "authorisation", "no_userdetails" })
+                        cmd.Parameters.AddWithValue("@" + field, int.TryParse(form_value(field), out number) ? number : 0);
+                    foreach (string field in new string[] { "waiting", "agentsbusy", "agav", "avwa", "sele", "missed" })
+                        cmd.Parameters.AddWithValue("@" + field, int.TryParse(form_value(field), out number) ? number : -9999);
+                    cmd.Parameters.AddWithValue("@wallboardid", wallboardid);
+                    cmd.ExecuteNonQuery();
+                }
+                if (wallboardid < 1)
+                {
+                    using (SqlCommand cmd = new SqlCommand("SELECT CAST(SCOPE_IDENTITY() AS INT)", con))
+                        wallboardid = Convert.ToInt32(cmd.ExecuteScalar());
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in save_wallboard_vars for wallboardid {0}: {1} executing {2}", wallboardid, ex.Message, sql), 9237, 0);
+            return -1;
+        }
+        return wallboardid;
+    }
+
+    // The thresholds of each queue on the wallboard (waiting_<queue> ...), for this wallboard or, "apply to all", every wallboard of the queue
+    private void save_wallboard_subsettings(int wallboardid)
+    {
+        foreach (int[] row in get_doublepanel_rows((int)VGglobal.vgadmintypes.adminwallboards_vg) ?? new System.Collections.Generic.List<int[]>())
+        {
+            int[] thresholds = new int[6];
+            int i = 0;
+            foreach (string field in new string[] { "waiting", "agentsbusy", "agav", "avwa", "sele", "missed" })
+            {
+                string value = form_value(field + "_" + Convert.ToString(row[0]));
+                thresholds[i++] = int.TryParse(value, out int number) ? number : -9999;
+            }
+            update_wallboard_subsettings(wallboardid, row[0], thresholds[0], thresholds[1], thresholds[2], thresholds[3], thresholds[4], thresholds[5],
+                form_value("changeall_" + Convert.ToString(row[0])) == "1" ? 1 : 0);
+        }
+    }
 }

@@ -309,7 +309,14 @@ public partial class adminvg : System.Web.UI.Page
                             swyxuserid = Convert.ToInt32(cmd.ExecuteScalar());
                             VGglobal.global_log_to_file("admin", string.Format("Found swyxuserid {0}", swyxuserid), 239, 4);
                         }
-                        retvalue = swyx_currentqueueuser_newname_static(null, queuename.Text.Trim(), ref errmessage, swyxuserid);
+                        using (LibManager libManager = new LibManager())
+                        {
+                            libManager.AuthenticationMode = SWConfigDataClientLib.SProxyObject.AuthenticationMode.Windows;
+                            libManager.WSBaseUrl = VGglobal.get_registry_swyxadmin("admin");
+                            libManager.Username = Convert.ToString(HttpContext.Current.Session["Username"]);
+                            libManager.Password = Convert.ToString(HttpContext.Current.Session["Password"]);
+                            retvalue = swyx_currentqueueuser_newname_static(libManager, queuename.Text.Trim(), ref errmessage, swyxuserid);
+                        }
                         if (retvalue < 0)
                         {
 
@@ -420,6 +427,99 @@ public partial class adminvg : System.Web.UI.Page
 
         }
         return rvalue;
+    }
+
+    // The queue settings of the edit form beyond those save_queue_vars writes: the columns create_edit_queue shows, by control
+    private void save_queue_settings(int queuenameid)
+    {
+        string sqlString = string.Empty;
+        string[] days = { "monday", "tuesday", "wednesday", "thursday", "friday", "saturday", "sunday" };
+        // column, control, kind: i number (0 when empty), n number (-9999 = not set when empty), s text, t time h:mm as hmm
+        List<string[]> fields = new List<string[]> {
+            new[] { "callstrategy", "callstrat", "i" }, new[] { "holdmusic", "holdmusic", "s" }, new[] { "maxwaitingtimenumbermode", "maxmode", "i" },
+            new[] { "maxnumberwaiting", "maxwaiting", "n" }, new[] { "forwardmaxnumberwaiting", "forwardmaxwaiting", "s" },
+            new[] { "lastusermode", "lastusermode", "i" }, new[] { "lastusercallwithinseconds", "callwithinseconds", "i" },
+            new[] { "lastuserwaitforuserseconds", "waitforuserseconds", "i" }, new[] { "rangmodeannouncement", "announcemode", "i" },
+            new[] { "ra_timeout", "ra_timeout", "i" }, new[] { "rankannouncementvf", "rankannouncementvf", "s" }, new[] { "ca_gap", "ca_gap", "i" },
+            new[] { "agent_by_name", "agent_by_name", "i" }, new[] { "ignore_away", "ignoreawaydrop", "i" }, new[] { "auto_logoff", "autologoffdrop", "i" },
+            new[] { "offercallback", "offercallback", "i" }, new[] { "callbackinterval", "cbinterval", "i" }, new[] { "callbackconnectto", "cbconnectto", "s" },
+            new[] { "callbackannouncement", "cbannouncement", "s" }, new[] { "callvalidminseconds", "callvalidminseconds", "i" },
+            new[] { "open_close_times", "openclosemode", "i" }, new[] { "welcome_vf_closed", "welcomeclosedannouncement", "s" },
+            new[] { "closed_number", "forwardclosed", "s" }, new[] { "categorizemode", "categorizemode", "i" },
+            new[] { "warning_timeoutseconds", "minwarningtime", "n" }, new[] { "waiting_parameter", "waiting", "n" },
+            new[] { "agentsbusy_parameter", "agentsbusy", "n" }, new[] { "agentsavailable_parameter", "agav", "n" },
+            new[] { "avgwaitingtime_parameter", "avwa", "n" }, new[] { "servicelevel_parameter", "sele", "n" }, new[] { "missed_parameter", "missed", "n" } };
+        for (int dow = 1; dow <= 7; dow++)
+        {
+            fields.Add(new[] { days[dow - 1] + "_open_close", dow + "_open_check", "i" });
+            fields.Add(new[] { days[dow - 1] + "_open", dow + "_open", "t" });
+            fields.Add(new[] { days[dow - 1] + "_close", dow + "_close", "t" });
+            fields.Add(new[] { days[dow - 1] + "_pause_open_close", dow + "_pause_open_check", "i" });
+            fields.Add(new[] { days[dow - 1] + "_pause_open", dow + "_pause_open", "t" });
+            fields.Add(new[] { days[dow - 1] + "_pause_close", dow + "_pause_close", "t" });
+        }
+        try
+        {
+            Dictionary<string, object> values = new Dictionary<string, object>();
+            int number = 0;
+            foreach (string[] field in fields)
+            {
+                string value = form_value(field[1]);
+                int hour = -1, minute = -1;
+                if (value == null)
+                    continue;
+                if (field[2] == "s")
+                    values[field[0]] = value;
+                else if (field[2] == "t")
+                {
+                    if (analyse_time_onscreen(value, ref hour, ref minute) && minute >= 0)
+                        values[field[0]] = hour * 100 + minute;
+                }
+                else
+                    values[field[0]] = int.TryParse(value, out number) ? number : (field[2] == "n" ? -9999 : 0);
+            }
+            if (form_value("wrapupmode") == "2")
+                values["wrapuptime"] = -9999;       // wrap-up time not limited
+            if (form_value("openclosemode") != null)
+                values["welcome_vf_opened"] = form_value(form_value("openclosemode") == "1" ? "welcomeopenedannouncement" : "welcomeannouncement");
+            if (form_value("defaultcategorizemode") != null)
+                values["defaultcategory"] = form_value("defaultcategorizemode") == "1" && int.TryParse(form_value("defaultcategories"), out number) ? number : -1;
+            if (values.Count == 0)
+                return;
+            List<string> assignments = new List<string>();
+            foreach (string column in values.Keys)
+                assignments.Add(String.Format("[{0}] = @{0}", column));
+            sqlString = "update svg_ta_queuenames set " + String.Join(", ", assignments) + " where queuenameid = @queuenameid";
+            VGglobal.global_log_to_file("admin", sqlString, 957, 4);
+            using (SqlConnection vgconnection = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                vgconnection.Open();
+                using (SqlCommand cmd = new SqlCommand(sqlString, vgconnection))
+                {
+                    foreach (KeyValuePair<string, object> value in values)
+                        cmd.Parameters.AddWithValue("@" + value.Key, value.Value);
+                    cmd.Parameters.AddWithValue("@queuenameid", queuenameid);
+                    cmd.ExecuteNonQuery();
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in save_queue_settings for queuenameid {0} error: {1} executing {2}", queuenameid, ex.Message, sqlString), 11042, 0);
+        }
+    }
+
+    // The posted value of an edit-form control: text, selected value, or "1"/"0" for a check box; null when the form has no such control
+    private string form_value(string id)
+    {
+        System.Web.UI.Control control = Page.FindControl(id);
+        if (control is TextBox)
+            return ((TextBox)control).Text.Trim();
+        if (control is DropDownList)
+            return ((DropDownList)control).SelectedValue;
+        if (control is CheckBox)
+            return ((CheckBox)control).Checked ? "1" : "0";
+        return null;
     }
 
     private string getdatasourcefromregistry()
