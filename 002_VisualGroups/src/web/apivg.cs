@@ -298,6 +298,11 @@ public class apirest : System.Web.UI.Page
         catch (Exception ex)
         {
             VGglobal.global_log_to_file("api", $"Catch final error {ex.Message} on pos = {pos}", 3, 0L);
+            // the PBX refusing the login (no or wrong credentials) lands here before the role check: not allowed either
+            if (forbidden && !(ex is System.Threading.ThreadAbortException))
+            {
+                Response.StatusCode = 401;
+            }
         }
 
 
