@@ -21,6 +21,7 @@ suffix "dc=visualgroups,dc=test"
 rootdn "cn=admin,dc=visualgroups,dc=test"
 rootpw vgldap
 directory $D/db
+access to * by anonymous auth by users read
 CONF
     slapadd -f "$D/slapd.conf" -l tests/ldap/directory.ldif >/dev/null 2>&1 || exit 1
     slapd -f "$D/slapd.conf" -h "ldap://127.0.0.1:$VG_LDAP_PORT/" || exit 1
