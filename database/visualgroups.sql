@@ -859,7 +859,8 @@ begin
   returnval := 0;
 end $$;
 
--- a call for the queue whose name is the called number / name
+-- a call registered for the queue whose name is the called number / name: a history row only; the call
+-- enters the live queue through svg_sp_insertintoqueue (function 0, behind its licence check)
 create function svg_sp_insertintoqueuename(callid integer, called citext, priority integer, calling citext, callingname citext,
   result integer, out returnval integer) language plpgsql as $$
 #variable_conflict use_variable
@@ -867,7 +868,9 @@ declare qid integer;
 begin
   select q.queuenameid into qid from svg_ta_queuenames q where q.active and q.queuename = called order by q.queuenameid limit 1;
   if qid is null then returnval := -1; return; end if;
-  select i.queueid into returnval from svg_sp_insertintoqueue(callid, qid, called, priority, calling, result, callingname) i;
+  insert into svg_ta_queue (queuenameid, callid, called, priority, starttime, calling, result, callingname, livedate)
+    values (qid, callid, called, coalesce(priority, 0), getdate(), calling, coalesce(result, 0), coalesce(callingname, ''), getdate())
+    returning svg_ta_queue.queueid into returnval;
 end $$;
 
 -- the call ends (caller hung up, or the call was finished): out of svg_ta_queueactual

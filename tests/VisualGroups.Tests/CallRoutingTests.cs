@@ -14,22 +14,24 @@ public class CallRoutingTests
         Assert.Contains("<body>OK</body>", Harness.Get("ecrvg.aspx?rid=" + Rid + "&function=6"));
     }
 
-    // 10 registers the call for its queue name, 0 is refused (no licence), 4 offers it to the agent, 2 connects,
+    // 10 registers the call for its queue name, 0 is refused (no licence; the call enters behind it), 4 offers it to the agent, 2 connects,
     // 12 updates the connected agent, 1 ends it: svg_ta_queueactual -> svg_ta_queue, agent call in svg_ta_usercalls
     [Fact]
     public void whole_call_through_the_queue()
     {
         string qname = "ecr-" + fresh(); int q = queue(qname, 1); int agent = fresh(); int uid = add_agent(q, agent, "201"); int call = fresh();
         Assert.Contains("<body>OK</body>", ecr("function=10&callid=" + call + "&called=" + qname + "&calling=0309999999&priority=0&result=0&callingpartyname="));
-        Assert.Equal(0, Harness.Scalar("select result from svg_ta_queueactual where callid = " + call));
+        Assert.Equal(1, Harness.Scalar("select count(*) from svg_ta_queue where callid = " + call + " and queuenameid = " + q));
         Assert.Contains("<reason>NoLicense</reason>", ecr("function=0&callid=" + call + "&queuenameid=" + q + "&called=" + qname + "&calling=0309999999"));
+        enter(call, q, qname, "0309999999");
+        Assert.Equal(0, Harness.Scalar("select result from svg_ta_queueactual where callid = " + call));
         Assert.Contains("<phone>201</phone><waiting>1</waiting><extension>201</extension>", ecr("function=4&callid=" + call + "&deactivatemode=0"));
         Assert.Equal(uid, Harness.Scalar("select userid from svg_ta_queueactual where callid = " + call + " and result = 1"));
         string usercall = "&connecteduserid=" + agent + "&connectedusername=agent" + agent + "&queuenameid=" + q + "&phone=201&usercallstarttime=1000&usercallwasconnected=1";
         Assert.Contains("<body>OK</body>", ecr("function=2&callid=" + call + usercall + "&usercallendtime=1010"));
         Assert.Equal(20, Harness.Scalar("select result from svg_ta_queueactual where callid = " + call + " and connecteduserid = " + agent));
         Assert.Contains("<body>OK</body>", ecr("function=12&callid=" + call + "&connecteduserid=" + agent + "&connectedusername=agentnew"));
-        Assert.Equal("agentnew", Harness.Scalar("select connectedusername from svg_ta_queue where callid = " + call));
+        Assert.Equal("agentnew", Harness.Scalar("select connectedusername from svg_ta_queue where callid = " + call + " and result = 20"));
         Assert.Contains("<body>OK</body>", ecr("function=1&callid=" + call + usercall + "&usercallendtime=1060"));
         Assert.Equal(0, Harness.Scalar("select count(*) from svg_ta_queueactual where callid = " + call));
         Assert.Equal(20, Harness.Scalar("select result from svg_ta_queue where callid = " + call + " and endtime is not null"));
@@ -41,7 +43,7 @@ public class CallRoutingTests
     public void callback_requested()
     {
         string qname = "ecr-" + fresh(); int q = queue(qname, 1); int call = fresh();
-        ecr("function=10&callid=" + call + "&called=" + qname + "&calling=0308888888&priority=0&result=0&callingpartyname=");
+        enter(call, q, qname, "0308888888");
         Assert.Contains("<phone>0308888888</phone>", ecr("function=5&callid=" + call + "&called=" + qname + "&calling=0308888888&wantedphone=299"));
         Assert.Contains("<body>OK</body>", ecr("function=1&callid=" + call + "&callback=1"));
         Assert.Equal(10, Harness.Scalar("select result from svg_ta_queue where callid = " + call));
@@ -53,7 +55,7 @@ public class CallRoutingTests
     public void offered_call_back_to_the_queue_rejected_or_not()
     {
         string qname = "ecr-" + fresh(); int q = queue(qname, 1); int uid = add_agent(q, fresh(), "202"); int call = fresh();
-        ecr("function=10&callid=" + call + "&called=" + qname + "&calling=0307777777&priority=0&result=0&callingpartyname=");
+        enter(call, q, qname, "0307777777");
         string usercall = "&queuenameid=" + q + "&phone=202&usercallstarttime=1000&usercallendtime=1020&usercallwasconnected=0";
         ecr("function=4&callid=" + call + "&deactivatemode=0");
         Assert.Contains("<body>OK</body>", ecr("function=3&callid=" + call + "&rejected=false" + usercall));
@@ -69,7 +71,7 @@ public class CallRoutingTests
     public void agent_request_handed_out_once()
     {
         string qname = "ecr-" + fresh(); int q = queue(qname, 1); int agent = fresh(); int uid = add_agent(q, agent, "203"); int call = fresh();
-        ecr("function=10&callid=" + call + "&called=" + qname + "&calling=0306666666&priority=0&result=0&callingpartyname=");
+        enter(call, q, qname, "0306666666");
         Harness.Scalar("update svg_ta_queueactual set userid = " + uid + ", userrequesttime = getdate() where callid = " + call);
         Assert.Contains("<phone>agent" + agent + "</phone>", ecr("function=11&callid=" + call));
         Assert.Contains("<phone></phone>", ecr("function=11&callid=" + call));
@@ -91,7 +93,7 @@ public class CallRoutingTests
             exec(conn, "insert into svg_ta_globalsettings (settingname, settingbinvalue) values ('ldappassword', @pw)", "@pw", pw);
         }
         string qname = "ecr-" + fresh(); int q = queue(qname, 1); add_agent(q, fresh(), "204"); int call = fresh(); int newcall = fresh();
-        ecr("function=10&callid=" + call + "&called=" + qname + "&calling=0301234567&priority=0&result=0&callingpartyname=");
+        enter(call, q, qname, "0301234567");
         Assert.Contains("<body>OK</body>", ecr("function=13&callid=" + call + "&calling=0301234567&callingpartyname="));
         Assert.Equal("Anna Caller", Harness.Scalar("select callingname from svg_ta_queueactual where callid = " + call));
         Assert.Contains("<callingname>Anna Caller</callingname>", ecr("function=4&callid=" + call + "&deactivatemode=0&ldap=1"));
@@ -132,6 +134,10 @@ public class CallRoutingTests
     }
 
     static string ecr(string query) => Harness.Get("ecrvg.aspx?rid=" + Rid + "&" + query);
+
+    // function 0 refuses without a licence: the call enters the queue as its stored procedure would put it there
+    static void enter(int call, int q, string qname, string calling) =>
+        Harness.Scalar(string.Format("select returnval from svg_sp_insertintoqueue({0}, {1}, '{2}', 0, '{3}', 0, '')", call, q, qname, calling));
 
     static string status_and_body(string query)
     {
