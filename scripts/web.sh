@@ -25,6 +25,7 @@ http {
     root $ROOT/site;
     location ~ \.(aspx|axd) { include /etc/nginx/fastcgi_params; fastcgi_pass 127.0.0.1:$VG_FCGI_PORT;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name; fastcgi_param PATH_INFO ""; }
+    location /avatars/ { alias $VG_RUN/install/iisfiles/avatars/; }
     location / { try_files \$uri =404; }
   }
 }

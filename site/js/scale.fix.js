@@ -1,0 +1,1 @@
+/* The agent page loads this file; nothing of it is called. */
