@@ -368,7 +368,7 @@ create function svg_fn_startwrapup(uid integer, cid integer, finished timestamp)
 ------------------------------------------------------------------------------------------------
 
 create function svg_sp_getqueueuserid(username citext, out userid integer) language sql stable as $$
-  select coalesce((select u.userid from svg_ta_users u where u.name = username and u.active order by u.userid limit 1), 0) $$;
+  select coalesce((select u.userid from svg_ta_users u where u.name = username and u.active order by u.userid limit 1), -1) $$;
 
 -- origin 1 agent page, 2 UC/CRM login (ECR function 20), 3 admin creating missing rows
 create function svg_sp_registerlogin(userid integer, swyxusername citext, ipaddress citext, loginorigin integer) returns void

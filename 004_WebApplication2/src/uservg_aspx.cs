@@ -3228,7 +3228,9 @@ namespace ASP {
                     "vars[key] = value;\r\n            });\r\n            return vars;\r\n        }\r\n\r\n        f" +
                     "unction checkcatstartup()\r\n        {\r\n            //alert(\"checkcatstartup\");\r\n    " +
                     "        PageMethods.checkcategory(form1.HiddenField0D.value, onSuccess, onFailure);\r\n  " +
-                    "      }\r\n        function radioclick() {\r\n            document.getElementById(\"cat" +
+                    "      }\r\n" +
+                    "        // the categories question of the server's startup script (checkcategory's answer)\r\n        function createcatpopup(ResultString) {\r\n            onSuccess(ResultString, null, \"checkcategory\");\r\n        }\r\n" +
+                    "        function radioclick() {\r\n            document.getElementById(\"cat" +
                     "but\").disabled = false;\r\n            //document.getElementById(\"catbut\").style.bac" +
                     "kgroundColor = \"#85c453\";\r\n            if (document.getElementById(\"cssStyle\").href" +
                     ".indexOf(\"Sw14\") < 0) {\r\n\r\n                document.getElementById(\"catbut\").style.b" +

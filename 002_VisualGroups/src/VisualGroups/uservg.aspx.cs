@@ -835,7 +835,7 @@ public partial class uservg
 	{
 		int queues = 0;
 		int allowed = 0;
-		string sqlstring = "select count(*), isnull(sum(case when isnull(svg_ta_queuenames.allowuserstochangepreferences, 1) = 1 then 1 else 0 end), 0) " +
+		string sqlstring = "select count(*), isnull(sum(case when svg_ta_queuenames.allowuserstochangepreferences = 0 then 0 else 1 end), 0) " +
 			"from svg_ta_queuemembers inner join svg_ta_queuenames on svg_ta_queuenames.queuenameid = svg_ta_queuemembers.queuenameid " +
 			"where svg_ta_queuemembers.userid = @userid and svg_ta_queuenames.active = 1";
 		long userid = get_userid();

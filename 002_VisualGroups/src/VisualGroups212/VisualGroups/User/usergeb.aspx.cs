@@ -653,7 +653,7 @@ public partial class uservg : System.Web.UI.Page
       try
       {
         sqlstring = "select svg_ta_users.userid, svg_ta_users.name, svg_ta_queuenames.queuenameid, svg_ta_queuenames.queuename, " +
-          "svg_ta_queuemembers.mode, svg_ta_queuemembers.priority, isnull(svg_ta_queuewaitingusers.ucstatus, 0), " +
+          "svg_ta_queuemembers.mode, svg_ta_queuemembers.priority, isnull(svg_ta_queuewaitingusers.state, 0), " +
           "case when svg_ta_queuewaitingusers.ucloginstatus = 1 or dateadd(minute, 1, svg_ta_queuewaitingusers.heartbeat) > getdate() then 1 else 0 end, " +
           "isnull(svg_ta_queuewaitingusers.busystatus, 0), isnull(svg_ta_queuenames.queuecolorbg, 0), isnull(svg_ta_queuemembers.skilllevel, -1), svg_ta_queuemembers.skilldescription " +
           "from svg_ta_queuemembers inner join svg_ta_users on svg_ta_users.userid = svg_ta_queuemembers.userid " +
@@ -685,8 +685,8 @@ public partial class uservg : System.Web.UI.Page
                 agent.rgbcolor = Convert.ToInt32(reader.GetValue(9));
                 agent.skilllevel = Convert.ToInt32(reader.GetValue(10));
                 agent.skilldescription = reader.IsDBNull(11) ? string.Empty : reader.GetString(11);
-                if (agent.state == 0)
-                  agent.statusname = get_tekst(56);        // logged out
+                if (agent.state == 0 || agent.state == 6)
+                  agent.statusname = get_tekst(56);        // logged out (6: SwyxIt! client not available)
                 else if (agent.priority == 0)
                   agent.statusname = get_tekst(58);        // inactive in this queue
                 else if (agent.state == 2 || agent.busystate > 0)
