@@ -68,7 +68,7 @@ namespace SWConfigDataClientLib.Proxies.Users
                 UserID = PbxState.next_id(s);
                 JObject n = JObject.FromObject(this);
                 n["Password"] = ""; n["EMail"] = ""; n["Numbers"] = new JArray(); n["PublicNumbers"] = new JArray();
-                n["Roles"] = new JArray(); n["Status"] = 0; n["Settings"] = "";
+                n["Roles"] = new JArray(); n["Status"] = 3; n["Settings"] = "";
                 PbxState.list(s, "users").Add(n);
                 return;
             }

@@ -96,7 +96,7 @@ static class PbxState
                 ["LocationID"] = (int?)body["LocationId"] ?? (int?)state.SelectToken("globalconfig.DefaultLocationID") ?? 0,
                 ["Locked"] = (bool?)body["IsLocked"] ?? false, ["IpPbxLoginAllowed"] = (bool?)credentials["IpPbxLoginAllowed"] ?? false,
                 ["WindowsLoginAllowed"] = (bool?)credentials["WindowsLoginAllowed"] ?? false,
-                ["Status"] = 0, ["Settings"] = ""
+                ["Status"] = 3, ["Settings"] = ""
             });
             return true;
         });
