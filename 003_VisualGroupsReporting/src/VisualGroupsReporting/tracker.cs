@@ -9,9 +9,10 @@ namespace EvvaNia
     // Non-SwyxIt! support ("officeucthread"): users without SwyxIt! have no client that reports their state to VisualGroups.
     // Their presence is taken from the PBX instead: all active VG users are members of the group VisualGroups_Status
     // (check_allvgusers_in_VisualGroups_Status), whose status signals go to the VG status user. With that user the
-    // tracker reads the PBX phonebook every 5 seconds and stores each change of a VG user's status in svg_ta_queuewaitingusers:
-    // ucstatus (svg_sp_updateuserucstatus) and ucloginstatus (svg_sp_updateuserucloginstatus: 1 while the status is
-    // 1 available, 2 busy, 4 away or 5 do not disturb, 0 when 3 logged off or 0 unknown).
+    // tracker reads the PBX phonebook every 5 seconds and stores each change of a VG user's presence as ucstatus in
+    // svg_ta_queuewaitingusers (svg_sp_updateuserucstatus, as check_groupmembers_VisualGroups_Status stores it:
+    // 1 available, 2 busy, 3 logged off, 4 away, 5 do not disturb, 0 unknown). The VG login itself (ucloginstatus)
+    // stays with the licensed UC login/logout of ecrvg.aspx (functions 20/21).
     class Tracker
     {
         private volatile bool stopped = false;
@@ -19,7 +20,6 @@ namespace EvvaNia
         public void Start()
         {
             Dictionary<int, int> laststatus = new Dictionary<int, int>();
-            bool frominit = true;
             VGlogging.global_log_to_file("reporting", "Starting tracker for users without SwyxIt!", 5700, 1);
             while (!stopped)
             {
@@ -61,7 +61,6 @@ namespace EvvaNia
                                     if (!vgusers.Contains(entry.UserID) || (known && previous == entry.UserStatus))
                                         continue;
                                     pos = 4;
-                                    VGlogging.global_log_to_file("reporting", string.Format("Tracker: swyxuserid {0} status {1} -> {2}", entry.UserID, known ? previous : -1, entry.UserStatus), 5701, 3);
                                     using (SqlCommand comm = new SqlCommand("svg_sp_updateuserucstatus", con))
                                     {
                                         comm.CommandType = CommandType.StoredProcedure;
@@ -69,35 +68,21 @@ namespace EvvaNia
                                         comm.Parameters[0].SqlDbType = SqlDbType.Int;
                                         comm.Parameters.AddWithValue("@ucstatus", entry.UserStatus);
                                         comm.Parameters[1].SqlDbType = SqlDbType.Int;
-                                        comm.Parameters.AddWithValue("@frominit", frominit);
+                                        comm.Parameters.AddWithValue("@frominit", false);
                                         comm.Parameters[2].SqlDbType = SqlDbType.Bit;
                                         comm.Parameters.AddWithValue("@result", 0);
                                         comm.Parameters[3].SqlDbType = SqlDbType.Int;
                                         comm.Parameters[3].Direction = ParameterDirection.Output;
                                         comm.ExecuteNonQuery();
-                                    }
-                                    pos = 5;
-                                    bool loggedin = entry.UserStatus == 1 || entry.UserStatus == 2 || entry.UserStatus == 4 || entry.UserStatus == 5;
-                                    bool wasloggedin = previous == 1 || previous == 2 || previous == 4 || previous == 5;
-                                    if (!known || loggedin != wasloggedin)
-                                    {
-                                        using (SqlCommand comm = new SqlCommand("svg_sp_updateuserucloginstatus", con))
+                                        // remembered once stored (a VG user without a svg_ta_queuewaitingusers row yet gets it later)
+                                        if (Convert.ToInt32(comm.Parameters[3].Value) > 0)
                                         {
-                                            comm.CommandType = CommandType.StoredProcedure;
-                                            comm.Parameters.AddWithValue("@swyxuserid", entry.UserID);
-                                            comm.Parameters[0].SqlDbType = SqlDbType.Int;
-                                            comm.Parameters.AddWithValue("@ucloginstatus", loggedin ? 1 : 0);
-                                            comm.Parameters[1].SqlDbType = SqlDbType.Int;
-                                            comm.Parameters.AddWithValue("@result", 0);
-                                            comm.Parameters[2].SqlDbType = SqlDbType.Int;
-                                            comm.Parameters[2].Direction = ParameterDirection.Output;
-                                            comm.ExecuteNonQuery();
+                                            VGlogging.global_log_to_file("reporting", string.Format("Tracker: swyxuserid {0} status {1} -> {2}", entry.UserID, known ? previous : -1, entry.UserStatus), 5701, 3);
+                                            laststatus[entry.UserID] = entry.UserStatus;
                                         }
                                     }
-                                    laststatus[entry.UserID] = entry.UserStatus;
                                 }
                             }
-                            frominit = false;
                         }
                     }
                 }
