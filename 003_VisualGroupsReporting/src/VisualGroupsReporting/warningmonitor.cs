@@ -1268,6 +1268,7 @@ namespace EvvaNia
                                     }
                                 }
 
+                                warninglevel = 0;   // each check its own level
                                 if (agentsbusy_parameter > 0)
                                 {
                                     selectString = string.Format("select Count(*) from dbo.svg_ta_queuewaitingusers  where (ucstatus = 2) and userid in (select userid from svg_ta_queuemembers where queuenameid = {0}) and (ucloginstatus = 1 or datediff(second, dbo.svg_ta_queuewaitingusers.heartbeat, getdate()) < 60)", queuenameid);
@@ -1342,6 +1343,7 @@ namespace EvvaNia
 
 
                                 //bij trigger Idle 
+                                warninglevel = 0;   // each check its own level
                                 if (agentsavailable_parameter >= 0)
                                 {
                                     if (agentsavailable_parameter == 0) variableaantal = 1;
@@ -1408,6 +1410,7 @@ namespace EvvaNia
                                     }
                                 }
 
+                                warninglevel = 0;   // each check its own level
                                 if (avgwaitingtime_parameter > 0)
                                 {
                                     selectString = string.Format("select isnull(sum(datediff(second,starttime, connectiontime)),0) from dbo.svg_ta_queue where queuenameid = {0} and (result = 20)  and  starttime > '{1}'", queuenameid, todaystring);
@@ -1483,6 +1486,7 @@ namespace EvvaNia
                                         global_log_to_file(string.Format("Checking queuenameid {0} answered = 0", queuenameid), ((int)8943), 4);
                                     }
                                 }
+                                warninglevel = 0;   // each check its own level
                                 if (servicelevel_parameter > 0)
                                 {
                                     // we are using missed 
@@ -1559,6 +1563,7 @@ namespace EvvaNia
                                         global_log_to_file(string.Format("Checking queuenameid {0} , answered {1}, missed {2}", queuenameid, variableaantal, variable1), ((int)8943), 4);
                                     }
                                 }
+                                warninglevel = 0;   // each check its own level
                                 if (missed_parameter >= 0)
                                 {
                                     // we are using missed 
