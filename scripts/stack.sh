@@ -14,7 +14,7 @@ case "${1:-start}" in
     if [ "${2:-}" = web ] && [ -x scripts/web.sh ]; then scripts/web.sh start || exit 1; fi
     ;;
   stop)
-    for s in web ldap smtp rest db; do [ -x scripts/$s.sh ] && scripts/$s.sh stop; done
+    for s in service web ldap smtp rest db; do [ -x scripts/$s.sh ] && scripts/$s.sh stop; done
     ;;
 esac
 exit 0
