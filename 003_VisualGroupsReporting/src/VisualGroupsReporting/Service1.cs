@@ -685,7 +685,47 @@ namespace EvvaNia
                                             licens = true;
                                         }
 
-                                        get_report_window(livireport, i, repmoment, out dt, out endtime_report);
+                                        dt = new DateTime(2011, 10, 1, 00, 00, 00);
+                                        endtime_report = repmoment;
+
+
+                                        if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqMaand)
+                                        {
+                                            dt = new DateTime(endtime_report.Year, endtime_report.Month, 1, 0, 0, 0);
+                                        }
+                                        else
+                                        {
+
+                                            if (livireport[i].m_reportdatetype == 1)
+                                            {
+                                                // "previous day" ?
+                                                endtime_report = repmoment.AddHours(-1 * repmoment.Hour).AddMinutes(-1 * repmoment.Minute).AddSeconds(-1 * (repmoment.Second + 1));
+                                            }
+
+                                            if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqDag)
+                                            {
+                                                // daily
+                                                dt = endtime_report.AddHours(-1 * endtime_report.Hour).AddMinutes(-1 * endtime_report.Minute).AddSeconds(-1 * endtime_report.Second);
+                                            }
+
+                                            if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqWeek)
+                                            {
+                                                // weekly: een week
+                                                dt = endtime_report.AddDays(-7).AddSeconds(+1);
+                                            }
+
+                                            if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqXWeek)
+                                            {
+                                                // laatste twee weken
+                                                dt = endtime_report.AddDays(-14).AddSeconds(+1);
+                                            }
+
+                                            if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freq4Week)
+                                            {
+                                                // laatste vier weken
+                                                dt = endtime_report.AddDays(-28).AddSeconds(+1);
+                                            }
+                                        }
 
                                         global_log_to_file(string.Format("Reporting time from {0}-{1}-{2} {3}:{4}:{5} till {6}-{7}-{8} {9}:{10}:{11} \n based on repmoment {12}-{13}-{14} {15}:{16}:{17} reportdatedefinition {18} frequency {19}.",
                                             dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second,
@@ -731,52 +771,6 @@ namespace EvvaNia
             catch (Exception exc)
             {
                 global_log_to_file(string.Format("Exception: Problem with report: {0} ", exc.Message), 890);
-            }
-        }
-
-        // the period a scheduled report covers: from dt to endtime_report, by its frequency and date type and the moment it is due
-        private void get_report_window(List<REPORTSTRUCT> livireport, int i, DateTime repmoment, out DateTime dt, out DateTime endtime_report)
-        {
-            dt = new DateTime(2011, 10, 1, 00, 00, 00);
-            endtime_report = repmoment;
-
-
-            if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqMaand)
-            {
-                dt = new DateTime(endtime_report.Year, endtime_report.Month, 1, 0, 0, 0);
-            }
-            else
-            {
-
-                if (livireport[i].m_reportdatetype == 1)
-                {
-                    // "previous day" ?
-                    endtime_report = repmoment.AddHours(-1 * repmoment.Hour).AddMinutes(-1 * repmoment.Minute).AddSeconds(-1 * (repmoment.Second + 1));
-                }
-
-                if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqDag)
-                {
-                    // daily
-                    dt = endtime_report.AddHours(-1 * endtime_report.Hour).AddMinutes(-1 * endtime_report.Minute).AddSeconds(-1 * endtime_report.Second);
-                }
-
-                if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqWeek)
-                {
-                    // weekly: een week
-                    dt = endtime_report.AddDays(-7).AddSeconds(+1);
-                }
-
-                if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freqXWeek)
-                {
-                    // laatste twee weken
-                    dt = endtime_report.AddDays(-14).AddSeconds(+1);
-                }
-
-                if (livireport[i].m_frequencytype == (int)Constants.freqtypeEnum.freq4Week)
-                {
-                    // laatste vier weken
-                    dt = endtime_report.AddDays(-28).AddSeconds(+1);
-                }
             }
         }
 
