@@ -332,7 +332,11 @@ namespace EvvaNia {
                                             }
 
                                         } else {
-                                            mySmtpClient.UseDefaultCredentials = true;
+                                            try {
+                                                mySmtpClient.UseDefaultCredentials = true;
+                                            } catch (NotImplementedException) {
+                                                // Mono has no default (Windows) credentials: the mail goes without authentication
+                                            }
                                             step = 11041;
                                         }
 

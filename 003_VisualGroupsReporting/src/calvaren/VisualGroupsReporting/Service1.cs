@@ -979,7 +979,7 @@ namespace EvvaNia
         }
 
         // report texts by number (get_tekst, svg(n) tags): 1-3 report kind, 4-9 header labels, 10/11 head texts, 19/20 page x of y,
-        // 24-30 weekdays, 31-42 months, 43 file name of the overall report, 44 closing note, 50 type-5 line, 54 "on request";
+        // 24-30 weekdays, 31-42 months, 43 file name of the overall report, 44 closing note, 50 missed calls (type 5), 54 "on request";
         // the others are column labels for the svg(n) tags of svg_sp_queuepdfreport
         static string[] german = {
             /*  0 */ "", "Tagesbericht", "Wochenbericht", "Monatsbericht", "Bericht", "Erstellung", "Geplant", "Beginn des Zeitraums", "Ende des Zeitraums", "Erstellt am",
@@ -987,7 +987,7 @@ namespace EvvaNia
             /* 20 */ "von", "Intervall", "Datum", "Agent", "Montag", "Dienstag", "Mittwoch", "Donnerstag", "Freitag", "Samstag",
             /* 30 */ "Sonntag", "Januar", "Februar", "März", "April", "Mai", "Juni", "Juli", "August", "September",
             /* 40 */ "Oktober", "November", "Dezember", "Übersicht", "Dieser Bericht wurde automatisch von Swyx VisualGroups erstellt. Alle Zeiten sind Ortszeiten des Servers.", "Angemeldet", "Gesprächszeit", "Anrufkategorie", "Nicht kategorisiert", "Gesamt",
-            /* 50 */ "Anrufe außerhalb der Geschäftszeiten:", "Servicelevel", "Abgebrochen", "Rückrufe", "Auf Anfrage", "Wartezeit", "Durchschnittliche Gesprächszeit", "Stunde", "Prozentsatz", "Tag",
+            /* 50 */ "Verpasste Anrufe:", "Servicelevel", "Abgebrochen", "Rückrufe", "Auf Anfrage", "Wartezeit", "Durchschnittliche Gesprächszeit", "Stunde", "Prozentsatz", "Tag",
             /* 60 */ "Nachbearbeitungszeit", "Besetzt", "Verfügbar", "Verpasste Anrufe", "Ausgehende Anrufe", "Gesamte Anmeldezeit" };
         static string[] english = {
             /*  0 */ "", "Daily report", "Weekly report", "Monthly report", "Report", "Generation", "Scheduled", "Period start", "Period end", "Created on",
@@ -995,7 +995,7 @@ namespace EvvaNia
             /* 20 */ "of", "Interval", "Date", "Agent", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday",
             /* 30 */ "Sunday", "January", "February", "March", "April", "May", "June", "July", "August", "September",
             /* 40 */ "October", "November", "December", "Overview", "This report was generated automatically by Swyx VisualGroups. All times are local times of the server.", "Logged in", "Talk time", "Call category", "Not categorised", "Total",
-            /* 50 */ "Calls outside office hours:", "Service level", "Abandoned", "Callbacks", "On request", "Waiting time", "Average talk time", "Hour", "Percentage", "Day",
+            /* 50 */ "Missed calls:", "Service level", "Abandoned", "Callbacks", "On request", "Waiting time", "Average talk time", "Hour", "Percentage", "Day",
             /* 60 */ "Wrap-up time", "Busy", "Available", "Missed calls", "Outgoing calls", "Total login time" };
         static string[] dutch = {
             /*  0 */ "", "Dagrapportage", "Weekrapportage", "Maandrapportage", "Rapportage", "Aanmaak", "Gepland", "Begin van de periode", "Einde van de periode", "Gemaakt op",
@@ -1003,7 +1003,7 @@ namespace EvvaNia
             /* 20 */ "van", "Interval", "Datum", "Agent", "maandag", "dinsdag", "woensdag", "donderdag", "vrijdag", "zaterdag",
             /* 30 */ "zondag", "januari", "februari", "maart", "april", "mei", "juni", "juli", "augustus", "september",
             /* 40 */ "oktober", "november", "december", "Overzicht", "Deze rapportage is automatisch gemaakt door Swyx VisualGroups. Alle tijden zijn lokale tijden van de server.", "Aangemeld", "Gesprekstijd", "Gesprekscategorie", "Niet gecategoriseerd", "Totaal",
-            /* 50 */ "Gesprekken buiten kantooruren:", "Serviceniveau", "Afgebroken", "Terugbelverzoeken", "Op aanvraag", "Wachttijd", "Gemiddelde gesprekstijd", "Uur", "Percentage", "Dag",
+            /* 50 */ "Gemiste gesprekken:", "Serviceniveau", "Afgebroken", "Terugbelverzoeken", "Op aanvraag", "Wachttijd", "Gemiddelde gesprekstijd", "Uur", "Percentage", "Dag",
             /* 60 */ "Nawerktijd", "Bezet", "Beschikbaar", "Gemiste gesprekken", "Uitgaande gesprekken", "Totale aanmeldtijd" };
         static string[] francais = {
             /*  0 */ "", "Rapport journalier", "Rapport hebdomadaire", "Rapport mensuel", "Rapport", "Création", "Planifié", "Début de la période", "Fin de la période", "Créé le",
@@ -1011,7 +1011,7 @@ namespace EvvaNia
             /* 20 */ "sur", "Intervalle", "Date", "Agent", "lundi", "mardi", "mercredi", "jeudi", "vendredi", "samedi",
             /* 30 */ "dimanche", "janvier", "février", "mars", "avril", "mai", "juin", "juillet", "août", "septembre",
             /* 40 */ "octobre", "novembre", "décembre", "Vue d'ensemble", "Ce rapport a été généré automatiquement par Swyx VisualGroups. Toutes les heures sont les heures locales du serveur.", "Connecté", "Durée de conversation", "Catégorie d'appel", "Non catégorisé", "Total",
-            /* 50 */ "Appels en dehors des heures d'ouverture :", "Niveau de service", "Abandonnés", "Rappels", "Sur demande", "Temps d'attente", "Durée moyenne de conversation", "Heure", "Pourcentage", "Jour",
+            /* 50 */ "Appels manqués :", "Niveau de service", "Abandonnés", "Rappels", "Sur demande", "Temps d'attente", "Durée moyenne de conversation", "Heure", "Pourcentage", "Jour",
             /* 60 */ "Temps de post-traitement", "Occupé", "Disponible", "Appels manqués", "Appels sortants", "Durée totale de connexion" };
         static string[] italiano = {
             /*  0 */ "", "Rapporto giornaliero", "Rapporto settimanale", "Rapporto mensile", "Rapporto", "Creazione", "Pianificato", "Inizio del periodo", "Fine del periodo", "Creato il",
@@ -1019,7 +1019,7 @@ namespace EvvaNia
             /* 20 */ "di", "Intervallo", "Data", "Agente", "lunedì", "martedì", "mercoledì", "giovedì", "venerdì", "sabato",
             /* 30 */ "domenica", "gennaio", "febbraio", "marzo", "aprile", "maggio", "giugno", "luglio", "agosto", "settembre",
             /* 40 */ "ottobre", "novembre", "dicembre", "Panoramica", "Questo rapporto è stato generato automaticamente da Swyx VisualGroups. Tutti gli orari sono orari locali del server.", "Connesso", "Tempo di conversazione", "Categoria di chiamata", "Non categorizzato", "Totale",
-            /* 50 */ "Chiamate fuori orario d'ufficio:", "Livello di servizio", "Abbandonate", "Richiamate", "Su richiesta", "Tempo di attesa", "Tempo medio di conversazione", "Ora", "Percentuale", "Giorno",
+            /* 50 */ "Chiamate perse:", "Livello di servizio", "Abbandonate", "Richiamate", "Su richiesta", "Tempo di attesa", "Tempo medio di conversazione", "Ora", "Percentuale", "Giorno",
             /* 60 */ "Tempo di post-elaborazione", "Occupato", "Disponibile", "Chiamate perse", "Chiamate in uscita", "Tempo totale di connessione" };
     }
 }
