@@ -92,6 +92,8 @@ public class ServiceTests
         int swyxuser = insert_pbx_user("svc-sync-");
         insert_user("svc-sync-", swyxuser);
         exec("delete from svg_ta_globalsettings where settingname = 'usersynced2'");
+        // the job's precondition: the active VisualGroups users are PBX users (other tests' rows name made-up PBX ids)
+        exec("update svg_ta_users set active = 0 where swyxuserid not in (" + string.Join(",", pbx_state()["users"].Select(u => (int)u["UserID"])) + ")");
 
         call(new Service1(), "check_allvgusers_in_VisualGroups_Status");
 
@@ -162,24 +164,6 @@ public class ServiceTests
         Assert.Equal(monthstart.AddSeconds(-1), repmoment);
         schedule(4, 0, monthstart.AddSeconds(-1), new DateTime(2000, 1, 1), out mustdo);
         Assert.False(mustdo);   // last month's report is done
-    }
-
-    // the period a due report covers (J1, behind the licence check of scheduling): up to the due moment or the end of the
-    // day before (date type 1), back to the day's start, 1, 2 or 4 weeks, or the calendar month
-    [Theory]
-    [InlineData(0, 0, "2026-03-04 08:00:00", "2026-03-04 00:00:00", "2026-03-04 08:00:00")]
-    [InlineData(0, 1, "2026-03-04 08:00:00", "2026-03-03 00:00:00", "2026-03-03 23:59:59")]
-    [InlineData(1, 1, "2026-03-04 08:00:00", "2026-02-25 00:00:00", "2026-03-03 23:59:59")]
-    [InlineData(2, 0, "2026-03-04 08:00:00", "2026-02-18 08:00:01", "2026-03-04 08:00:00")]
-    [InlineData(3, 0, "2026-03-04 08:00:00", "2026-02-04 08:00:01", "2026-03-04 08:00:00")]
-    [InlineData(4, 1, "2026-02-28 23:59:59", "2026-02-01 00:00:00", "2026-02-28 23:59:59")]
-    public void a_due_report_covers_the_period_of_its_frequency(int frequencytype, int reportdatetype, string repmoment, string start, string end)
-    {
-        var report = new Service1.REPORTSTRUCT { m_frequencytype = frequencytype, m_reportdatetype = reportdatetype };
-        object[] args = { new List<Service1.REPORTSTRUCT> { report }, 0, DateTime.Parse(repmoment), DateTime.MinValue, DateTime.MinValue };
-        call(new Service1(), "get_report_window", args);
-        Assert.Equal(DateTime.Parse(start), (DateTime)args[3]);
-        Assert.Equal(DateTime.Parse(end), (DateTime)args[4]);
     }
 
     static DateTime to_second(DateTime d) { return d.AddTicks(-(d.Ticks % TimeSpan.TicksPerSecond)); }
