@@ -52,6 +52,7 @@ public partial class adminvg : System.Web.UI.Page
             TextBox torecipients = (TextBox)this.Page.FindControl("torecipients");
             TextBox ccrecipients = (TextBox)this.Page.FindControl("ccrecipients");
             TextBox bccrecipients = (TextBox)this.Page.FindControl("bccrecipients");
+            CheckBox userstatistics = (CheckBox)this.Page.FindControl("userstatistics");
             if (namereport != null && language != null && frequencytypeselected != null && monday != null && tuesday != null && wednesday != null && thursday != null && friday != null && saturday != null && sunday != null &&
                 starttime_officehours != null && endtime_officehours != null && interval_in_minutes != null && frequencyexecutiontime != null && torecipients != null && ccrecipients != null && bccrecipients != null)
             {
@@ -167,8 +168,8 @@ public partial class adminvg : System.Web.UI.Page
                     if (recordid < 1)
                     {
                         smtpconfigid = get_smtpsconfigurationid(con, ref sp_created);
-                        sqlquery = "insert into dbo.svg_ta_reportdefinitions ([name], [language], [frequencytype], [frequencydaysofweek], [starttime_officehours], [endtime_officehours], [interval_in_minutes], [frequencyexecutiontime], [torecipients], [smtpconfigurationid]";
-                        sqlquery2 = "Values (@name, @language, @frequencytype, @frequencydaysofweek, @starttime_officehours, @endtime_officehours, @interval_in_minutes, @frequencyexecutiontime, @torecipients , @smtpconfigurationid";
+                        sqlquery = "insert into dbo.svg_ta_reportdefinitions ([name], [language], [frequencytype], [frequencydaysofweek], [starttime_officehours], [endtime_officehours], [interval_in_minutes], [frequencyexecutiontime], [torecipients], [smtpconfigurationid], [userstatistics]";
+                        sqlquery2 = "Values (@name, @language, @frequencytype, @frequencydaysofweek, @starttime_officehours, @endtime_officehours, @interval_in_minutes, @frequencyexecutiontime, @torecipients , @smtpconfigurationid, @userstatistics";
                         if (ccrecipients.Text.Trim().Length > 0)
                         {
                             sqlquery += ", [ccrecipients]";
@@ -183,7 +184,7 @@ public partial class adminvg : System.Web.UI.Page
                     }
                     else
                     {
-                        sqlquery = "update dbo.svg_ta_reportdefinitions set [name] = @name, [language] = @language,  [frequencytype] = @frequencytype, [frequencydaysofweek] = @frequencydaysofweek, [starttime_officehours] = @starttime_officehours, [endtime_officehours] = @endtime_officehours, [interval_in_minutes] = @interval_in_minutes, [frequencyexecutiontime] = @frequencyexecutiontime, [torecipients] = @torecipients";
+                        sqlquery = "update dbo.svg_ta_reportdefinitions set [name] = @name, [language] = @language,  [frequencytype] = @frequencytype, [frequencydaysofweek] = @frequencydaysofweek, [starttime_officehours] = @starttime_officehours, [endtime_officehours] = @endtime_officehours, [interval_in_minutes] = @interval_in_minutes, [frequencyexecutiontime] = @frequencyexecutiontime, [torecipients] = @torecipients, [userstatistics] = @userstatistics";
                         if (ccrecipients.Text.Trim().Length > 0)
                         {
                             sqlquery += ", [ccrecipients] = @ccrecipients ";
@@ -217,6 +218,7 @@ public partial class adminvg : System.Web.UI.Page
                             command.Parameters.AddWithValue("@interval_in_minutes", interval_in_minutes.Text.Trim());
                             command.Parameters.AddWithValue("@frequencyexecutiontime", string.Format("{0}-{1:00}-{2:00}T{3:00}:{4:00}:{5:00}", now.Year, now.Month, now.Day, intervalexec, minuteexec, 0));
                             command.Parameters.AddWithValue("@torecipients", torecipients.Text.Trim());
+                            command.Parameters.AddWithValue("@userstatistics", userstatistics != null && userstatistics.Checked);
                             if (recordid < 1)
                                 command.Parameters.AddWithValue("@smtpconfigurationid", smtpconfigid);
                             else
@@ -227,6 +229,26 @@ public partial class adminvg : System.Web.UI.Page
                                 command.Parameters.AddWithValue("@bccrecipients", bccrecipients.Text.Trim());
                             command.ExecuteNonQuery();
                         }
+                    }
+                    if (recordid < 1)
+                    {
+                        using (SqlCommand command = new SqlCommand("SELECT CAST(@@IDENTITY AS INT)", con))
+                        {
+                            recordid = Convert.ToInt32(command.ExecuteScalar());
+                        }
+                    }
+                    // the queues of the report: the assigned side of double panel 6, as the page's script writes it into hiddendelete ("6:<owner>:<queueid>,<queueid>;...")
+                    string[] panel = (hiddendelete.Text.Split('|').FirstOrDefault(x => x.StartsWith("6:")) ?? "6::").Split(':');
+                    sqlquery = "delete from svg_ta_reportqueues where reportid = @reportid";
+                    foreach (string row in panel[2].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        sqlquery += string.Format("; insert into svg_ta_reportqueues (reportid, queuenameid) values (@reportid, {0})", Convert.ToInt32(row.Split(',')[0]));
+                    }
+                    VGglobal.global_log_to_file("admin", sqlquery, 7207, 4);
+                    using (SqlCommand command = new SqlCommand(sqlquery, con))
+                    {
+                        command.Parameters.AddWithValue("@reportid", recordid);
+                        command.ExecuteNonQuery();
                     }
                 }
                 return 0;

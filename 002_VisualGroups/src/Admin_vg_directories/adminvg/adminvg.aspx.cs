@@ -130,6 +130,7 @@ public partial class adminvg : System.Web.UI.Page
         else if (admintype == (int)VGglobal.vgadmintypes.adminreports_vg)       // reports
         {
             saveedit.OnClientClick = String.Format("return write_reportdata({0},0);", admintype);
+            saveedit.Click += new EventHandler((s, e) => Save_Edit(s, e, admintype));
         }
         else if (admintype == (int)VGglobal.vgadmintypes.admincallcats_vg)       // callcats
         {
