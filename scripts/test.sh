@@ -11,7 +11,7 @@ rm -rf "$VG_RUN"
 source scripts/settings.sh
 scripts/stack.sh start web || { scripts/stack.sh stop; echo "0 passed, 1 failed"; exit 1; }
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow 2>&1 | tee "$VG_RUN/tests.log"
+timeout 1800 mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow 2>&1 | tee "$VG_RUN/tests.log"
 scripts/stack.sh stop >/dev/null 2>&1
 summary=$(grep -E 'Total: [0-9]+' "$VG_RUN/tests.log" | tail -1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/'); errors=$(echo "$summary" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
