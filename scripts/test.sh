@@ -11,7 +11,16 @@ rm -rf "$VG_RUN"
 source scripts/settings.sh
 scripts/stack.sh start web || { scripts/stack.sh stop; echo "0 passed, 1 failed"; exit 1; }
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-timeout 1800 mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow 2>&1 | tee "$VG_RUN/tests.log"
+# Mono's runner sometimes stays alive after its summary (idle timers): once the summary is out it gets 20 s to end
+mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow > "$VG_RUN/tests.log" 2>&1 &
+runner=$!
+tail -f --pid=$runner "$VG_RUN/tests.log" &
+for i in $(seq 1 1800); do
+  kill -0 $runner 2>/dev/null || break
+  grep -qE 'Total: [0-9]+' "$VG_RUN/tests.log" && { for j in $(seq 1 20); do kill -0 $runner 2>/dev/null && sleep 1; done; break; }
+  sleep 1
+done
+kill $runner 2>/dev/null; wait $runner 2>/dev/null
 scripts/stack.sh stop >/dev/null 2>&1
 summary=$(grep -E 'Total: [0-9]+' "$VG_RUN/tests.log" | tail -1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/'); errors=$(echo "$summary" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
