@@ -34,6 +34,12 @@ public partial class adminvg : System.Web.UI.Page
     protected System.Web.UI.WebControls.TextBox Hiddenexport;
     // the generated page sets ValidateRequestMode, which Mono's System.Web.UI.Control lacks (request validation is off in web.config)
     protected new System.Web.UI.ValidateRequestMode ValidateRequestMode { get; set; }
+    // Mono keeps in the view state what the code set on a control before adding it (.NET does not), and hands it by position to
+    // whatever control the next request builds there: the panels are rebuilt every request, so their view state stays off
+    protected void Page_Init(object sender, System.EventArgs e)
+    {
+        UpdatePanel1.ContentTemplateContainer.EnableViewState = false;
+    }
 
     private const string backgroundcolor_light = "#f6ecfc";
     private const string color_dark = "#58099d";

@@ -442,7 +442,7 @@ public partial class VGglobal
             pos = 2;
             RegistryKey mykey = localmachine.OpenSubKey("SOFTWARE\\Swyx\\VisualGroups", RegistryKeyPermissionCheck.ReadSubTree);
             pos = 3;
-            object serverregkey = mykey.GetValue("swyxapiendpoint", string.Format("https://{0}:9201/ippbx/api/v1.0/", VGglobal.get_registry_swyxadmin(callingmodule)));
+            object serverregkey = mykey.GetValue("swyxapiendpoint", serverregkeystring);
             pos = 4;
             serverregkeystring = serverregkey.ToString();
             pos = 5;
