@@ -424,9 +424,10 @@ VGglobal.global_log_to_file("admin", "userok = false, ActiveCallsAdminRO = false
 
     private bool use_appooluser_to_cds()
     {
-        // the pages reach the PBX configuration with the identity they run under (the AppPool account added as PBX administrator),
-        // unless svg_ta_globalsettings 'usewindowsuser' = '0' (adding that account failed)
-        return VGglobal.check_usewindowsuser_in_cds("admin");
+        // the pages run as the IIS application pool account (IIS APPPOOL\SwyxPLUSVisualGroupsAppPool), which the login adds as PBX
+        // administrator; under another account that account is added (add_swyxuser_for_aspxpages) and the PBX server is asked for
+        string account = string.Format("{0}\\{1}", Environment.UserDomainName, Environment.UserName);
+        return String.Compare(account, "IIS APPPOOL\\SwyxPLUSVisualGroupsAppPool", StringComparison.InvariantCultureIgnoreCase) == 0;
     }
 
     private int add_swyxuser_for_aspxpages(LibManager lib, int profileid)
