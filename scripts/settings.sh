@@ -8,7 +8,9 @@ export VG_RUN="${VG_RUN:-$ROOT/.run}"
 o=${VG_PORT_OFFSET:-0}
 export VG_PG_PORT=$((54329 + o)) VG_TDS_PORT=$((14330 + o)) VG_REST_PORT=$((19201 + o)) VG_WEB_PORT=$((8080 + o)) \
   VG_FCGI_PORT=$((9090 + o)) VG_SMTP_PORT=$((2525 + o)) VG_LDAP_PORT=$((3389 + o))
-mkdir -p "$VG_RUN/logs" "$VG_RUN/install"
+mkdir -p "$VG_RUN/logs" "$VG_RUN/install/Soundfiles"
+# the installation folder (registry installationpath): the files the programs read from it
+cp -rn "$ROOT/settings/install/." "$VG_RUN/install/"
 if [ ! -d "$VG_RUN/registry" ]; then
   cp -r "$ROOT/settings/registry" "$VG_RUN/registry"
   find "$VG_RUN/registry" -name values.xml -exec sed -i "s#@RUN@#$VG_RUN#g; s#@TDS_PORT@#$VG_TDS_PORT#g; s#@REST_PORT@#$VG_REST_PORT#g" {} +

@@ -343,7 +343,7 @@ public partial class adminvg : System.Web.UI.Page
                         // alleen bestanden, geen directories...
                         VGglobal.global_log_to_file("admin", string.Format("Trying to upload file {0}", filename), 78, 4L);
 
-                        position = filename.LastIndexOf(@"\") + 1;
+                        position = filename.LastIndexOf(Path.DirectorySeparatorChar) + 1;
                         if ((delete_vbs == true) ||
                             (updatescriptversion == false) ||
                             (string.Compare(filename.Substring(position), @"ruleVisualgroups.rse", true) == 0) ||

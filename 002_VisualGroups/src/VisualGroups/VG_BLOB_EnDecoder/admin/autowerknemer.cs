@@ -570,7 +570,7 @@ public partial class adminvg : System.Web.UI.Page
                     SWConfigDataClientLib.Proxies.Files.FilesFacade FilesFacade = libManager.GetFilesFacade();
                     foreach (string file in System.IO.Directory.EnumerateFiles(packagedir))
                     {
-                        pos = file.LastIndexOf("\\") + 1;
+                        pos = file.LastIndexOf(Path.DirectorySeparatorChar) + 1;
                         byte[] fileOnDisk = System.IO.File.ReadAllBytes(file);
                         FilesFacade.AddIpPbxFile(file.Substring(pos), SWConfigDataClientLib.Proxies.Files.FileScope.User, SWConfigDataClientLib.Proxies.Files.PreDefinedFileCategory.Greeting, curuserid, true, false, "soundfile", false, false, "", fileOnDisk, true);
                     }
@@ -624,11 +624,87 @@ public partial class adminvg : System.Web.UI.Page
             {
                 VGglobal.global_log_to_file("admin", string.Format("Could not find htmlelement with id {0}", dropvar), 77, 0);
             }
-            save_doublepanel(paneltype, useridvalue);
+            save_queueusers_wizard(useridvalue);
         }
         catch (Exception ex)
         {
             VGglobal.global_log_to_file("admin", string.Format("Error in savequeueuserwizard {0}", ex.Message), 556, 0);
+        }
+    }
+    private void save_queueusers_wizard(int queuenameid)
+    {
+        // hiddendelete holds the double panels as the page shows them ("<type>:<owner>:<row>;<row>|...", row "<id1>,<id2>[,...]");
+        // the wizard's panel (type 1) was drawn for queue <owner>, its assigned rows are PBX users (id1 = swyxuserid):
+        // they become VisualGroups users and the queue's members, the others leave the queue
+        string sqlstr = string.Empty;
+        try
+        {
+            foreach (string panel in hiddendelete.Text.Split('|'))
+            {
+                string[] parts = panel.Split(':');
+                if (parts.Length != 3 || parts[0] != "1")
+                {
+                    continue;
+                }
+                int owner;
+                if (int.TryParse(parts[1], out owner) && owner > 0)
+                {
+                    queuenameid = owner;
+                }
+                List<int> swyxuserids = new List<int>();
+                foreach (string row in parts[2].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    swyxuserids.Add(Convert.ToInt32(row.Split(',')[0]));
+                }
+                if (queuenameid <= 0)
+                {
+                    return;
+                }
+                using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+                {
+                    con.Open();
+                    sqlstr = string.Format("delete from svg_ta_queuemembers where queuenameid = {0} and userid not in (select userid from svg_ta_users where swyxuserid in ({1}))",
+                        queuenameid, swyxuserids.Count > 0 ? string.Join(",", swyxuserids) : "0");
+                    VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                    using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                    {
+                        cmd.ExecuteNonQuery();
+                    }
+                    foreach (int swyxuserid in swyxuserids)
+                    {
+                        int userid = Convert.ToInt32(check_user_already_in_usertabel(con, swyxuserid));
+                        if (userid == 0)
+                        {
+                            sqlstr = string.Format("insert into svg_ta_users ([swyxuserid], [name]) select swyxuserid, swyxusername from svg_ta_swyxusers where swyxuserid = {0}", swyxuserid);
+                            VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                            using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                            {
+                                cmd.ExecuteNonQuery();
+                            }
+                            userid = Convert.ToInt32(check_user_already_in_usertabel(con, swyxuserid));
+                        }
+                        else
+                        {
+                            sqlstr = string.Format("update svg_ta_users set [active] = 1 where [userid] = {0}", userid);
+                            VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                            using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                            {
+                                cmd.ExecuteNonQuery();
+                            }
+                        }
+                        sqlstr = string.Format("insert into svg_ta_queuemembers (userid, queuenameid, skilllevel) select {0}, {1}, -1 where not exists (select 1 from svg_ta_queuemembers where userid = {0} and queuenameid = {1})", userid, queuenameid);
+                        VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                        using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
+                    }
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            VGglobal.global_log_to_file("admin", string.Format("Error in save_queueusers_wizard {0} executing {1}", ex.Message, sqlstr), 558, 0);
         }
     }
 

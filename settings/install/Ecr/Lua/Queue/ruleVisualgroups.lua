@@ -1,0 +1,5 @@
+-- ruleVisualgroups.lua: the call routing of a VisualGroups queue user, as the installation ships it in
+-- <installationpath>\Ecr\Lua\Queue. The admin portal uploads the files of that folder to every queue user it
+-- creates (configuration wizard, queue form). The PBX runs it for a call to the queue user; it hands the call to
+-- VisualGroups' call-routing endpoint, the URL in the PBX's global config item VisualGroups/Global/URL (ecrvg.aspx):
+-- function 0 puts the call into the queue, function 4 names the agent to ring, functions 1-3 report how it ended.
