@@ -258,6 +258,7 @@ public class AdminQueuesTests
         queue_row("sq" + t);
         if (number("select count(*) from svg_ta_globalsettings where settingname = 'Lua_ecrscripts'") == 0)   // the queue scripts are installed
             execute("insert into svg_ta_globalsettings (settingname, settingvalue) values ('Lua_ecrscripts', '2026-01-01 00-00-00')");
+        execute("delete from svg_ta_globalsettings where settingname = 'vg_login_user_updatescript' and settingvalue is null");   // no script update pending
         var admin = new Browser("sa" + t);
         admin.Menu(4, "but103");
         Assert.Matches("<input[^>]*name=\"butadminadd4\"[^>]*disabled=\"disabled\"", admin.Page);

@@ -175,7 +175,8 @@ public class AgentPageTests
         int u = new_user(name);
         new_queue(uniq("apq2"), "", u);
         string html = post_page("HiddenField0A", name, "HiddenField0B", Server, "HiddenField0C", checksum(name, Server).ToString());
-        Assert.Contains("User license limit reached.", html);
+        // the text depends on the licence system the PBX answers with (89, 90 or 106): each says what licence is missing
+        Assert.Matches("User license limit reached\\.|No license available for this user\\.|not sufficiently licensed to use the VisualGroups functionality", html);
         Assert.Contains("images\\VG1000.png", html);
         Assert.Equal(0, num("select count(*) from svg_ta_queuewaitingusers where userid = " + u));
     }

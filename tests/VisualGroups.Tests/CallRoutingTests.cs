@@ -22,8 +22,12 @@ public class CallRoutingTests
         string qname = "ecr-" + fresh(); int q = queue(qname, 1); int agent = fresh(); int uid = add_agent(q, agent, "201"); int call = fresh();
         Assert.Contains("<body>OK</body>", ecr("function=10&callid=" + call + "&called=" + qname + "&calling=0309999999&priority=0&result=0&callingpartyname="));
         Assert.Equal(1, Harness.Scalar("select count(*) from svg_ta_queue where callid = " + call + " and queuenameid = " + q));
-        Assert.Contains("<reason>NoLicense</reason>", ecr("function=0&callid=" + call + "&queuenameid=" + q + "&called=" + qname + "&calling=0309999999"));
-        enter(call, q, qname, "0309999999");
+        // function 0 refuses while the PBX does not know the site's account (its licence query fails: NoLicense); once the
+        // first admin login has registered it, the PBX answers "no licence" as licence system SDC, under which the code lets
+        // the first queues in. Refused, the call enters as function 0's procedure would put it there.
+        string entered = ecr("function=0&callid=" + call + "&queuenameid=" + q + "&called=" + qname + "&calling=0309999999");
+        if (entered.Contains("<reason>NoLicense</reason>")) enter(call, q, qname, "0309999999");
+        else Assert.Contains("<body>OK<language>", entered);
         Assert.Equal(0, Harness.Scalar("select result from svg_ta_queueactual where callid = " + call));
         Assert.Contains("<phone>201</phone><waiting>1</waiting><extension>201</extension>", ecr("function=4&callid=" + call + "&deactivatemode=0"));
         Assert.Equal(uid, Harness.Scalar("select userid from svg_ta_queueactual where callid = " + call + " and result = 1"));
