@@ -896,9 +896,35 @@ private void update_missedcalls_inboundmode(string controlid, int inboundmode)
 }
 
 // -----------------------------------------------------------------------------
+// the rows of a list shown on the page that wheelsum (0, 1, 2, ...) asks for: from offset up to the returned last index
+private int page_window(int count, int rows, ref int offset)
+{
+  int last = (count > rows) ? rows - 1 : count - 1;
+  if (count <= rows)
+  {
+    wheelsum.Text = "";
+  }
+  else if (wheelsum.Text.Length > 0)
+  {
+    try
+    {
+      int page = Convert.ToInt32(wheelsum.Text);
+      if (count < (page * rows))
+      {
+        page = (count - 1) / rows;
+        wheelsum.Text = Convert.ToString(page);
+      }
+      offset = page * rows;
+      last = offset + rows - 1;
+      if (last >= count) last = count - 1;
+    }
+    catch (Exception) { }
+  }
+  return last;
+}
+
 // the missed calls of my queues (those whose missed calls I show) since today minus the extra days
 // the administrator set (svg_ta_globalsettings extramissedcallsdays); a click calls the caller back
-
 public void get_gemist()
 {
   int number_of_rows = 7;
@@ -986,27 +1012,7 @@ public void get_gemist()
       }
     }
 
-    last = (missedlist.Count > number_of_rows) ? number_of_rows - 1 : missedlist.Count - 1;
-    if (missedlist.Count <= number_of_rows)
-    {
-      wheelsum.Text = "";
-    }
-    else if (wheelsum.Text.Length > 0)
-    {
-      try
-      {
-        int page = Convert.ToInt32(wheelsum.Text);
-        if (missedlist.Count < (page * number_of_rows))
-        {
-          page = (missedlist.Count - 1) / number_of_rows;
-          wheelsum.Text = Convert.ToString(page);
-        }
-        offset = page * number_of_rows;
-        last = offset + number_of_rows - 1;
-        if (last >= missedlist.Count) last = missedlist.Count - 1;
-      }
-      catch (Exception) { }
-    }
+    last = page_window(missedlist.Count, number_of_rows, ref offset);
 
     if (missedlist.Count == 0)
     {

@@ -703,27 +703,7 @@ public partial class uservg : System.Web.UI.Page
           }
         }
 
-        last = (agents.Count > rows) ? rows - 1 : agents.Count - 1;
-        if (agents.Count <= rows)
-        {
-          wheelsum.Text = "";
-        }
-        else if (wheelsum.Text.Length > 0)
-        {
-          try
-          {
-            int page = Convert.ToInt32(wheelsum.Text);
-            if (agents.Count < (page * rows))
-            {
-              page = (agents.Count - 1) / rows;
-              wheelsum.Text = Convert.ToString(page);
-            }
-            offset = page * rows;
-            last = offset + rows - 1;
-            if (last >= agents.Count) last = agents.Count - 1;
-          }
-          catch (Exception) { }
-        }
+        last = page_window(agents.Count, rows, ref offset);
 
         for (int i = offset; i <= last; i++)
         {
