@@ -15,8 +15,10 @@ namespace SWConfigDataClientLib
 
         internal static string folder()
         {
-            string f = Environment.GetEnvironmentVariable("VG_PBX_STATE");
-            return string.IsNullOrEmpty(f) ? "/work/main/.run/pbx" : f;
+            string f = Environment.GetEnvironmentVariable("VG_PBX_STATE"), run = Environment.GetEnvironmentVariable("VG_RUN");
+            if (!string.IsNullOrEmpty(f)) return f;
+            if (!string.IsNullOrEmpty(run)) return Path.Combine(run, "pbx");
+            throw new InvalidOperationException("PBX stand-in: set VG_PBX_STATE (or VG_RUN) to the PBX state folder (scripts/settings.sh does)");
         }
 
         internal static string file_path(int fileId) { return Path.Combine(folder(), "files", fileId.ToString()); }

@@ -8,7 +8,9 @@ using Newtonsoft.Json.Linq;
 
 static class PbxState
 {
-    public static readonly string folder = Environment.GetEnvironmentVariable("VG_PBX_STATE") is string f && f != "" ? f : "/work/main/.run/pbx";
+    public static readonly string folder = Environment.GetEnvironmentVariable("VG_PBX_STATE") is string f && f != "" ? f
+        : Environment.GetEnvironmentVariable("VG_RUN") is string run && run != "" ? Path.Combine(run, "pbx")
+        : throw new InvalidOperationException("PBX stand-in: set VG_PBX_STATE (or VG_RUN) to the PBX state folder (scripts/settings.sh does)");
     static string file { get { return Path.Combine(folder, "pbx.json"); } }
 
     public static JObject read()

@@ -1,5 +1,6 @@
 // Stands in for Microsoft SQL Server (part of the TDS stand-in): rewrites only the T-SQL forms that
-// PostgreSQL cannot take (../../../shared/analysis/db.md §3). Everything else (getdate, isnull,
+// PostgreSQL cannot take, as the code sends them (plain batches with the values spliced in, or sp_executesql
+// with @name parameters). Everything else (getdate, isnull,
 // datalength, dateadd/datediff with a text datepart, bit/int operators, citext) is in the schema.
 //   [x] / "X" -> "x"          TOP n -> LIMIT n          dateadd(minute, ..) -> dateadd('minute', ..)
 //   @@IDENTITY, SCOPE_IDENTITY() -> lastval()           convert(type, x) -> cast(x as pgtype)
