@@ -851,9 +851,16 @@ begin
     where a.callid = svg_sp_insertintoqueue.callid;
   perform svg_fn_synccall(a.queueid) from svg_ta_queueactual a where a.callid = svg_sp_insertintoqueue.callid;
   delete from svg_ta_queueactual a where a.callid = svg_sp_insertintoqueue.callid;
-  insert into svg_ta_queue (queuenameid, callid, called, priority, starttime, calling, result, callingname, livedate)
-    values (q.queuenameid, callid, called, coalesce(priority, 0), getdate(), calling, coalesce(result, 0), coalesce(callingname, ''), getdate())
-    returning svg_ta_queue.queueid into queueid;
+  -- the row that svg_sp_insertintoqueuename (function 10) registered for this call id is the call's one history row
+  update svg_ta_queue h set queuenameid = q.queuenameid, called = called, priority = coalesce(priority, 0), calling = calling,
+      result = coalesce(result, 0), callingname = coalesce(callingname, ''), livedate = getdate()
+    where h.queueid = (select max(x.queueid) from svg_ta_queue x where x.callid = svg_sp_insertintoqueue.callid and x.endtime is null)
+    returning h.queueid into queueid;
+  if not found then
+    insert into svg_ta_queue (queuenameid, callid, called, priority, starttime, calling, result, callingname, livedate)
+      values (q.queuenameid, callid, called, coalesce(priority, 0), getdate(), calling, coalesce(result, 0), coalesce(callingname, ''), getdate())
+      returning svg_ta_queue.queueid into queueid;
+  end if;
   insert into svg_ta_queueactual select * from svg_ta_queue h where h.queueid = svg_sp_insertintoqueue.queueid;
   select count(*) into queuerang from svg_ta_queueactual a where a.queuenameid = q.queuenameid and a.result in (0, 1)
     and (a.priority > coalesce(priority, 0) or a.priority = coalesce(priority, 0) and a.queueid <= svg_sp_insertintoqueue.queueid);

@@ -14,7 +14,8 @@ public class CallRoutingTests
         Assert.Contains("<body>OK</body>", Harness.Get("ecrvg.aspx?rid=" + Rid + "&function=6"));
     }
 
-    // 10 registers the call for its queue name, 0 is refused (no licence; the call enters behind it), 4 offers it to the agent, 2 connects,
+    // 10 registers the call for its queue name, 0 is refused (no licence; the call enters behind it, first in rank, going on with
+    // the row of 10: one history row), 4 offers it to the agent, 2 connects,
     // 12 updates the connected agent, 1 ends it: svg_ta_queueactual -> svg_ta_queue, agent call in svg_ta_usercalls
     [Fact]
     public void whole_call_through_the_queue()
@@ -26,9 +27,9 @@ public class CallRoutingTests
         // first admin login has registered it, the PBX answers "no licence" as licence system SDC, under which the code lets
         // the first queues in. Refused, the call enters as function 0's procedure would put it there.
         string entered = ecr("function=0&callid=" + call + "&queuenameid=" + q + "&called=" + qname + "&calling=0309999999");
-        if (entered.Contains("<reason>NoLicense</reason>")) enter(call, q, qname, "0309999999");
+        if (entered.Contains("<reason>NoLicense</reason>")) Assert.Equal(1, enter(call, q, qname, "0309999999"));
         else Assert.Contains("<body>OK<language>", entered);
-        Assert.Equal(0, Harness.Scalar("select result from svg_ta_queueactual where callid = " + call));
+        Assert.Equal(1, Harness.Scalar("select count(*) from svg_ta_queue where callid = " + call));
         Assert.Contains("<phone>201</phone><waiting>1</waiting><extension>201</extension>", ecr("function=4&callid=" + call + "&deactivatemode=0"));
         Assert.Equal(uid, Harness.Scalar("select userid from svg_ta_queueactual where callid = " + call + " and result = 1"));
         string usercall = "&connecteduserid=" + agent + "&connectedusername=agent" + agent + "&queuenameid=" + q + "&phone=201&usercallstarttime=1000&usercallwasconnected=1";
@@ -139,9 +140,9 @@ public class CallRoutingTests
 
     static string ecr(string query) => Harness.Get("ecrvg.aspx?rid=" + Rid + "&" + query);
 
-    // function 0 refuses without a licence: the call enters the queue as its stored procedure would put it there
-    static void enter(int call, int q, string qname, string calling) =>
-        Harness.Scalar(string.Format("select returnval from svg_sp_insertintoqueue({0}, {1}, '{2}', 0, '{3}', 0, '')", call, q, qname, calling));
+    // function 0 refuses without a licence: the call enters the queue as its stored procedure would put it there (answers its rank)
+    static object enter(int call, int q, string qname, string calling) =>
+        Harness.Scalar(string.Format("select queuerang from svg_sp_insertintoqueue({0}, {1}, '{2}', 0, '{3}', 0, '')", call, q, qname, calling));
 
     static string status_and_body(string query)
     {
