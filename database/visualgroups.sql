@@ -376,6 +376,7 @@ create function svg_sp_registerlogin(userid integer, swyxusername citext, ipaddr
 language plpgsql as $$
 #variable_conflict use_variable
 begin
+  if not exists (select 1 from svg_ta_users u where u.userid = userid) then return; end if;
   insert into svg_ta_queuewaitingusers (userid, heartbeat) values (userid, getdate() - interval '2 minutes')
     on conflict do nothing;
   update svg_ta_queuewaitingusers w set swyxusername = swyxusername, ipaddress = ipaddress, loginorigin = loginorigin

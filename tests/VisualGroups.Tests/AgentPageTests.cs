@@ -166,6 +166,9 @@ public class AgentPageTests
     {
         string name = uniq("apu1n");
         Assert.Contains("<h4>No visible queue agent.</h4>", post_page("HiddenField0A", name, "HiddenField0B", Server, "HiddenField0C", checksum(name, Server).ToString()));
+        // no login registered: the page's user id is svg_sp_getqueueuserid's -1
+        Assert.Equal(0, num("select count(*) from svg_ta_queuewaitingusers where swyxusername = '" + name + "'"));
+        Assert.Equal(0, num("select count(*) from svg_ta_userslog where userid = -1"));
     }
 
     [Fact]
