@@ -238,11 +238,10 @@ public partial class adminvg : System.Web.UI.Page
                         }
                     }
                     // the queues of the report: the assigned side of double panel 6, as the page's script writes it into hiddendelete ("6:<owner>:<queueid>,<queueid>;...")
-                    string[] panel = (hiddendelete.Text.Split('|').FirstOrDefault(x => x.StartsWith("6:")) ?? "6::").Split(':');
                     sqlquery = "delete from svg_ta_reportqueues where reportid = @reportid";
-                    foreach (string row in panel[2].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    foreach (int[] row in get_doublepanel_rows(6) ?? new System.Collections.Generic.List<int[]>())
                     {
-                        sqlquery += string.Format("; insert into svg_ta_reportqueues (reportid, queuenameid) values (@reportid, {0})", Convert.ToInt32(row.Split(',')[0]));
+                        sqlquery += string.Format("; insert into svg_ta_reportqueues (reportid, queuenameid) values (@reportid, {0})", row[0]);
                     }
                     VGglobal.global_log_to_file("admin", sqlquery, 7207, 4);
                     using (SqlCommand command = new SqlCommand(sqlquery, con))

@@ -733,71 +733,58 @@ public partial class adminvg : System.Web.UI.Page
     }
     private void save_queueusers_wizard(int queuenameid)
     {
-        // hiddendelete holds the double panels as the page shows them ("<type>:<owner>:<row>;<row>|...", row "<id1>,<id2>[,...]");
-        // the wizard's panel (type 1) was drawn for queue <owner>, its assigned rows are PBX users (id1 = swyxuserid):
-        // they become VisualGroups users and the queue's members, the others leave the queue
+        // the wizard's panel (type 1) shows queue <queuenameid> (hiddenrecordsubid, the queue queue1 shows); its assigned rows are PBX users
+        // (id1 = swyxuserid): they become VisualGroups users and the queue's members, the others leave the queue
         string sqlstr = string.Empty;
         try
         {
-            foreach (string panel in hiddendelete.Text.Split('|'))
+            List<int[]> rows = get_doublepanel_rows(1);
+            if (rows == null || queuenameid <= 0)
             {
-                string[] parts = panel.Split(':');
-                if (parts.Length != 3 || parts[0] != "1")
+                return;
+            }
+            List<int> swyxuserids = new List<int>();
+            foreach (int[] row in rows)
+            {
+                swyxuserids.Add(row[0]);
+            }
+            using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
+            {
+                con.Open();
+                sqlstr = string.Format("delete from svg_ta_queuemembers where queuenameid = {0} and userid not in (select userid from svg_ta_users where swyxuserid in ({1}))",
+                    queuenameid, swyxuserids.Count > 0 ? string.Join(",", swyxuserids) : "0");
+                VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                using (SqlCommand cmd = new SqlCommand(sqlstr, con))
                 {
-                    continue;
+                    cmd.ExecuteNonQuery();
                 }
-                int owner;
-                if (int.TryParse(parts[1], out owner) && owner > 0)
+                foreach (int swyxuserid in swyxuserids)
                 {
-                    queuenameid = owner;
-                }
-                List<int> swyxuserids = new List<int>();
-                foreach (string row in parts[2].Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    swyxuserids.Add(Convert.ToInt32(row.Split(',')[0]));
-                }
-                if (queuenameid <= 0)
-                {
-                    return;
-                }
-                using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
-                {
-                    con.Open();
-                    sqlstr = string.Format("delete from svg_ta_queuemembers where queuenameid = {0} and userid not in (select userid from svg_ta_users where swyxuserid in ({1}))",
-                        queuenameid, swyxuserids.Count > 0 ? string.Join(",", swyxuserids) : "0");
-                    VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
-                    using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                    int userid = Convert.ToInt32(check_user_already_in_usertabel(con, swyxuserid));
+                    if (userid == 0)
                     {
-                        cmd.ExecuteNonQuery();
-                    }
-                    foreach (int swyxuserid in swyxuserids)
-                    {
-                        int userid = Convert.ToInt32(check_user_already_in_usertabel(con, swyxuserid));
-                        if (userid == 0)
-                        {
-                            sqlstr = string.Format("insert into svg_ta_users ([swyxuserid], [name]) select swyxuserid, swyxusername from svg_ta_swyxusers where swyxuserid = {0}", swyxuserid);
-                            VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
-                            using (SqlCommand cmd = new SqlCommand(sqlstr, con))
-                            {
-                                cmd.ExecuteNonQuery();
-                            }
-                            userid = Convert.ToInt32(check_user_already_in_usertabel(con, swyxuserid));
-                        }
-                        else
-                        {
-                            sqlstr = string.Format("update svg_ta_users set [active] = 1 where [userid] = {0}", userid);
-                            VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
-                            using (SqlCommand cmd = new SqlCommand(sqlstr, con))
-                            {
-                                cmd.ExecuteNonQuery();
-                            }
-                        }
-                        sqlstr = string.Format("insert into svg_ta_queuemembers (userid, queuenameid, skilllevel) select {0}, {1}, -1 where not exists (select 1 from svg_ta_queuemembers where userid = {0} and queuenameid = {1})", userid, queuenameid);
+                        sqlstr = string.Format("insert into svg_ta_users ([swyxuserid], [name]) select swyxuserid, swyxusername from svg_ta_swyxusers where swyxuserid = {0}", swyxuserid);
                         VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
                         using (SqlCommand cmd = new SqlCommand(sqlstr, con))
                         {
                             cmd.ExecuteNonQuery();
                         }
+                        userid = Convert.ToInt32(check_user_already_in_usertabel(con, swyxuserid));
+                    }
+                    else
+                    {
+                        sqlstr = string.Format("update svg_ta_users set [active] = 1 where [userid] = {0}", userid);
+                        VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                        using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                        {
+                            cmd.ExecuteNonQuery();
+                        }
+                    }
+                    sqlstr = string.Format("insert into svg_ta_queuemembers (userid, queuenameid, skilllevel) select {0}, {1}, -1 where not exists (select 1 from svg_ta_queuemembers where userid = {0} and queuenameid = {1})", userid, queuenameid);
+                    VGglobal.global_log_to_file("admin", sqlstr, 557, 4);
+                    using (SqlCommand cmd = new SqlCommand(sqlstr, con))
+                    {
+                        cmd.ExecuteNonQuery();
                     }
                 }
             }
