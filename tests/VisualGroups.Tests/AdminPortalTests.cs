@@ -300,8 +300,20 @@ public class AdminPortalTests
 
             // step 4: the users of the PBX into the first queue (the double panel as the page's script reports it)
             int q1 = count($"select queuenameid from svg_ta_queuenames where queuename = '{first}' and active = 1");
-            Assert.Matches($"<select name=\"queue1\"[^>]*>\\s*<option (selected=\"selected\" )?value=\"{q1}\">", b.html);
-            b.post(new Dictionary<string, string> { ["hiddendelete"] = $"1:{q1}:103,103", ["but01_4"] = "Next >" });
+            int q2 = count($"select queuenameid from svg_ta_queuenames where queuename = '{second}' and active = 1");
+            Func<string> shown = () => Regex.Match(b.html, "<select name=\"queue1\".*?</select>", RegexOptions.Singleline).Value;
+            Assert.Contains($"selected=\"selected\" value=\"{q1}\"", shown());
+            // queue1 switched to the second queue (the script's postback on CancelRef): the first queue's panel is saved first
+            b.post(new Dictionary<string, string> { ["hiddendelete"] = $"1:{q1}:103,103", ["queue1"] = q2.ToString() }, "CancelRef");
+            b.tick();
+            Assert.Contains($"selected=\"selected\" value=\"{q2}\"", shown());
+            // Back and Next: the drop-down still shows the queue of the panel; Next saves its users with the chosen skin
+            b.post(new Dictionary<string, string> { ["hiddendelete"] = $"1:{q2}:102,102", ["but02_4"] = "< Back" });
+            b.tick();
+            b.post(new Dictionary<string, string> { ["but01_3"] = "Next >" });
+            b.tick();
+            Assert.Contains($"selected=\"selected\" value=\"{q2}\"", shown());
+            b.post(new Dictionary<string, string> { ["hiddendelete"] = $"1:{q2}:102,102", ["skin1"] = "Dark.cab", ["but01_4"] = "Next >" });
             b.tick();
             // reports and mail server need an Enhanced licence, which the PBX does not report: the wizard skips them
             Assert.Contains("Configuration Wizard finished successfully.", b.text);
@@ -310,7 +322,10 @@ public class AdminPortalTests
 
             Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q1} and u.swyxuserid = 103 and u.active = 1"));
             Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers where queuenameid = {q1}"));
+            Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q2} and u.swyxuserid = 102"));
+            Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers where queuenameid = {q2}"));
             XElement state = pbx();
+            Assert.Contains("SkinName=Dark.cab", Encoding.UTF8.GetString(Convert.FromBase64String((string)state.Element("users").Elements().First(u => (int)u.Element("UserID") == 102).Element("Settings"))));
             foreach (string queue in new[] { first, second })
             {
                 int swyxuserid = count($"select swyxuserid from svg_ta_queuenames where queuename = '{queue}' and active = 1");

@@ -421,6 +421,7 @@ public partial class adminvg : Page
         int queuedropcount = fill_drop_with_queues(drop1);
         drop1.ID = String.Format("queue1");
         drop1.AutoPostBack = false;
+        drop1.SelectedIndexChanged += new EventHandler(genqueuechanged);
         drop1.Attributes.Add("onchange", String.Format("return write_doublepaneldata({0},1)", addusermode));
         if (addusermode == 11)
             drop1.Style.Add("display", "none");

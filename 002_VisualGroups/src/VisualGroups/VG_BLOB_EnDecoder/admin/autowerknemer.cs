@@ -734,7 +734,7 @@ public partial class adminvg : System.Web.UI.Page
     private void save_queueusers_wizard(int queuenameid)
     {
         // the wizard's panel (type 1) shows queue <queuenameid> (hiddenrecordsubid, the queue queue1 shows); its assigned rows are PBX users
-        // (id1 = swyxuserid): they become VisualGroups users and the queue's members, the others leave the queue
+        // (id1 = swyxuserid): they become VisualGroups users with the chosen skin and the queue's members, the others leave the queue
         string sqlstr = string.Empty;
         try
         {
@@ -748,6 +748,7 @@ public partial class adminvg : System.Web.UI.Page
             {
                 swyxuserids.Add(row[0]);
             }
+            DropDownList skin = (DropDownList)Page.FindControl("skin1");
             using (SqlConnection con = new SqlConnection(VGglobal.get_registry_generalconnectionstring("admin")))
             {
                 con.Open();
@@ -785,6 +786,10 @@ public partial class adminvg : System.Web.UI.Page
                     using (SqlCommand cmd = new SqlCommand(sqlstr, con))
                     {
                         cmd.ExecuteNonQuery();
+                    }
+                    if (skin != null && skin.SelectedValue != "")
+                    {
+                        saveskinforuser(userid, skin.SelectedValue);
                     }
                 }
             }

@@ -447,6 +447,7 @@ public partial class adminvg : System.Web.UI.Page
                                 ListItem item = new ListItem();
                                 item.Value = Convert.ToString(dr.GetInt32(0));
                                 item.Text = string.Format("Queue {0} - {1}", dr.GetInt32(0), dr.GetString(1));
+                                item.Selected = (notloginqueueid == newsubqueueid);
                                 curdrop.Items.Add(item);
                             }
                             cnt = cnt + 1;
