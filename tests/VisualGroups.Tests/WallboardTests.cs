@@ -98,11 +98,12 @@ public class WallboardTests
         string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
         int withavatar = insert($"insert into svg_ta_users (name, swyxuserid, avatar) values ('avatar1-{tag}', 102, null)");
         int without = insert($"insert into svg_ta_users (name, swyxuserid, avatar) values ('avatar2-{tag}', 103, 'old.png')");
+        string avatars = VGglobal.get_registry_installationpath("wallboard") + "\\iisfiles\\avatars\\";
+        File.WriteAllBytes(avatars + "102_agent1.png", new byte[2000]);   // an older, larger picture of the same name
         with_pbx_user("vgadmin", 100, "vgadmin", () => invoke(new ASP.wallboardvg_aspx(), "get_avatarbitmaps"));
 
         Assert.Equal("102_agent1.png", Harness.Scalar($"select avatar from svg_ta_users where userid = {withavatar}"));
         Assert.Equal(DBNull.Value, Harness.Scalar($"select avatar from svg_ta_users where userid = {without}"));
-        string avatars = VGglobal.get_registry_installationpath("wallboard") + "\\iisfiles\\avatars\\";
         Assert.Equal(File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("VG_PBX_STATE"), "files", "530")),
             File.ReadAllBytes(avatars + "102_agent1.png"));
     }

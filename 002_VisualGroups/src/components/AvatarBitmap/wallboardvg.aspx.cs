@@ -255,7 +255,7 @@ public partial class wallboardvg : System.Web.UI.Page
                               int bytesread;
 
                               // Open the destination file for write
-                              using (FileStream DestinationStream = File.OpenWrite(svg_installationpath + Convert.ToString(swyxuserid) + "_" + fileInformation.Name))
+                              using (FileStream DestinationStream = File.Create(svg_installationpath + Convert.ToString(swyxuserid) + "_" + fileInformation.Name))
                               {
                                   // while there is still data in the source stream, write it to the destination stream
                                   while ((bytesread = SourceStream.Read(buffer, 0, buffer.Length)) > 0)
