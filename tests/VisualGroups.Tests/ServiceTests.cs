@@ -46,6 +46,36 @@ public class ServiceTests
         }
     }
 
+    // J5: a stored access token that expires within 5 minutes is renewed with the stored refresh token at the REST API;
+    // a refused refresh is logged and leaves the token as it was
+    [Fact]
+    public void token_watch_renews_an_access_token_about_to_expire()
+    {
+        object monitor = Activator.CreateInstance(typeof(Service1).Assembly.GetType("EvvaNia.warningmonitor"));
+        string endpoint = VGglobal.get_registry_swyxapiendpoint("reporting");
+        string expiring = "eyJhbGciOiJub25lIn0." + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("{\"exp\":" + DateTimeOffset.UtcNow.AddMinutes(1).ToUnixTimeSeconds() + "}")).TrimEnd('=') + ".x";
+        Func<int> refusals = () => Directory.GetFiles(Harness.Run, "*reporting-*.log", SearchOption.AllDirectories)
+            .Sum(f => File.ReadLines(f).Count(l => l.Contains("Error  in get_accesstoken_by_refresh:  The remote server returned an error: (401)")));
+        int refused = refusals();
+        using (var conn = new SqlConnection(Harness.ConnectionString))
+        using (var wc = new System.Net.WebClient())
+        {
+            conn.Open();
+            Func<string> stored = () => (string)call(monitor, "decrypt_password", "reporting", conn, Harness.Scalar("select settingbigbinvalue from svg_ta_globalsettings where settingname = 'swyxaccess'"), 3, 0);
+            call(monitor, "save_swyxtokens_to_database", conn, expiring, "not-a-refresh-token");
+            call(monitor, "do_accestoken_check", conn);
+            Assert.Equal(expiring, stored());
+            Assert.Equal(refused + 1, refusals());
+
+            wc.Headers["Content-Type"] = "application/json";
+            string refresh = (string)JObject.Parse(wc.UploadString(endpoint + "login", "{\"username\":\"vgadmin\",\"password\":\"vgadmin\"}"))["RefreshToken"];
+            call(monitor, "save_swyxtokens_to_database", conn, expiring, refresh);
+            call(monitor, "do_accestoken_check", conn);
+            wc.Headers["Authorization"] = "Bearer " + stored();
+            Assert.Contains("Version", wc.DownloadString(endpoint + "productinfo"));   // the REST API takes the new token
+        }
+    }
+
     // J6: at the first tick of a day the open login sessions of the logged-in agents end and new ones begin
     [Fact]
     public void daily_maintenance_splits_the_login_sessions_at_the_day_change()

@@ -245,6 +245,7 @@ namespace EvvaNia
 
             global_log_to_file(string.Format("Going to do update_accesstoken"), ((int)18943), 3);
 
+            VGglobal.update_accesstoken("reporting", con);
             return;
 
         }

@@ -694,6 +694,9 @@ public partial class VGglobal
     public static void update_accesstoken(string callingmodule, SqlConnection con)
     {
         global_log_to_file(callingmodule, string.Format("Going to do update_accesstoken"), 18943, 3);
+        string refreshtoken = string.Empty;
+        get_refreshtoken_from_database(callingmodule, ref refreshtoken, true);
+        refresh_accesstoken(callingmodule, con, refreshtoken);
     }
     public static bool refresh_accesstoken(string callingmodule, SqlConnection con, string refreshtoken)
     {
