@@ -271,7 +271,8 @@ public class AdminReportsTests
         portal.Menu(17, "but114");
         string text = portal.Post("timeframe9", "0", "exportmisbut", "Export");
         Assert.StartsWith("attachment; filename=VGmissedcalls", portal.Headers["Content-disposition"]);
-        Assert.StartsWith("Queue;Datetime;Calling;Callingname", text);
+        // the whole file: the header, then one line per missed call and nothing else (no page after the rows)
+        Assert.Matches("^Queue;Datetime;Calling;Callingname(\r?\n[^\r\n]*;\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d:\\d\\d;[^\r\n]*)+$", text);
         Assert.Contains(";" + calling + ";\"Doe; John\"", text);
     }
 }

@@ -664,6 +664,7 @@ public partial class adminvg : Page
         catch (Exception ex)
         {
             VGglobal.global_log_to_file("admin", string.Format("Export_missingcalls on pos {0} errornr {2} message {1} ", pos, ex.Message, ex.HResult), 44, (ex.HResult == -2146233040) ? 4 : 0);
+            if (ex is System.Threading.ThreadAbortException) throw; // Mono 6.8 does not raise Response.End's abort again after this catch: the page would render on
         }
     }
 }
