@@ -1097,7 +1097,7 @@ public partial class adminvg : System.Web.UI.Page
                                             break;
                                     }
 
-                                    cell.Text = HttpUtility.HtmlEncode(dcol[nr - 1].column1);
+                                    cell.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(dcol[nr - 1].column1));
                                     break;
                                 }
                             case 3:
