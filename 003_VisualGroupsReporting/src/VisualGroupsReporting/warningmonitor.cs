@@ -245,7 +245,11 @@ namespace EvvaNia
 
             global_log_to_file(string.Format("Going to do update_accesstoken"), ((int)18943), 3);
 
-            VGglobal.update_accesstoken("reporting", con);
+            using (SqlCommand che_cmd = new SqlCommand("select settingbigbinvalue from svg_ta_globalsettings where settingname = 'swyxrefresh'", con))
+            {
+                refreshtoken = decrypt_password("reporting", con, (byte[])che_cmd.ExecuteScalar(), 3, 13);
+            }
+            refresh_accesstoken(con, refreshtoken);
             return;
 
         }
