@@ -284,7 +284,7 @@ create function svg_fn_timecrit(n integer) returns integer language sql immutabl
 
 -- may member `mode` see / get a call of a queue with `nwaiting` calls that waited `secs` seconds
 create function svg_fn_criteria(mode integer, nwaiting integer, secs integer) returns boolean language sql immutable as $$
-  select (mode % 100 / 2 > 0 and nwaiting >= mode % 100 / 2 + 1)
+  select (mode % 100 / 2 > 1 and nwaiting >= mode % 100 / 2)
       or (mode / 100 = 1)
       or (mode / 100 between 2 and 6 and secs >= svg_fn_timecrit(mode / 100)) $$;
 

@@ -328,6 +328,22 @@ public class AgentPageTests
     }
 
     [Fact]
+    public void u8_at_least_2_waiting_shows_and_delivers_the_call_from_2_callers()
+    {
+        string name = uniq("apu8w");
+        int u = new_user(name);
+        string qn = uniq("apq8w");
+        int q = new_queue(qn, "", u);
+        member_set(q, u, "mode = 4");   // the page's "At least 2 waiting", no time criterion
+        logged_in(u);
+        int cid = callid();
+        queue_call(q, cid, 0, "0301234", "Caller One", true);
+        queue_call(q, callid(), 0, "0305678", "Caller Two", true);
+        Assert.Contains("Button|trij" + cid + "|" + qn + "|", run("", agent(name, u), null, "get_visible_queue"));
+        Assert.Equal(name, sql("select extension from svg_sp_waitforuser(" + cid + ", 0)"));
+    }
+
+    [Fact]
     public void u9_agent_sets_the_time_criterion()
     {
         string name = uniq("apu9");
