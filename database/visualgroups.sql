@@ -1094,12 +1094,12 @@ language sql stable as $$
 --  1 overview: int queuenameid + 8 texts; one row per queue, last row = totals (col 2 "0" = no calls)
 --  2 per time slot of @interval minutes within the office hours, 3 per day (the PDF drops its last column),
 --  4 per agent, 5 missed calls (row 0 col 6 = their number), 6 call categories (3 columns)
--- Types 2-6 have 8 text columns, col 7 "EMPTY" = a 7-column table. Titles in English.
+-- Types 2-6 have 8 text columns, col 7 "EMPTY" = a 7-column table. Titles are svg(n) tags of the service's report texts.
 create function svg_fn_pdfreport1(qids integer[], t0 timestamp, t1 timestamp)
 returns table (c0 integer, c1 text, c2 text, c3 text, c4 text, c5 text, c6 text, c7 text, c8 text) language sql stable as $$
   select c0, c1, c2, c3, c4, c5, c6, c7, c8 from (
-    select 0 ord, ''::text nm, 0 c0, 'Queue' c1, 'Calls' c2, 'Answered' c3, 'Missed' c4, 'Service level' c5,
-      'Avg. waiting time' c6, 'Avg. talk time' c7, 'EMPTY' c8
+    select 0 ord, ''::text nm, 0 c0, 'svg(12)' c1, 'svg(13)' c2, 'svg(14)' c3, 'svg(63)' c4, 'svg(51)' c5,
+      'svg(17)' c6, 'svg(56)' c7, 'EMPTY' c8
     union all
     select 1, q.queuename, q.queuenameid, q.queuename::text, f.calls, f.answered, f.missed, f.servicelevel, f.avwaitingtime, f.avtalktime, ''
       from svg_ta_queuenames q cross join lateral svg_fn_rfig(array[q.queuenameid], t0, t1) f where q.queuenameid = any(qids)
@@ -1110,7 +1110,7 @@ returns table (c0 integer, c1 text, c2 text, c3 text, c4 text, c5 text, c6 text,
 create function svg_fn_pdfreport(reporttype integer, qids integer[], t0 timestamp, t1 timestamp, iv integer, o0 integer, o1 integer)
 returns table (c0 text, c1 text, c2 text, c3 text, c4 text, c5 text, c6 text, c7 text) language sql stable as $$
   select c0, c1, c2, c3, c4, c5, c6, c7 from (
-    select 0 ord, '' k, 'Time' c0, 'Calls' c1, 'Answered' c2, 'Missed' c3, 'Service level' c4, 'Avg. waiting time' c5, 'Avg. talk time' c6, 'EMPTY' c7
+    select 0 ord, '' k, 'svg(21)' c0, 'svg(13)' c1, 'svg(14)' c2, 'svg(63)' c3, 'svg(51)' c4, 'svg(17)' c5, 'svg(56)' c6, 'EMPTY' c7
       where reporttype = 2
     union all
     select 1, lpad(m::text, 5, '0'), to_char(make_time(m / 60, m % 60, 0), 'HH24:MI') || ' - ' || to_char(make_time(least(m + iv, o1) / 60 % 24, least(m + iv, o1) % 60, 0), 'HH24:MI'),
@@ -1119,14 +1119,14 @@ returns table (c0 text, c1 text, c2 text, c3 text, c4 text, c5 text, c6 text, c7
       cross join lateral svg_fn_rfig(qids, t0, t1, make_time(m / 60, m % 60, 0), make_time(least(m + iv, o1) / 60 % 24, least(m + iv, o1) % 60, 0)) f
       where reporttype = 2
     union all
-    select 0, '', 'Day', 'Calls', 'Answered', 'Missed', 'Service level', 'Avg. waiting time', 'Avg. talk time', 'EMPTY' where reporttype = 3
+    select 0, '', 'svg(59)', 'svg(13)', 'svg(14)', 'svg(63)', 'svg(51)', 'svg(17)', 'svg(56)', 'EMPTY' where reporttype = 3
     union all
     select 1, to_char(d.d, 'YYYYMMDD'), to_char(d.d, 'DD-MM-YYYY'), f.calls, f.answered, f.missed, f.servicelevel, f.avwaitingtime, f.avtalktime, ''
       from (select distinct h.starttime::date d from svg_ta_queue h where h.queuenameid = any(qids) and h.starttime >= t0 and h.starttime < t1) d
       cross join lateral svg_fn_rfig(qids, greatest(t0, d.d), least(t1, d.d + 1)) f
       where reporttype = 3
     union all
-    select 0, '', 'Agent', 'Offered', 'Answered', 'Not answered', 'Talk time', 'Avg. talk time', 'Logged in', 'EMPTY' where reporttype = 4
+    select 0, '', 'svg(23)', 'svg(13)', 'svg(14)', 'svg(15)', 'svg(46)', 'svg(56)', 'svg(45)', 'EMPTY' where reporttype = 4
     union all
     select 1, lower(u.name), u.name::text, greatest(a.answered, c.offered)::text, a.answered::text, c.missed::text, svg_fn_hmmss(a.talk),
       svg_fn_mmss(case when a.answered > 0 then a.talk / a.answered else 0 end), svg_fn_hmmss(l.secs), ''
@@ -1141,7 +1141,7 @@ returns table (c0 text, c1 text, c2 text, c3 text, c4 text, c5 text, c6 text, c7
         from svg_ta_userslog g where g.userid = u.userid and g.queuenameid = any(qids) and g.login < t1 and coalesce(g.logout, getdate()) > t0) l
     where reporttype = 4 and (a.answered > 0 or c.offered > 0 or l.secs > 0)
     union all
-    select 0, '', 'Time', 'Caller', 'Waiting time', '', '', '',
+    select 0, '', 'svg(22)', 'Caller', 'svg(55)', '', '', '',
       (select count(*) from svg_ta_queue h where h.queuenameid = any(qids) and h.result between 11 and 14 and h.starttime >= t0 and h.starttime < t1)::text, 'EMPTY'
       where reporttype = 5
     union all
@@ -1149,7 +1149,7 @@ returns table (c0 text, c1 text, c2 text, c3 text, c4 text, c5 text, c6 text, c7
       svg_fn_mmss(datediff('second', h.starttime, coalesce(h.disconnectiontime, h.endtime, h.starttime))), '', '', '', '', ''
     from svg_ta_queue h where reporttype = 5 and h.queuenameid = any(qids) and h.result between 11 and 14 and h.starttime >= t0 and h.starttime < t1
     union all
-    select 0, '', 'Category', 'Calls', 'Percentage', '', '', '', '', 'EMPTY' where reporttype = 6
+    select 0, '', 'svg(47)', 'svg(13)', 'svg(58)', '', '', '', '', 'EMPTY' where reporttype = 6
     union all
     select 1, lower(k.name), k.name::text, count(*)::text, round(count(*) * 100 / sum(count(*)) over ())::int::text || ' %', '', '', '', '', ''
     from svg_ta_usercalls x join svg_ta_callcategories k on k.callcategoryid = x.category

@@ -70,7 +70,7 @@ public class ReportTests
         Assert.Equal(1, Harness.Scalar($"select count(*) from svg_ta_reportlogs where reportid in ({logged}, {noday})"));
     }
 
-    // a request for one day (d-m-yyyy) of a definition that is never due itself
+    // a request for one day (d-m-yyyy) of a definition that is never due itself, in German (language 0)
     [Fact]
     public void a_requested_report_is_produced_mailed_and_marked_processed()
     {
@@ -78,6 +78,7 @@ public class ReportTests
         DateTime day = DateTime.Today.AddDays(-3);
         var (q1, q2) = queues_with_calls(tag, day);
         int report = definition(tag, 0, q1, q2);
+        Harness.Scalar($"update svg_ta_reportdefinitions set language = 0 where reportid = {report}");
         int request = Convert.ToInt32(Harness.Scalar($"insert into svg_ta_reportrequests (reportid, request) values ({report}, '{day.Day}-{day.Month}-{day.Year}'); select @@IDENTITY"));
 
         run("requests");
@@ -86,7 +87,8 @@ public class ReportTests
         string[] pdfs = queued_mail(tag).attachments.Split(';');
         Assert.Equal(3, pdfs.Length);
         string overview = pdftotext(pdfs[0]);
-        Assert.Contains("On request", overview);
+        Assert.Contains("Auf Anfrage", overview);
+        Assert.Matches(@"Warteschlange\s+Anrufe\s+Angenommen\s+Verpasste\s+Servicelevel", overview);   // the column titles
         Assert.Contains(day.ToString("dd-MM-yyyy") + " | 00:00", overview);
         Assert.Contains(day.ToString("dd-MM-yyyy") + " | 23:59", overview);
         Assert.Matches(@"rq1-" + tag + @"\s+3\s+2\s+1\s+66 %", overview);
