@@ -12,7 +12,7 @@ source scripts/settings.sh
 scripts/stack.sh start web || { scripts/stack.sh stop; echo "0 passed, 1 failed"; exit 1; }
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 # Mono's runner sometimes stays alive after its summary (idle timers): once the summary is out it gets 20 s to end
-mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow > "$VG_RUN/tests.log" 2>&1 &
+mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow -verbose > "$VG_RUN/tests.log" 2>&1 &
 runner=$!
 tail -f --pid=$runner "$VG_RUN/tests.log" &
 for i in $(seq 1 1800); do
@@ -25,6 +25,9 @@ scripts/stack.sh stop >/dev/null 2>&1
 summary=$(grep -E 'Total: [0-9]+' "$VG_RUN/tests.log" | tail -1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/'); errors=$(echo "$summary" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
 failed=$(echo "$summary" | sed -E 's/.*Failed: ([0-9]+).*/\1/'); skipped=$(echo "$summary" | sed -E 's/.*Skipped: ([0-9]+).*/\1/')
-if [ -z "$summary" ]; then echo "0 passed, 1 failed"; exit 1; fi
+# Mono sometimes crashes while unloading the tests' AppDomain, after "Finished:" and before the summary: count the tests' own lines
+if [ -z "$summary" ] && grep -q 'Finished: ' "$VG_RUN/tests.log"; then
+  total=$(grep -c '\[FINISHED\]' "$VG_RUN/tests.log"); failed=$(grep -c '\[FAIL\]' "$VG_RUN/tests.log"); errors=0; skipped=0
+elif [ -z "$summary" ]; then echo "0 passed, 1 failed"; exit 1; fi
 echo "$((total - failed - errors - skipped)) passed, $((failed + errors)) failed"
 [ $((failed + errors)) -eq 0 ]

@@ -320,10 +320,11 @@ public class AdminPortalTests
             b.post(new Dictionary<string, string> { ["HiddenFieldfunction"] = "7+", ["but01_7"] = "Finish" });
             Assert.Contains("The Web Portal is used to configure your VisualGroups environment.", b.text);
 
-            Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q1} and u.swyxuserid = 103 and u.active = 1"));
-            Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers where queuenameid = {q1}"));
-            Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q2} and u.swyxuserid = 102"));
-            Assert.Equal(1, count($"select count(*) from svg_ta_queuemembers where queuenameid = {q2}"));
+            // other tests give PBX users more VisualGroups rows of their own: a queue's members are counted as PBX users
+            Assert.Equal(1, count($"select count(distinct u.swyxuserid) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q1} and u.swyxuserid = 103 and u.active = 1"));
+            Assert.Equal(1, count($"select count(distinct u.swyxuserid) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q1}"));
+            Assert.Equal(1, count($"select count(distinct u.swyxuserid) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q2} and u.swyxuserid = 102"));
+            Assert.Equal(1, count($"select count(distinct u.swyxuserid) from svg_ta_queuemembers m join svg_ta_users u on u.userid = m.userid where m.queuenameid = {q2}"));
             XElement state = pbx();
             Assert.Contains("SkinName=Dark.cab", Encoding.UTF8.GetString(Convert.FromBase64String((string)state.Element("users").Elements().First(u => (int)u.Element("UserID") == 102).Element("Settings"))));
             foreach (string queue in new[] { first, second })
