@@ -867,25 +867,7 @@ private void update_missedcalls_inboundmode(string controlid, int inboundmode)
       queueid = Convert.ToInt32(controlid.Substring(9));
     }
     VGglobal.global_log_to_file("user", string.Format("update missed calls for queueid {0} to {1}", queueid, inboundmode), 1070, 4);
-    string connectionString = VGglobal.get_registry_generalconnectionstring("user");
-    using (SqlConnection conn = new SqlConnection(connectionString))
-    {
-      conn.Open();
-      using (SqlCommand comm = new SqlCommand("svg_sp_setuserinboundmode", conn))
-      {
-        comm.CommandType = CommandType.StoredProcedure;
-        comm.Parameters.AddWithValue("@userid", get_userid());
-        comm.Parameters[0].SqlDbType = SqlDbType.Int;
-        comm.Parameters[0].Direction = ParameterDirection.Input;
-        comm.Parameters.AddWithValue("@queuenameid", queueid);
-        comm.Parameters[1].SqlDbType = SqlDbType.Int;
-        comm.Parameters[1].Direction = ParameterDirection.Input;
-        comm.Parameters.AddWithValue("@inboundmode", inboundmode);
-        comm.Parameters[2].SqlDbType = SqlDbType.Int;
-        comm.Parameters[2].Direction = ParameterDirection.Input;
-        comm.ExecuteNonQuery();
-      }
-    }
+    update_inbound(queueid, inboundmode);
   }
   catch (Exception ex)
   {
