@@ -13,9 +13,6 @@ case "$1" in
   start)
     if running; then echo "swyxrest already running (pid $(cat "$PID"))"; exit 0; fi
     [ -f "$EXE" ] || dotnet build "$ROOT/stubs/swyxrest/SwyxRest.csproj" -v q -nologo
-    if [ ! -f "$VG_PBX_STATE/pbx.json" ] && [ -f "$ROOT/stubs/swyxpbx/seed/pbx.json" ]; then
-      mkdir -p "$VG_PBX_STATE"; cp -rn "$ROOT/stubs/swyxpbx/seed/." "$VG_PBX_STATE/"
-    fi
     VG_PBX_STATE="$VG_PBX_STATE" nohup mono "$EXE" "$PORT" $SWYXREST_TOKEN_SECONDS >>"$LOG" 2>&1 &
     echo $! >"$PID"
     for i in $(seq 50); do

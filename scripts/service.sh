@@ -13,7 +13,6 @@ case "${1:-start}" in
   start)
     if running; then echo "reporting service already running (pid $(cat "$LOCK"))"; exit 0; fi
     [ -f "$EXE" ] || dotnet build 003_VisualGroupsReporting/VisualGroupsReporting.csproj -nologo -v q || exit 1
-    [ -d "$VG_PBX_STATE" ] || cp -r stubs/swyxpbx/seed "$VG_PBX_STATE"
     # the licence handshake (ecrvg.aspx function 100) goes to the running site unless the admin set another URL
     runuser -u postgres -- /usr/lib/postgresql/15/bin/psql -h 127.0.0.1 -p "$VG_PG_PORT" -U postgres -d visualgroups -qc \
       "insert into svg_ta_globalsettings (settingname, settingvalue) values ('reportlicenseurl', 'http://127.0.0.1:$VG_WEB_PORT/ecrvg.aspx') on conflict do nothing" \

@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Lays out the run folder: copies the registry seed (settings/registry) to $VG_RUN/registry with @RUN@
-# replaced by the run folder, so the programs find their settings through MONO_REGISTRY_PATH.
+# replaced by the run folder, so the programs find their settings through MONO_REGISTRY_PATH, and seeds the PBX state.
 # Usage: source scripts/settings.sh
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 export VG_RUN="${VG_RUN:-$ROOT/.run}"
@@ -17,3 +17,7 @@ if [ ! -d "$VG_RUN/registry" ]; then
 fi
 export MONO_REGISTRY_PATH="$VG_RUN/registry"
 export VG_PBX_STATE="${VG_PBX_STATE:-$VG_RUN/pbx}"
+# the PBX state (stubs/swyxpbx/STATE.md) starts as the seed, its mail server on this run's SMTP port
+if [ ! -d "$VG_PBX_STATE" ]; then
+  cp -r "$ROOT/stubs/swyxpbx/seed" "$VG_PBX_STATE" && sed -i "s/\"SmtpPort\": 2525/\"SmtpPort\": $VG_SMTP_PORT/" "$VG_PBX_STATE/pbx.json"
+fi

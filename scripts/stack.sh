@@ -7,9 +7,6 @@ cd "$(dirname "$0")/.."
 source scripts/settings.sh
 case "${1:-start}" in
   start)
-    if [ ! -d "$VG_PBX_STATE" ]; then
-      cp -r stubs/swyxpbx/seed "$VG_PBX_STATE" && sed -i "s/\"SmtpPort\": 2525/\"SmtpPort\": $VG_SMTP_PORT/" "$VG_PBX_STATE/pbx.json"
-    fi
     for s in db rest smtp ldap; do [ -x scripts/$s.sh ] && { scripts/$s.sh start || exit 1; }; done
     if [ "${2:-}" = web ] && [ -x scripts/web.sh ]; then scripts/web.sh start || exit 1; fi
     ;;
