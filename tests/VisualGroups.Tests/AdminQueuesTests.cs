@@ -342,10 +342,11 @@ public class AdminQueuesTests
         int queue = queue_row("cq" + t);
         var admin = new Browser("vgadmin");
         int category = int.Parse(admin.PageMethod("add_or_save_callcategory", $"{{\"callcategoryid\":-1,\"name\":\"c{t}\"}}").Split(':')[1]);
-        admin.PageMethod("add_or_save_callcategory", $"{{\"callcategoryid\":{category},\"name\":\"Verträge & Kündigung {t}\"}}");
+        admin.PageMethod("add_or_save_callcategory", $"{{\"callcategoryid\":{category},\"name\":\"Kunde's Verträge & Kündigung {t}\"}}");
         admin.Menu(14, "but111");
         // stored HTML-encoded, listed encoded once
-        Assert.Contains("Vertr&#228;ge &amp; K&#252;ndigung " + t, admin.Page);
+        Assert.Equal("Kunde&#39;s Vertr&#228;ge &amp; K&#252;ndigung " + t, text($"select name from svg_ta_callcategories where callcategoryid = {category}"));
+        Assert.Contains("Kunde&#39;s Vertr&#228;ge &amp; K&#252;ndigung " + t, admin.Page);
         execute($"insert into svg_ta_queuecallcategories (queuenameid, callcategoryid, sequence) values ({queue}, {category}, 1)");
         admin.PageMethod("remove_in_singlepanel", $"{{\"paneltype\":14,\"id1\":{category}}}");
         Assert.Equal("0/0", text($"select concat(cast(active as int), '/', (select count(*) from svg_ta_queuecallcategories where callcategoryid = {category})) from svg_ta_callcategories where callcategoryid = {category}"));

@@ -57,22 +57,35 @@ public class ServiceTests
         Func<int> refusals = () => Directory.GetFiles(Harness.Run, "*reporting-*.log", SearchOption.AllDirectories)
             .Sum(f => File.ReadLines(f).Count(l => l.Contains("Error  in get_accesstoken_by_refresh:  The remote server returned an error: (401)")));
         int refused = refusals();
-        using (var conn = new SqlConnection(Harness.ConnectionString))
-        using (var wc = new System.Net.WebClient())
+        Microsoft.Win32.RegistryKey user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Swyx\VisualGroups");
+        object swyxserver = user.GetValue("swyxserver");
+        user.SetValue("swyxserver", "");   // as an admin login with the server field left blank leaves it: the machine's swyxserver counts
+        user.Close();
+        try
         {
-            conn.Open();
-            Func<string> stored = () => (string)call(monitor, "decrypt_password", "reporting", conn, Harness.Scalar("select settingbigbinvalue from svg_ta_globalsettings where settingname = 'swyxaccess'"), 3, 0);
-            call(monitor, "save_swyxtokens_to_database", conn, expiring, "not-a-refresh-token");
-            call(monitor, "do_accestoken_check", conn);
-            Assert.Equal(expiring, stored());
-            Assert.Equal(refused + 1, refusals());
+            using (var conn = new SqlConnection(Harness.ConnectionString))
+            using (var wc = new System.Net.WebClient())
+            {
+                conn.Open();
+                Func<string> stored = () => (string)call(monitor, "decrypt_password", "reporting", conn, Harness.Scalar("select settingbigbinvalue from svg_ta_globalsettings where settingname = 'swyxaccess'"), 3, 0);
+                call(monitor, "save_swyxtokens_to_database", conn, expiring, "not-a-refresh-token");
+                call(monitor, "do_accestoken_check", conn);
+                Assert.Equal(expiring, stored());
+                Assert.Equal(refused + 1, refusals());
 
-            wc.Headers["Content-Type"] = "application/json";
-            string refresh = (string)JObject.Parse(wc.UploadString(endpoint + "login", "{\"username\":\"vgadmin\",\"password\":\"vgadmin\"}"))["RefreshToken"];
-            call(monitor, "save_swyxtokens_to_database", conn, expiring, refresh);
-            call(monitor, "do_accestoken_check", conn);
-            wc.Headers["Authorization"] = "Bearer " + stored();
-            Assert.Contains("Version", wc.DownloadString(endpoint + "productinfo"));   // the REST API takes the new token
+                wc.Headers["Content-Type"] = "application/json";
+                string refresh = (string)JObject.Parse(wc.UploadString(endpoint + "login", "{\"username\":\"vgadmin\",\"password\":\"vgadmin\"}"))["RefreshToken"];
+                call(monitor, "save_swyxtokens_to_database", conn, expiring, refresh);
+                call(monitor, "do_accestoken_check", conn);
+                wc.Headers["Authorization"] = "Bearer " + stored();
+                Assert.Contains("Version", wc.DownloadString(endpoint + "productinfo"));   // the REST API takes the new token
+            }
+        }
+        finally
+        {
+            user = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Swyx\VisualGroups");
+            if (swyxserver == null) user.DeleteValue("swyxserver"); else user.SetValue("swyxserver", swyxserver);
+            user.Close();
         }
     }
 

@@ -265,7 +265,7 @@ namespace EvvaNia
                 pos = 2;
                 RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\Swyx\VisualGroups", RegistryKeyPermissionCheck.ReadSubTree);
                 pos = 3;
-                object swyxendpoint = software.GetValue("swyxapiendpoint", string.Format("https://{0}:9201/ippbx/api/v1.0/", get_registry_swyxadmin(callingmodule)));
+                object swyxendpoint = software.GetValue("swyxapiendpoint", returnvalue);
                 pos = 4;
                 returnvalue = swyxendpoint.ToString();
                 pos = 5;

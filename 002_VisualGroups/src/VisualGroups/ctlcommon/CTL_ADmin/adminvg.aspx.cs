@@ -36,12 +36,12 @@ public partial class adminvg : System.Web.UI.Page
                 if (callcategoryid < 1)
                 {
                     sqlupd = string.Format ("insert into dbo.svg_ta_callcategories ([name]) values ('{0}')",
-                        HttpUtility.HtmlEncode (name.Trim().Replace ("'", "''")));
+                        HttpUtility.HtmlEncode (name.Trim()).Replace ("'", "''"));
                 }
                 else
                 {
                     sqlupd = string.Format("update dbo.svg_ta_callcategories set [name] = '{0}' where callcategoryid = {1}",
-                        HttpUtility.HtmlEncode(name.Trim().Replace("'", "''")), callcategoryid);
+                        HttpUtility.HtmlEncode(name.Trim()).Replace("'", "''"), callcategoryid);
                 }
                 VGglobal.global_log_to_file("admin", sqlupd, 720633, 4);
 
@@ -93,12 +93,12 @@ public partial class adminvg : System.Web.UI.Page
                 if (skillid < 1)
                 {
                     sqlupd = string.Format("insert into dbo.svg_ta_skills ([name]) values ('{0}')",
-                        HttpUtility.HtmlEncode(name.Trim().Replace("'", "''")));
+                        HttpUtility.HtmlEncode(name.Trim()).Replace("'", "''"));
                 }
                 else
                 {
                     sqlupd = string.Format("update dbo.svg_ta_skills set [name] = '{0}' where skillid = {1}",
-                        HttpUtility.HtmlEncode(name.Trim().Replace("'", "''")), skillid);
+                        HttpUtility.HtmlEncode(name.Trim()).Replace("'", "''"), skillid);
                 }
                 VGglobal.global_log_to_file("admin", sqlupd, 7206, 4);
 
