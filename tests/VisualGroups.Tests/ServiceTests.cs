@@ -118,11 +118,13 @@ public class ServiceTests
         exec("delete from svg_ta_globalsettings where settingname = 'reportlicenseurl'");
         exec("insert into svg_ta_globalsettings (settingname, settingvalue) values ('reportlicenseurl', @p0)", Harness.Web + "ecrvg.aspx");
         string accesslog = Path.Combine(Harness.Run, "logs", "nginx-access.log");
-        int asked = File.ReadLines(accesslog).Count(l => l.Contains("function=100"));
+        Func<int> askedlines = () => File.ReadLines(accesslog).Count(l => l.Contains("function=100"));
+        int asked = askedlines();
 
         Assert.False((bool)call(new Service1(), "checklicense"));
 
-        Assert.Equal(asked + 1, File.ReadLines(accesslog).Count(l => l.Contains("function=100")));   // the site was asked
+        // the site was asked (nginx logs a request once it has answered it)
+        Assert.Equal((asked + 1).ToString(), wait(() => askedlines() > asked ? askedlines().ToString() : null, 5));
         Assert.Contains("Noenhancedlicense", Harness.Get("ecrvg.aspx?rid=9398517249&function=100&datasource="));
     }
 
