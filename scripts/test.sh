@@ -11,13 +11,13 @@ rm -rf "$VG_RUN"
 source scripts/settings.sh
 scripts/stack.sh start web || { scripts/stack.sh stop; echo "0 passed, 1 failed"; exit 1; }
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-# Mono's runner sometimes stays alive after its summary or spins in its timer thread after "Finished:": it then gets 20 s to end
+# Mono's runner sometimes stays alive after "Finished:" and its summary (idle timers, or spinning in its timer thread): it then gets 20 s to end
 mono "$RUNNER" tests/VisualGroups.Tests/bin/VisualGroups.Tests/VisualGroups.Tests.dll -parallel none -noshadow -verbose > "$VG_RUN/tests.log" 2>&1 &
 runner=$!
 tail -f --pid=$runner "$VG_RUN/tests.log" &
 for i in $(seq 1 1800); do
   kill -0 $runner 2>/dev/null || break
-  grep -qE 'Total: [0-9]+|Finished: ' "$VG_RUN/tests.log" && { for j in $(seq 1 20); do kill -0 $runner 2>/dev/null && sleep 1; done; break; }
+  grep -q 'Finished: ' "$VG_RUN/tests.log" && { for j in $(seq 1 20); do kill -0 $runner 2>/dev/null && sleep 1; done; break; }
   sleep 1
 done
 kill $runner 2>/dev/null; wait $runner 2>/dev/null
