@@ -66,7 +66,11 @@ namespace VG_DeinstallComponents
                 log_to_file("Trying to delete 32 bits registry.", 4);
                 posdeb = 1;
                 RegistryKey rk32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                if ((string)rk32.GetValue(@"SOFTWARE\Velvodex\VisualGroups\Update", "NOUPDATE") == "NOUPDATE")
+                RegistryKey vg32 = rk32.OpenSubKey(@"SOFTWARE\Velvodex\VisualGroups");
+                string update32 = vg32 == null ? null : (string)vg32.GetValue("Update", "NOUPDATE");
+                if (vg32 != null)
+                    vg32.Close();
+                if (update32 == "NOUPDATE")
                 {
                     rk32.DeleteSubKeyTree(@"SOFTWARE\Velvodex\VisualGroups");
                 }
