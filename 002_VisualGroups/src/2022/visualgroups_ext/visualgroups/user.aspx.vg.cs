@@ -81,7 +81,7 @@ public partial class uservg : System.Web.UI.Page
                         comma.ExecuteNonQuery();
 
                         dummy = comma.Parameters[2].Value.ToString();
-                        scriptString = string.Format("client.notify('{0}');", dummy);
+                        scriptString = string.Format("client.notify('{0}');", HttpUtility.JavaScriptStringEncode(dummy));
                     }
                 }
                 catch (Exception eerst)
