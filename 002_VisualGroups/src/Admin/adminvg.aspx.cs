@@ -159,7 +159,7 @@ public partial class adminvg : System.Web.UI.Page
                                             using (SqlCommand cmd = new SqlCommand(sql, conn))
                                             {
                                                 VGglobal.global_log_to_file("admin", sql, 344, 4);
-                                                userperpos = (int)cmd.ExecuteScalar();
+                                                userperpos = Convert.ToInt32(cmd.ExecuteScalar());
                                             }
                                             if (userperpos > 0)
                                             {
@@ -431,8 +431,8 @@ public partial class adminvg : System.Web.UI.Page
                         }
 
                     } while (reader.Read());
-                    reader.Close();
                 }
+                reader.Close();
             }
 
             if (queuenrs != string.Empty)
@@ -475,7 +475,8 @@ public partial class adminvg : System.Web.UI.Page
                             userid, queueskills, userskills), 191244, 4);
                         if (userskills == queueskills)
                         {
-                            if (queueskills > 0) skilldescription = get_skilldescription(con, userid, queueid, queueskills, ref skilllevelfactor);
+                            skilllevelfactor = 0;
+                            skilldescription = queueskills > 0 ? get_skilldescription(con, userid, queueid, queueskills, ref skilllevelfactor) : string.Empty;
 
                             if (queues == 0)
                             {
