@@ -404,7 +404,7 @@ public partial class adminvg : System.Web.UI.Page
                         }
                         if (userid == 0)
                         {
-                            using (SqlCommand cmd = new SqlCommand("SELECT CAST(SCOPE_IDENTITY() AS INT)", con))
+                            using (SqlCommand cmd = new SqlCommand("SELECT CAST(@@IDENTITY AS INT)", con))
                                 userid = Convert.ToInt32(cmd.ExecuteScalar());
                         }
                         if (skin != null && skin.SelectedValue != "")
@@ -484,6 +484,7 @@ public partial class adminvg : System.Web.UI.Page
         catch (Exception ex)
         {
             VGglobal.global_log_to_file("admin", String.Format("Error in save_doublepanel_data for admintype {0} and recordid {1}: {2} executing {3}", admintype, recordid, ex.Message, sql), 5296, 0);
+            return false;
         }
         return true;
     }
