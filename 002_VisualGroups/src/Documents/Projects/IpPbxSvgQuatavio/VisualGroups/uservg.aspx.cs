@@ -244,7 +244,7 @@ public partial class uservg : System.Web.UI.Page
                                         {
                                             for (int j = 0; j < TelFromQStats.Count; j++)
                                             {
-                                                if ((toegevoegdK.notifytimecrit > 0) && (TelFromQStats[j].starttime.AddSeconds(toegevoegdK.notifytimecrit) < nu))
+                                                if ((TelFromQStats[j].campaignid == toegevoegdK.campaignid) && (toegevoegdK.notifytimecrit > 0) && (TelFromQStats[j].starttime.AddSeconds(toegevoegdK.notifytimecrit) < nu))
                                                 {
                                                     teller1++;
                                                 }
@@ -289,7 +289,7 @@ public partial class uservg : System.Web.UI.Page
                                 try
                                 {
                                     int sesit = System.Convert.ToInt32(wheelsum.Text);
-                                    if (rr < (sesit * rows))
+                                    if (rr <= (sesit * rows))
                                     { sesit = (rr - 1) / rows; wheelsum.Text = System.Convert.ToString(sesit); offset = sesit * rows; last = TelFromQStats.Count - 1; }
                                     else
                                     {
