@@ -144,7 +144,7 @@ public partial class uservg : System.Web.UI.Page
                     }
                 }
                 int visprio = -1;
-                if (activecampaignid != 0)
+                if ((activecampaignid != 0) && (found >= 0))
                 {
                     visprio = interstrings[found].visualpriority;
                 }
@@ -159,7 +159,7 @@ public partial class uservg : System.Web.UI.Page
                 {
                     lLabelqueueheader2.Text = get_tekst(23) + " - " + get_tekst(96);
                 }
-                else
+                else if (found >= 0)
                 {
                     lLabelqueueheader2.Text = interstrings[found].campaignname + " - " + get_tekst(96);
                 }
