@@ -186,7 +186,7 @@ public partial class adminvg : System.Web.UI.Page {
 				}
 				cmd.ExecuteNonQuery();
 			}
-			SqlCommand = String.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+			SqlCommand = String.Format("SELECT CAST(@@IDENTITY AS INT)");
 			VGglobal.global_log_to_file("admin", SqlCommand, 8888, 4);
 			using (System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(SqlCommand, con)) {
 				smtpconfigurationid = Convert.ToInt32(cmd.ExecuteScalar());
@@ -316,7 +316,7 @@ public partial class adminvg : System.Web.UI.Page {
 					}
 					if (smtpconfigurationid < 1) {
 						SqlCommand = String.Format("insert into svg_ta_smtpconfigurations ([server], [port], [from],[authorisation] ");
-						insvalues = String.Format(" (values (@server, '1', @from, '{0}'",
+						insvalues = String.Format(" values (@server, @port, @from, '{0}'",
 							 (enableauth.Checked ? 1 : 0) * 2 + (usessl.Checked ? 1 : 0));
 
 						if (smtpusername.Text.Trim().Length > 0) {
