@@ -148,7 +148,7 @@ public partial class adminvg : System.Web.UI.Page
 
                    
 
-                        strsql = String.Format("delete from svg_ta_queuemembers where  queuenameid in (select queuenameid from svg_ta_queuenames where callstrategy >= 4) and userid = {0}  and (userid in (select userid from svg_ta_userskills where   ((select count(*) from svg_ta_userskills inner join svg_ta_queueskills on svg_ta_userskills.skillid = svg_ta_queueskills.skillid where svg_ta_userskills.userid = svg_ta_queuemembers.userid and  svg_ta_queueskills.queuenameid = svg_ta_queuemembers.queuenameid) <> (select count(*) from svg_ta_queueskills where svg_ta_queueskills.queuenameid = svg_ta_queuemembers.queuenameid))) or (select count(*) from svg_ta_queueskills where svg_ta_queueskills.queuenameid = svg_ta_queuemembers.queuenameid) = 0)",
+                        strsql = String.Format("delete from svg_ta_queuemembers where  queuenameid in (select queuenameid from svg_ta_queuenames where callstrategy >= 4) and userid = {0}  and (userid in (select userid from svg_ta_userskills where   ((select count(*) from svg_ta_userskills inner join svg_ta_queueskills on svg_ta_userskills.skillid = svg_ta_queueskills.skillid where svg_ta_userskills.userid = svg_ta_queuemembers.userid and  svg_ta_queueskills.queuenameid = svg_ta_queuemembers.queuenameid) <> (select count(*) from svg_ta_queueskills where svg_ta_queueskills.queuenameid = svg_ta_queuemembers.queuenameid))))",
                         userid);
                         debuginfo = String.Format("delete query: {0}", strsql);
                         VGglobal.global_log_to_file("admin", debuginfo, 11042,
@@ -162,6 +162,17 @@ public partial class adminvg : System.Web.UI.Page
                         strsql = String.Format("insert into svg_ta_queuemembers ([queuenameid],[userid],[mode],[waitingnrcrit],[waitingtimecrit],[notifynrcrit],[notifytimecrit],[dashboard],[missedcalls],[priority],[visualpriority], [skilllevel]) select queuenameid, '{0}', '100' , '0' , '1', '2', '30', '1', '1', '5', '5', '0' from svg_ta_queuenames where callstrategy >= 4 and (select count(*) from svg_ta_queuemembers where userid = {0} and queuenameid = svg_ta_queuenames.queuenameid) = 0 and (((select count(*) from svg_ta_userskills inner join svg_ta_queueskills on svg_ta_userskills.skillid = svg_ta_queueskills.skillid where svg_ta_userskills.userid = {0} and  svg_ta_queueskills.queuenameid = svg_ta_queuenames.queuenameid) = (select count(*) from svg_ta_queueskills where svg_ta_queueskills.queuenameid = svg_ta_queuenames.queuenameid))or (select count(*) from svg_ta_queueskills where svg_ta_queueskills.queuenameid = svg_ta_queuenames.queuenameid) = 0)",
                            userid);
                         debuginfo = String.Format("insert query: {0}", strsql);
+                        VGglobal.global_log_to_file("admin", debuginfo, 11043,
+                         (Int64)VGglobal.log_level.ERROR);
+                        using (SqlCommand cmd = new SqlCommand(strsql, cn))
+                        {
+                            cmd.CommandType = CommandType.Text;
+                            cmd.ExecuteNonQuery();
+                        }
+
+                        strsql = String.Format("update svg_ta_queuemembers set skilllevel = (select isnull(sum((svg_ta_userskills.skilllevel -1) * power (4, qc.cnt - svg_ta_queueskills.sequence)),0) from svg_ta_queueskills inner join svg_ta_userskills on svg_ta_queueskills.skillid = svg_ta_userskills.skillid inner join (select queuenameid, count(*) as cnt from svg_ta_queueskills group by queuenameid) qc on qc.queuenameid = svg_ta_queueskills.queuenameid where svg_ta_queueskills.queuenameid = svg_ta_queuemembers.queuenameid and svg_ta_userskills.userid =  svg_ta_queuemembers.userid) where svg_ta_queuemembers.userid = {0} and svg_ta_queuemembers.queuenameid in (select queuenameid from svg_ta_queuenames where callstrategy >= 4)",
+                           userid);
+                        debuginfo = String.Format("update query: {0}", strsql);
                         VGglobal.global_log_to_file("admin", debuginfo, 11043,
                          (Int64)VGglobal.log_level.ERROR);
                         using (SqlCommand cmd = new SqlCommand(strsql, cn))
