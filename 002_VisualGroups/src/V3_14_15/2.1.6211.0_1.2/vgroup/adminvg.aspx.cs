@@ -263,7 +263,7 @@ public partial class adminvg : System.Web.UI.Page
             System.Web.UI.WebControls.Label labheading = new System.Web.UI.WebControls.Label();
             if (recordid > 0)
             {
-                labheading.Text = string.Format("<h1>{0}</h1>", get_tekst(135).Replace("[Name]", queuename));
+                labheading.Text = string.Format("<h1>{0}</h1>", get_tekst(135).Replace("[Name]", System.Web.HttpUtility.HtmlEncode(queuename)));
             }
             else
             {
@@ -629,7 +629,7 @@ public partial class adminvg : System.Web.UI.Page
             lm1m.Text = get_tekst(445);
             lm1m.Value = "0";
             lmlmosin.Items.Add(lm1m);
-            if (mode_of_wait_changer == 1)
+            if (mode_of_wait_changer == 1 || lastusermode == 1)
             {
                 System.Web.UI.WebControls.ListItem lm2m = new System.Web.UI.WebControls.ListItem();
                 lm2m.Text = get_tekst(446);
