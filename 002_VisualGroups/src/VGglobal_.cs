@@ -230,6 +230,10 @@ public partial class VGglobal
 	};
 
 		get_accesstoken_for_swyxon_and_onetimeuse(callingmodule, loginusername, loginpassword, out accesstoken);
+		if (accesstoken == string.Empty)
+		{
+			returnvaluequeue = -4;
+		}
 
 		if (accesstoken != string.Empty)
 		{
