@@ -398,7 +398,7 @@ public partial class adminvg : System.Web.UI.Page
                             }
                             else
                             {
-                                sqlString = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                                sqlString = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                                 VGglobal.global_log_to_file("admin", sqlString, 8888, 4);
                                 using (SqlCommand cmd = new SqlCommand(sqlString, vgconnection))
                                 {
