@@ -141,6 +141,8 @@ public partial class VGglobal
 
             global_log_to_file(callingmodule, exceptionmessage, 443, 0);
 
+            need_changepassword = _PbxSettings.RESULT_ERROR;
+
             //must we do a change password?
             if (ex.Message.IndexOf("(432") >= 0)
             {
@@ -242,6 +244,7 @@ public partial class VGglobal
             string exceptionmessage = string.Format("WebException error in ChangePassword for user {2}: {0}, webstatus {1}", ex.Message, ex.Status, swyxusername);
 
             global_log_to_file(callingmodule, exceptionmessage, 443, 0);
+            result = _PbxSettings.RESULT_ERROR;
             if (ex.Status == WebExceptionStatus.ConnectFailure)
             {
                 result = _PbxSettings.RESULT_NOCONNECT;
