@@ -53,7 +53,7 @@ public partial class adminvg : System.Web.UI.Page
 
                 if (callcategoryid < 0)
                 {
-                    sqlupd = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                    sqlupd = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                     VGglobal.global_log_to_file("admin", sqlupd, 8888, 4);
 
                     using (SqlCommand cmd = new SqlCommand(sqlupd, con))
@@ -110,7 +110,7 @@ public partial class adminvg : System.Web.UI.Page
 
                 if (skillid < 0)
                 {
-                    sqlupd = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                    sqlupd = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                     VGglobal.global_log_to_file("admin", sqlupd, 8888, 4);
 
                     using (SqlCommand cmd = new SqlCommand(sqlupd, con))
@@ -429,7 +429,7 @@ public partial class adminvg : System.Web.UI.Page
                 }
                 if (string.Compare(tmp, "pm", true) == 0 || string.Compare(tmp, "am", true) == 0)
                 {
-                    if (string.Compare(tmp, "pm", true) == 0) { hour += 12; }
+                    if (string.Compare(tmp, "pm", true) == 0) { hour = hour % 12 + 12; } else { hour = hour % 12; }
                     continue;
                 }
                 minute = Convert.ToInt32(tmp);
@@ -575,7 +575,7 @@ public partial class adminvg : System.Web.UI.Page
                 cmd.ExecuteNonQuery();
             }
 
-            sqlupd = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+            sqlupd = string.Format("SELECT CAST(@@IDENTITY AS INT)");
             VGglobal.global_log_to_file("admin", sqlupd, 8888, 4);
 
             using (SqlCommand cmd = new SqlCommand(sqlupd, con))
