@@ -238,9 +238,9 @@ public partial class uservg
 					try
 					{
 						ui = Convert.ToInt32(wheelsum.Text);
-						if (ui > (act + 1))
+						if (ui > act)
 						{
-							ui = act + 1;
+							ui = act;
 							wheelsum.Text = Convert.ToString(ui);
 							uw = ui;
 						}
