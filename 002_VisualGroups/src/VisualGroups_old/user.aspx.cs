@@ -289,7 +289,7 @@ public partial class uservg : System.Web.UI.Page
                 }
 
                 var actualprio = -1;
-                if (actualmode != 0)
+                if (actualmode != 0 && critpos >= 0)
                 {
                     actualprio = 0;
                     if (fullcritlst[critpos].priority < 5 && fullcritlst[critpos].priority > 0)
@@ -306,7 +306,7 @@ public partial class uservg : System.Web.UI.Page
                         actualprio = 3;
                     }
                 }
-                else
+                else if (actualmode == 0)
                 {
                     int minprio = -1;
                     statcounter = 0;
@@ -361,7 +361,7 @@ public partial class uservg : System.Web.UI.Page
                 }
                 else
                 {
-                    mytext.Text = fullcritlst[critpos].campaignname + " - " + get_tekst(76);
+                    mytext.Text = (critpos >= 0 ? fullcritlst[critpos].campaignname : string.Empty) + " - " + get_tekst(76);
                 }
 
                 mytext.EnableViewState = false;
