@@ -402,7 +402,7 @@ public partial class adminvg : System.Web.UI.Page
 								tabcell22.ID = string.Format("genrtabdatacell_{0}_{1}_{2}", admintype, j, 2);
 								if (!reader.IsDBNull(1))
 								{
-									tabcell11.Text = reader.GetString(1);
+									tabcell11.Text = HttpUtility.HtmlEncode(reader.GetString(1));
 									if (sessionobject)
 									{
 										if (sa < 0)
