@@ -34,6 +34,7 @@ public partial class adminvg : System.Web.UI.Page
                 {
                     if (String.Compare(element, "pm", true) == 0 || String.Compare(element, "am", true) == 0 )
                     {
+                        hour = hour % 12;
                         if (String.Compare(element, "pm", true) == 0)
                         {
                             hour = hour + 12;
@@ -472,7 +473,7 @@ public partial class adminvg : System.Web.UI.Page
 
                                                         if (existingsubid == 0)
                                                         {
-                                                            sqlcom = string.Format(@"SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                                                            sqlcom = string.Format(@"SELECT CAST(@@IDENTITY AS INT)");
                                                             VGglobal.global_log_to_file("admin", sqlcom, 8888, 4);
 
                                                             using (SqlCommand mycommand = new SqlCommand(sqlcom, myconn))
@@ -559,7 +560,7 @@ public partial class adminvg : System.Web.UI.Page
                                                                     {
                                                                         mycommand.CommandType = CommandType.Text;
                                                                         SqlDataReader myreader = mycommand.ExecuteReader();
-                                                                        if (myreader.Read())
+                                                                        while (myreader.Read())
                                                                         {
                                                                             if (!(myreader.IsDBNull(0)))
                                                                             {
