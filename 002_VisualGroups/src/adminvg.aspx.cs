@@ -422,7 +422,7 @@ public partial class adminvg : System.Web.UI.Page
             int5.Text = get_tekst(196);
             int5.Value = "60";
             interval_in_minutes_dd.Items.Add(int5);
-            if (recordid > 0)
+            if (recordid > 0 && interval_in_minutes_dd.Items.FindByValue(Convert.ToString(interval_in_minutes)) != null)
             {
                 interval_in_minutes_dd.SelectedValue = Convert.ToString(interval_in_minutes);
             }
