@@ -733,7 +733,7 @@ public partial class adminvg : System.Web.UI.Page
                                             command2.ExecuteNonQuery();
                                         }
 
-                                        sqlstring = string.Format("SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                                        sqlstring = string.Format("SELECT CAST(@@IDENTITY AS INT)");
                                         VGglobal.global_log_to_file("admin", sqlstring, 8888, VGglobal.logging_log_function_in);
                                         using (SqlCommand command = new SqlCommand(sqlstring, connection))
                                         {
