@@ -1141,7 +1141,7 @@ public partial class adminvg : System.Web.UI.Page
                 }
                 if (wallboardid < 1)
                 {
-                    using (SqlCommand cmd = new SqlCommand("SELECT CAST(SCOPE_IDENTITY() AS INT)", con))
+                    using (SqlCommand cmd = new SqlCommand("SELECT CAST(@@IDENTITY AS INT)", con))
                         wallboardid = Convert.ToInt32(cmd.ExecuteScalar());
                 }
             }
