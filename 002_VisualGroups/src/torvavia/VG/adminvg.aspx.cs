@@ -471,8 +471,8 @@
 
                                     if (curdatareader.IsDBNull(1) != true)
                                     {
-                                        cell2tab.Text = curdatareader.GetString(1);
-                                        cell2rtab.Text = curdatareader.GetString(1);
+                                        cell2tab.Text = System.Web.HttpUtility.HtmlEncode(curdatareader.GetString(1));
+                                        cell2rtab.Text = System.Web.HttpUtility.HtmlEncode(curdatareader.GetString(1));
                                     }
                                     else
                                     {
