@@ -194,6 +194,8 @@ public partial class VGglobal
 
                 }
             }
+            csuser = tmpcuser;
+            cpwd = tmpcpass;
             if (checkstatus)
             {
             initqueueid = 1040;
@@ -597,7 +599,7 @@ public partial class VGglobal
                                                 ge.SetGroupCallDeliveryDisabledFlag(grpent.GroupID, userswyxuserid, true);
                                                 global_log_to_file(callingmodule, String.Format("check_groupmembers_VisualGroups_Status call delivery blocked for swyxuserid {0}  status {1} group {2}", userswyxuserid, tmpexistingstate, groupname), 2030, 3);
                                             }
-                                            if ( ( (tmpexistingstate % 100 == 1 || Convert.ToInt32(((tmpexistingstate % 10000) / 100)) == 1 || (tmpexistingstate % 100 == 4 || Convert.ToInt32(((tmpexistingstate % 10000) / 100)) == 4) && tmpignore_away == 1)) && (tmpexistingstate / 10000) == 1 )
+                                            else if ( ( (tmpexistingstate % 100 == 1 || Convert.ToInt32(((tmpexistingstate % 10000) / 100)) == 1 || (tmpexistingstate % 100 == 4 || Convert.ToInt32(((tmpexistingstate % 10000) / 100)) == 4) && tmpignore_away == 1)) && (tmpexistingstate / 10000) == 1 )
                                             {
                                                 ge.SetGroupCallDeliveryDisabledFlag(grpent.GroupID, userswyxuserid, false);
                                                 global_log_to_file(callingmodule, String.Format("check_groupmembers_VisualGroups_Status call delivery allowed for swyxuserid {0}  status {1} group {2}", userswyxuserid, tmpexistingstate, groupname), 2030, 3);
