@@ -218,8 +218,8 @@ public partial class adminvg : System.Web.UI.Page
 
                                 if (!r.IsDBNull(1))
                                 {
-                                    c1left.Text = r.GetString(1);
-                                    c1right.Text = r.GetString(1);
+                                    c1left.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(r.GetString(1)));
+                                    c1right.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(r.GetString(1)));
                                 }
                                 else
                                 {
@@ -536,8 +536,8 @@ public partial class adminvg : System.Web.UI.Page
 
                                 if (!r.IsDBNull(1))
                                 {
-                                    c1left.Text = r.GetString(1);
-                                    c1right.Text = r.GetString(1);
+                                    c1left.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(r.GetString(1)));
+                                    c1right.Text = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(r.GetString(1)));
                                 }
                                 else
                                 {
