@@ -39,6 +39,7 @@ using Microsoft.IdentityModel.JsonWebTokens;
                         if (step == 1)  // password change was in previous try
                         {
                             step = 2; // catch it valid for one round
+                            overallreturn = 0;
                         }
 
                         get_swyxuserinfo(callingmodule, ref actualcount, ref swyxloginuserid, ref swyxpassword, licenseuser);
@@ -103,8 +104,13 @@ using Microsoft.IdentityModel.JsonWebTokens;
                     {
                         string s = string.Format("88 WebException error on pos {3} in get_accesstoken_by_login for user {2}: {0}, webstatus {1}", ex.Message, ex.Status, swyxloginuserid, pos);
                         global_log_to_file(callingmodule, s, 443, (long)VGLOGCATEGORIES.ErrLogCategoryError);
+                        overallreturn = (Int32)swyxhttpreturn.SWYX_EXCEPTION;
                         if (ex.Message.IndexOf("(432") >= 0)
+                        {
                             overallreturn = (Int32)swyxhttpreturn.SWYX_PASSWORD_EXPIRED;
+                            if (step == 0)
+                                step = 1;
+                        }
                         if (ex.Status == WebExceptionStatus.ConnectFailure)
                             overallreturn = (Int32)swyxhttpreturn.SWYX_CONNECT_ERR;
                     }
