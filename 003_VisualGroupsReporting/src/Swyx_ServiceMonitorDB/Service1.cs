@@ -750,7 +750,7 @@ namespace EvvaNia {
 
                                     } catch (Exception ex) {
                                         global_log_to_file(string.Format("Error in smtp part position {0} reason: {1} inner {2}", step, ex.Message, ex.InnerException), 870, 0);
-                                        if (step <= 1014) {
+                                        if (step < 1063 || step > 11000) {
                                             step = 2000;
                                             try {
                                                 using (SqlConnection updateConn = new SqlConnection(connectionstring)) {
