@@ -183,7 +183,7 @@ public partial class VGglobal {
             break;
           }
 
-          else if (adminprofileid != 0 && string.Compare(thisone.Name, "none", StringComparison.InvariantCultureIgnoreCase) == 0)
+          else if (adminprofileid == 0 && string.Compare(thisone.Name, "none", StringComparison.InvariantCultureIgnoreCase) == 0)
           {
             adminprofileid = thisone.AdminProfileID;
 
@@ -343,7 +343,7 @@ public partial class VGglobal {
 
     global_log_to_file(callingmodule, string.Format("Returning from create_swyx_queueuser: {0}", ret1), 83, ConfigLib.Appsettings.Logging.Default.EventLevel);
 
-    if (ret1 < 0)
+    if (ret1 < 0 || accesstoken == string.Empty)
       retval = false;
 
     else
