@@ -544,13 +544,13 @@ namespace EvvaNia
             {
                 switch (startreport.DayOfWeek)
                 {
-                    case DayOfWeek.Monday: tomresult = get_tekst(24); break;
-                    case DayOfWeek.Tuesday: tomresult = get_tekst(25); break;
-                    case DayOfWeek.Wednesday: tomresult = get_tekst(26); break;
-                    case DayOfWeek.Thursday: tomresult = get_tekst(27); break;
-                    case DayOfWeek.Friday: tomresult = get_tekst(28); break;
-                    case DayOfWeek.Saturday: tomresult = get_tekst(29); break;
-                    case DayOfWeek.Sunday: tomresult = get_tekst(30); break;
+                    case DayOfWeek.Monday: tomresult = get_tekst_language(24, language); break;
+                    case DayOfWeek.Tuesday: tomresult = get_tekst_language(25, language); break;
+                    case DayOfWeek.Wednesday: tomresult = get_tekst_language(26, language); break;
+                    case DayOfWeek.Thursday: tomresult = get_tekst_language(27, language); break;
+                    case DayOfWeek.Friday: tomresult = get_tekst_language(28, language); break;
+                    case DayOfWeek.Saturday: tomresult = get_tekst_language(29, language); break;
+                    case DayOfWeek.Sunday: tomresult = get_tekst_language(30, language); break;
                 }
                 tekst = tekst.Replace("[VG_startdate_dow]", tomresult);
             }
@@ -559,13 +559,13 @@ namespace EvvaNia
             {
                 switch (endreport.DayOfWeek)
                 {
-                    case DayOfWeek.Monday: tomresult = get_tekst(24); break;
-                    case DayOfWeek.Tuesday: tomresult = get_tekst(25); break;
-                    case DayOfWeek.Wednesday: tomresult = get_tekst(26); break;
-                    case DayOfWeek.Thursday: tomresult = get_tekst(27); break;
-                    case DayOfWeek.Friday: tomresult = get_tekst(28); break;
-                    case DayOfWeek.Saturday: tomresult = get_tekst(29); break;
-                    case DayOfWeek.Sunday: tomresult = get_tekst(30); break;
+                    case DayOfWeek.Monday: tomresult = get_tekst_language(24, language); break;
+                    case DayOfWeek.Tuesday: tomresult = get_tekst_language(25, language); break;
+                    case DayOfWeek.Wednesday: tomresult = get_tekst_language(26, language); break;
+                    case DayOfWeek.Thursday: tomresult = get_tekst_language(27, language); break;
+                    case DayOfWeek.Friday: tomresult = get_tekst_language(28, language); break;
+                    case DayOfWeek.Saturday: tomresult = get_tekst_language(29, language); break;
+                    case DayOfWeek.Sunday: tomresult = get_tekst_language(30, language); break;
                 }
                 tekst = tekst.Replace("[VG_einddatum_dow]", tomresult);
             }
@@ -574,13 +574,13 @@ namespace EvvaNia
             {
                 switch (startreport.DayOfWeek)
                 {
-                    case DayOfWeek.Monday: tomresult = get_tekst(24); break;
-                    case DayOfWeek.Tuesday: tomresult = get_tekst(25); break;
-                    case DayOfWeek.Wednesday: tomresult = get_tekst(26); break;
-                    case DayOfWeek.Thursday: tomresult = get_tekst(27); break;
-                    case DayOfWeek.Friday: tomresult = get_tekst(28); break;
-                    case DayOfWeek.Saturday: tomresult = get_tekst(29); break;
-                    case DayOfWeek.Sunday: tomresult = get_tekst(30); break;
+                    case DayOfWeek.Monday: tomresult = get_tekst_language(24, language); break;
+                    case DayOfWeek.Tuesday: tomresult = get_tekst_language(25, language); break;
+                    case DayOfWeek.Wednesday: tomresult = get_tekst_language(26, language); break;
+                    case DayOfWeek.Thursday: tomresult = get_tekst_language(27, language); break;
+                    case DayOfWeek.Friday: tomresult = get_tekst_language(28, language); break;
+                    case DayOfWeek.Saturday: tomresult = get_tekst_language(29, language); break;
+                    case DayOfWeek.Sunday: tomresult = get_tekst_language(30, language); break;
                 }
                 tekst = tekst.Replace("[VG_startdate_dow_cap]", tomresult);
             }
@@ -589,13 +589,13 @@ namespace EvvaNia
             {
                 switch (endreport.DayOfWeek)
                 {
-                    case DayOfWeek.Monday: tomresult = get_tekst(24); break;
-                    case DayOfWeek.Tuesday: tomresult = get_tekst(25); break;
-                    case DayOfWeek.Wednesday: tomresult = get_tekst(26); break;
-                    case DayOfWeek.Thursday: tomresult = get_tekst(27); break;
-                    case DayOfWeek.Friday: tomresult = get_tekst(28); break;
-                    case DayOfWeek.Saturday: tomresult = get_tekst(29); break;
-                    case DayOfWeek.Sunday: tomresult = get_tekst(30); break;
+                    case DayOfWeek.Monday: tomresult = get_tekst_language(24, language); break;
+                    case DayOfWeek.Tuesday: tomresult = get_tekst_language(25, language); break;
+                    case DayOfWeek.Wednesday: tomresult = get_tekst_language(26, language); break;
+                    case DayOfWeek.Thursday: tomresult = get_tekst_language(27, language); break;
+                    case DayOfWeek.Friday: tomresult = get_tekst_language(28, language); break;
+                    case DayOfWeek.Saturday: tomresult = get_tekst_language(29, language); break;
+                    case DayOfWeek.Sunday: tomresult = get_tekst_language(30, language); break;
                 }
                 tekst = tekst.Replace("[VG_einddatum_dow_cap]", tomresult);
             }
@@ -627,18 +627,18 @@ namespace EvvaNia
             {
                 switch (startreport.Month)
                 {
-                    case 1: tomresult = get_tekst(31); break;
-                    case 2: tomresult = get_tekst(32); break;
-                    case 3: tomresult = get_tekst(33); break;
-                    case 4: tomresult = get_tekst(34); break;
-                    case 5: tomresult = get_tekst(35); break;
-                    case 6: tomresult = get_tekst(36); break;
-                    case 7: tomresult = get_tekst(37); break;
-                    case 8: tomresult = get_tekst(38); break;
-                    case 9: tomresult = get_tekst(39); break;
-                    case 10: tomresult = get_tekst(40); break;
-                    case 11: tomresult = get_tekst(41); break;
-                    case 12: tomresult = get_tekst(42); break;
+                    case 1: tomresult = get_tekst_language(31, language); break;
+                    case 2: tomresult = get_tekst_language(32, language); break;
+                    case 3: tomresult = get_tekst_language(33, language); break;
+                    case 4: tomresult = get_tekst_language(34, language); break;
+                    case 5: tomresult = get_tekst_language(35, language); break;
+                    case 6: tomresult = get_tekst_language(36, language); break;
+                    case 7: tomresult = get_tekst_language(37, language); break;
+                    case 8: tomresult = get_tekst_language(38, language); break;
+                    case 9: tomresult = get_tekst_language(39, language); break;
+                    case 10: tomresult = get_tekst_language(40, language); break;
+                    case 11: tomresult = get_tekst_language(41, language); break;
+                    case 12: tomresult = get_tekst_language(42, language); break;
                 }
                 tekst = tekst.Replace("[VG_startdate_month]", tomresult);
             }
@@ -647,18 +647,18 @@ namespace EvvaNia
             {
                 switch (endreport.Month)
                 {
-                    case 1: tomresult = get_tekst(31); break;
-                    case 2: tomresult = get_tekst(32); break;
-                    case 3: tomresult = get_tekst(33); break;
-                    case 4: tomresult = get_tekst(34); break;
-                    case 5: tomresult = get_tekst(35); break;
-                    case 6: tomresult = get_tekst(36); break;
-                    case 7: tomresult = get_tekst(37); break;
-                    case 8: tomresult = get_tekst(38); break;
-                    case 9: tomresult = get_tekst(39); break;
-                    case 10: tomresult = get_tekst(40); break;
-                    case 11: tomresult = get_tekst(41); break;
-                    case 12: tomresult = get_tekst(42); break;
+                    case 1: tomresult = get_tekst_language(31, language); break;
+                    case 2: tomresult = get_tekst_language(32, language); break;
+                    case 3: tomresult = get_tekst_language(33, language); break;
+                    case 4: tomresult = get_tekst_language(34, language); break;
+                    case 5: tomresult = get_tekst_language(35, language); break;
+                    case 6: tomresult = get_tekst_language(36, language); break;
+                    case 7: tomresult = get_tekst_language(37, language); break;
+                    case 8: tomresult = get_tekst_language(38, language); break;
+                    case 9: tomresult = get_tekst_language(39, language); break;
+                    case 10: tomresult = get_tekst_language(40, language); break;
+                    case 11: tomresult = get_tekst_language(41, language); break;
+                    case 12: tomresult = get_tekst_language(42, language); break;
                 }
                 tekst = tekst.Replace("[VG_einddatum_month]", tomresult);
             }
@@ -667,18 +667,18 @@ namespace EvvaNia
             {
                 switch (startreport.Month)
                 {
-                    case 1: tomresult = get_tekst(31); break;
-                    case 2: tomresult = get_tekst(32); break;
-                    case 3: tomresult = get_tekst(33); break;
-                    case 4: tomresult = get_tekst(34); break;
-                    case 5: tomresult = get_tekst(35); break;
-                    case 6: tomresult = get_tekst(36); break;
-                    case 7: tomresult = get_tekst(37); break;
-                    case 8: tomresult = get_tekst(38); break;
-                    case 9: tomresult = get_tekst(39); break;
-                    case 10: tomresult = get_tekst(40); break;
-                    case 11: tomresult = get_tekst(41); break;
-                    case 12: tomresult = get_tekst(42); break;
+                    case 1: tomresult = get_tekst_language(31, language); break;
+                    case 2: tomresult = get_tekst_language(32, language); break;
+                    case 3: tomresult = get_tekst_language(33, language); break;
+                    case 4: tomresult = get_tekst_language(34, language); break;
+                    case 5: tomresult = get_tekst_language(35, language); break;
+                    case 6: tomresult = get_tekst_language(36, language); break;
+                    case 7: tomresult = get_tekst_language(37, language); break;
+                    case 8: tomresult = get_tekst_language(38, language); break;
+                    case 9: tomresult = get_tekst_language(39, language); break;
+                    case 10: tomresult = get_tekst_language(40, language); break;
+                    case 11: tomresult = get_tekst_language(41, language); break;
+                    case 12: tomresult = get_tekst_language(42, language); break;
                 }
                 tekst = tekst.Replace("[VG_startdate_month_cap]", tomresult);
             }
@@ -688,18 +688,18 @@ namespace EvvaNia
             {
                 switch (endreport.Month)
                 {
-                    case 1: tomresult = get_tekst(31); break;
-                    case 2: tomresult = get_tekst(32); break;
-                    case 3: tomresult = get_tekst(33); break;
-                    case 4: tomresult = get_tekst(34); break;
-                    case 5: tomresult = get_tekst(35); break;
-                    case 6: tomresult = get_tekst(36); break;
-                    case 7: tomresult = get_tekst(37); break;
-                    case 8: tomresult = get_tekst(38); break;
-                    case 9: tomresult = get_tekst(39); break;
-                    case 10: tomresult = get_tekst(40); break;
-                    case 11: tomresult = get_tekst(41); break;
-                    case 12: tomresult = get_tekst(42); break;
+                    case 1: tomresult = get_tekst_language(31, language); break;
+                    case 2: tomresult = get_tekst_language(32, language); break;
+                    case 3: tomresult = get_tekst_language(33, language); break;
+                    case 4: tomresult = get_tekst_language(34, language); break;
+                    case 5: tomresult = get_tekst_language(35, language); break;
+                    case 6: tomresult = get_tekst_language(36, language); break;
+                    case 7: tomresult = get_tekst_language(37, language); break;
+                    case 8: tomresult = get_tekst_language(38, language); break;
+                    case 9: tomresult = get_tekst_language(39, language); break;
+                    case 10: tomresult = get_tekst_language(40, language); break;
+                    case 11: tomresult = get_tekst_language(41, language); break;
+                    case 12: tomresult = get_tekst_language(42, language); break;
                 }
                 tekst = tekst.Replace("[VG_einddatum_month_cap]", tomresult);
             }
@@ -893,6 +893,19 @@ namespace EvvaNia
                     global_log_to_file(string.Format("get text {0} error", nr), 1003);
                     return german[nr];
                 }
+            }
+        }
+
+        // weekday/month text in the report language, same numbering as the VG_ tags above
+        private string get_tekst_language(long nr, int language)
+        {
+            switch (language)
+            {
+                case 0: return german[nr];
+                case 2: return dutch[nr];
+                case 3: return francais[nr];
+                case 4: return italiano[nr];
+                default: return english[nr];
             }
         }
 
