@@ -601,6 +601,10 @@ namespace EvvaNia
                         mappath = mappath + @"\";
                     }
                 }
+                if (!mappath.EndsWith("\\"))
+                {
+                    mappath = mappath + @"\";
+                }
                 mappath = mappath + string.Format(@"Swyx\VisualGroups\reporting\{0}\{1:00}\{2:00}", fileDateTime.Year, fileDateTime.Month, fileDateTime.Day);
 
                 try
