@@ -419,8 +419,8 @@ public partial class VGglobal
                                     using (SWConfigDataClientLib.LibManager myMng = new SWConfigDataClientLib.LibManager())
                                     {
                                         myMng.AuthenticationMode = SWConfigDataClientLib.SProxyObject.AuthenticationMode.Authenticated;
-                                        myMng.Username = sSwyxusername;
-                                        myMng.Password = sSwyxuserpwd;
+                                        myMng.Username = sStatusUsername;
+                                        myMng.Password = sStatusUserpwd;
                                         myMng.WSBaseUrl = VGglobal.get_registry_swyxadmin(callingmodule);
                                         myswyxadmin = string.Format("VisualGroups parallel {0}", queuenameid);
                                         SWConfigDataClientLib.Proxies.Groups.GroupEnum Genum = myMng.GetGroupEnum();
@@ -439,8 +439,8 @@ public partial class VGglobal
                                                         global_log_to_file(callingmodule, string.Format("check_groupmembers_VisualGroups_Status call delivery blocked for swyxuserid {0}  status {1} group {2}",
                                                             MyArray004[i].swyxuserid, MyArray004[i].ucstatus, myswyxadmin), 2030, 3);
                                                     }
-                                                    if (MyArray004[i].ucstatus == 1 || (MyArray004[i].ucstatus == 4 && ignore_away == 1 ||
-                                                        (MyArray004[i].ucstatus == 1 || (MyArray004[i].ucstatus == 4 && ignore_away == 1))))
+                                                    else if (MyArray004[i].ucstatus == 1 || (MyArray004[i].ucstatus == 4 && ignore_away == 1 ||
+                                                        (MyArray004[i].persistentucstatus == 1 || (MyArray004[i].persistentucstatus == 4 && ignore_away == 1))))
                                                     {   // Enable calldelivery on visual group (2 options ... 
                                                         if (MyArray004[i].vglogin == 1)
                                                         {   // No DND and Central and loggedin 
