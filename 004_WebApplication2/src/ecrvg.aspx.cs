@@ -1057,7 +1057,7 @@ namespace ASP
                                             newsearchstring = orgsearchstring;
                                         }
 
-                                        newsearchstring = newsearchstring.Replace("{0}", calling);
+                                        newsearchstring = newsearchstring.Replace("{0}", escape_ldap_filter(calling));
                                         VGglobal.global_log_to_file("ecr", string.Format("Doing LDAP with initstring {0} searchstring {1} authentication {2} user {3} password {4}  orgsearchstring {5} timeout {6}", direntrystring, newsearchstring, ldapauthorisation, ldapusername, ldappassword == string.Empty ? ldappassword : "******", orgsearchstring, ldaptimeoutinseconds), 4477, 4);
 
                                         Task<SearchResult> taskldap = Task.Run(
@@ -1296,7 +1296,7 @@ namespace ASP
                                             newsearchstring = orgsearchstring;
                                         }
 
-                                        newsearchstring = newsearchstring.Replace("{0}", calling);
+                                        newsearchstring = newsearchstring.Replace("{0}", escape_ldap_filter(calling));
                                         VGglobal.global_log_to_file("ecr", string.Format("Doing LDAP with initstring {0} searchstring {1} authentication {2} user {3} password {4}  orgsearchstring {5} timeout {6}", direntrystring, newsearchstring, ldapauthorisation, ldapusername, ldappassword == string.Empty ? ldappassword : "******", orgsearchstring, ldaptimeoutinseconds), 4477, 4);
 
                                         Task<SearchResult> taskldap = Task.Run(
@@ -1636,6 +1636,26 @@ namespace ASP
                 VGglobal.global_log_to_file("ecr", string.Format("Exception in do_searchldap: {0} ", E.Message), 14477, 0);
             }
             return result;
+        }
+
+        private static string escape_ldap_filter(string value)
+        {
+            if (value == null)
+                return value;
+            StringBuilder sb = new StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                switch (c)
+                {
+                    case '\\': sb.Append("\\5c"); break;
+                    case '*': sb.Append("\\2a"); break;
+                    case '(': sb.Append("\\28"); break;
+                    case ')': sb.Append("\\29"); break;
+                    case '\0': sb.Append("\\00"); break;
+                    default: sb.Append(c); break;
+                }
+            }
+            return sb.ToString();
         }
 
     }
