@@ -1406,6 +1406,11 @@ namespace ASP
                 else {
                     alert(""error in catch other:"" + e.message);
                 }
+                if (checktimout >= 0) {
+                    clearTimeout(checktimout);
+                    checktimout = -1;
+                }
+                setTimeout(getdata, 5000);
 
 
             }
@@ -1529,7 +1534,7 @@ namespace ASP
                 var ListAnimation = QueueWidgets[i].children[1];
                 var originalCount = ListAnimation.childElementCount;
                // alert(""Original count ="" + originalCount);
-                if ((favoritesbar.length > 0 && originalCount > 2) || (favoritesbar.length == 0 && originalCount > 4)) {
+                if (QueueWidgets[i].childElementCount < 3 && ((favoritesbar.length > 0 && originalCount > 2) || (favoritesbar.length == 0 && originalCount > 4))) {
                     //alert(""putting animation on"");
                     ListAnimation.className += "" mover-1"";
                     ListAnimation.setAttribute(""style"", ""height: unset"");
@@ -1545,7 +1550,7 @@ namespace ASP
                 var ListAnimation = QueueWidgets[i].children[0];
                 var originalCount = ListAnimation.childElementCount;
                 
-                if (originalCount > 3) {
+                if (QueueWidgets[i].childElementCount < 2 && originalCount > 3) {
                     ListAnimation.className += "" mover-1"";
                     ListAnimation.setAttribute(""style"", ""height: unset"");
                     var ListAnimationDuplicate = ListAnimation.cloneNode(true);
