@@ -3481,7 +3481,7 @@ namespace ASP {
                     "ireswyxevent);\r\n                \r\n            }\r\n            else {\r\n                elem" +
                     ".attachEvent(\"fireswyxevent\", onfireswyxevent);\r\n            }\r\n            if (window." +
                     "location.toString().indexOf(\"ctimode\") >= 0) {\r\n                secstring = window.lo" +
-                    "cation.search.split(\'ctimode=\')[1] ? location.search.split(\'ctimode=\')[1] : \'15\';\r\n      " +
+                    "cation.search.split(\'ctimode=\')[1] ? location.search.split(\'ctimode=\')[1].split(\'&\')[0] : \'15\';\r\n      " +
                     "          secdelay = Number(secstring);\r\n               \r\n              \r\n        " +
                     "        setTimeout(function () {\r\n                    checkbusy(secdelay);\r\n           " +
                     "     }, secdelay * 1000);\r\n               \r\n            }\r\n           \r\n        }" +
