@@ -140,9 +140,9 @@ public class AdminQueuesTests
 
     // a VisualGroups user of the test's own, a PBX user too (the log-in's PBX sync deactivates users the PBX does not have)
     static int user_row(string name, int role = 1) => user_row(name, out int swyxuserid, role);
-    static int user_row(string name, out int swyxuserid, int role = 1)
+    static int user_row(string name, out int swyxuserid, int role = 1, int status = 0)
     {
-        swyxuserid = pbx_user(name);
+        swyxuserid = pbx_user(name, "", status);
         execute($"insert into svg_ta_users (swyxuserid, name, role) values ({swyxuserid}, '{name}', {role})");
         return number($"select userid from svg_ta_users where swyxuserid = {swyxuserid}");
     }
@@ -151,7 +151,7 @@ public class AdminQueuesTests
     static string pbx_file => Path.Combine(Environment.GetEnvironmentVariable("VG_PBX_STATE") ?? Path.Combine(Harness.Run, "pbx"), "pbx.json");
     static string pbx() => File.ReadAllText(pbx_file);
 
-    static int pbx_user(string name, string roles = "")
+    static int pbx_user(string name, string roles = "", int status = 0)
     {
         using (var lockfile = new FileStream(Path.Combine(Path.GetDirectoryName(pbx_file), "pbx.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
         {
@@ -161,7 +161,7 @@ public class AdminQueuesTests
             int id = int.Parse(Regex.Match(json, "\"nextid\"\\s*:\\s*(\\d+)").Groups[1].Value);
             json = Regex.Replace(json, "\"nextid\"\\s*:\\s*\\d+", "\"nextid\": " + (id + 1));
             json = new Regex("\"users\"\\s*:\\s*\\[").Replace(json, m => m.Value + $"{{\"UserID\": {id}, \"Name\": \"{name}\", \"Password\": \"{name}\", " +
-                $"\"Roles\": [{roles}], \"AdminProfileID\": 4, \"Locked\": false, \"IpPbxLoginAllowed\": true, \"Numbers\": [], \"PublicNumbers\": [], \"Settings\": \"\"}},", 1);
+                $"\"Roles\": [{roles}], \"Status\": {status}, \"AdminProfileID\": 4, \"Locked\": false, \"IpPbxLoginAllowed\": true, \"Numbers\": [], \"PublicNumbers\": [], \"Settings\": \"\"}},", 1);
             File.WriteAllText(pbx_file + ".tmp", json);
             File.Replace(pbx_file + ".tmp", pbx_file, null);
             lockfile.Unlock(0, 1);
@@ -175,10 +175,10 @@ public class AdminQueuesTests
         return Encoding.UTF8.GetString(Convert.FromBase64String(m.Groups[1].Value));
     }
 
-    static string pbx_group_members(string name)
+    static string pbx_group_members(string name, string list = "Members")
     {
         var m = Regex.Match(pbx(), "\\{[^{}]*\"Name\"\\s*:\\s*\"" + name + "\"[^{}]*\\}");
-        return m.Success ? Regex.Replace(Regex.Match(m.Value, "\"Members\"\\s*:\\s*\\[([^\\]]*)\\]").Groups[1].Value, "\\s", "") : null;
+        return m.Success ? Regex.Replace(Regex.Match(m.Value, "\"" + list + "\"\\s*:\\s*\\[([^\\]]*)\\]").Groups[1].Value, "\\s", "") : null;
     }
 
     [Fact]
@@ -276,9 +276,42 @@ public class AdminQueuesTests
         admin.Open(4, queue);
         admin.Save("saveedit4", form("callstrat", "5", "hiddendelete", $"204:{queue}:|4:{queue}:{sw1},{u1},0,1,5;{sw2},{u2},0,1,5|104:{queue}:"));
         Assert.Equal($"{sw1},{sw2}", pbx_group_members("VisualGroups parallel " + queue));
+        // a PBX user VisualGroups does not know, put into the group in the PBX, stays; the queue's members are kept up to date
+        int px = pbx_user("px" + t);
+        var groups = new SWConfigDataClientLib.LibManager { Username = "vgadmin", Password = "vgadmin" }.GetGroupEnum();
+        groups.ExecuteNameFilter("VisualGroups parallel " + queue);
+        groups.PrimaryCollection.Single().MembershipEntryCollection.Add(new SWConfigDataClientLib.Proxies.Groups.MembershipEntry { GroupID = groups.PrimaryCollection.Single().GroupID, UserID = px });
+        groups.Update();
+        admin.Open(4, queue);
+        admin.Save("saveedit4", form("callstrat", "5", "hiddendelete", $"204:{queue}:|4:{queue}:{sw1},{u1},0,1,5|104:{queue}:"));
+        Assert.Equal(new[] { sw1, px }, pbx_group_members("VisualGroups parallel " + queue).Split(',').Select(int.Parse).OrderBy(id => id));
         admin.Open(4, queue);
         admin.Save("saveedit4", form("callstrat", "0", "hiddendelete", $"204:{queue}:|4:{queue}:{sw1},{u1},0,1,5;{sw2},{u2},0,1,5|104:{queue}:"));
         Assert.Null(pbx_group_members("VisualGroups parallel " + queue));
+    }
+
+    // a logged-in member in do-not-disturb whose persistent status is available gets no calls through the parallel group
+    [Fact]
+    public void parallel_queue_member_in_do_not_disturb_gets_no_calls()
+    {
+        string t = tag();
+        int u = user_row("pd" + t, out int sw, 1, 5);   // do not disturb in the PBX
+        int queue = queue_row("pq" + t);
+        var admin = new Browser("vgadmin");
+        admin.Menu(4, "but103");
+        admin.Open(4, queue);
+        admin.Save("saveedit4", form("callstrat", "5", "hiddendelete", $"204:{queue}:|4:{queue}:{sw},{u},0,1,5|104:{queue}:"));
+        execute($"insert into svg_ta_queuewaitingusers (userid, persistentucstatus, ucloginstatus) values ({u}, 1, 1); " +
+            "delete from svg_ta_globalsettings where settingname = 'wallboardtrace'; insert into svg_ta_globalsettings (settingname, settingvalue) values ('wallboardtrace', '0')");
+        try
+        {
+            admin.PageMethod("wallboardtrace", $"{{\"queuenameid\":-1,\"callstrategy\":-1,\"ignore_away\":-1,\"userid\":{u}}}");
+            Assert.Equal(sw.ToString(), pbx_group_members("VisualGroups parallel " + queue, "DeliveryDisabled"));
+        }
+        finally
+        {
+            execute("delete from svg_ta_globalsettings where settingname = 'wallboardtrace'");
+        }
     }
 
     [Fact]

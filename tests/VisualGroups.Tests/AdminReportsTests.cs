@@ -111,6 +111,12 @@ public class AdminReportsTests
         Assert.Equal(1, Int("select count(*) from svg_ta_reportdefinitions where userstatistics = 1 and torecipients = 'a@example.org;b@example.org' and reportid = " + id));
         Assert.Equal(Queue, Int("select queuenameid from svg_ta_reportqueues where reportid = " + id));
 
+        // times in 12-hour form: 12:15 am is a quarter past midnight, 12:00 pm noon
+        portal.Post("hiddenrecordid", id.ToString(), "butadminedit6", "x");
+        portal.Post("frequencyexecutiontime", "12:15 am", "starttime_officehours", "12:00 pm", "hiddendelete", "6:" + id + ":" + Queue + "," + Queue, "saveedit6", "Save");
+        Assert.Equal("00:15 12:00", Convert.ToDateTime(Harness.Scalar("select frequencyexecutiontime from svg_ta_reportdefinitions where reportid = " + id)).ToString("HH:mm") +
+            " " + Convert.ToDateTime(Harness.Scalar("select starttime_officehours from svg_ta_reportdefinitions where reportid = " + id)).ToString("HH:mm"));
+
         Harness.PageMethod("adminvg.aspx", "remove_in_singlepanel", "{\"paneltype\":6,\"id1\":" + id + "}");
         Assert.Equal(0, Int("select count(*) from svg_ta_reportdefinitions where reportid = " + id) + Int("select count(*) from svg_ta_reportqueues where reportid = " + id));
     }

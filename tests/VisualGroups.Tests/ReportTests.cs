@@ -134,7 +134,8 @@ public class ReportTests
     }
 
     // down: the mail waits an hour for its next try; one that has failed 5 times already is given up (11); refused with a
-    // reply of 510 or above (here 553 for a malformed sender address): given up at once (12)
+    // reply of 510 or above (here 553 for a malformed sender address): given up at once (12); one whose sender is no
+    // address at all fails before the send and waits half an hour
     [Fact]
     public void a_mail_the_server_cannot_take_is_tried_again_later_or_given_up()
     {
@@ -148,6 +149,8 @@ public class ReportTests
         int fifth = queue_mail(down, $"down-{tag}@example.test", $"Down {tag}", "", 5);
         int refused = queue_mail(smtp_config(tag, Environment.GetEnvironmentVariable("VG_SMTP_PORT") ?? "2525"), $"refused-{tag}@example.test", $"Refused {tag}", "");
         Harness.Scalar($"update svg_ta_smtpmails set [from] = 'Sender [sender-{tag}@example.test.]' where smtpmailid = {refused}");
+        int nosender = queue_mail(down, $"down-{tag}@example.test", $"Down {tag}", "");
+        Harness.Scalar($"update svg_ta_smtpmails set [from] = 'no address' where smtpmailid = {nosender}");
 
         run("actual_send_email");
 
@@ -155,6 +158,7 @@ public class ReportTests
         Assert.Equal(1, Harness.Scalar($"select count(*) from svg_ta_smtpmails where smtpmailid = {first} and startdatetime > dateadd(minute, 55, getdate())"));
         Assert.Equal("11 6", Harness.Scalar($"select concat(status, ' ', tries) from svg_ta_smtpmails where smtpmailid = {fifth}"));
         Assert.Equal("12 1", Harness.Scalar($"select concat(status, ' ', tries) from svg_ta_smtpmails where smtpmailid = {refused}"));
+        Assert.Equal(1, Harness.Scalar($"select count(*) from svg_ta_smtpmails where smtpmailid = {nosender} and status = 0 and tries = 1 and startdatetime > dateadd(minute, 25, getdate())"));
     }
 
     // --- helpers ---
