@@ -1,5 +1,5 @@
-// Admin portal (adminvg.aspx) over HTTP against the running site: users and queues (issue 11), wallboards, call categories,
-// skills and supervisors (issue 13). A test logs in as a browser does, opens menus and forms by posting the hidden fields the
+// Admin portal (adminvg.aspx) over HTTP against the running site: users and queues, wallboards, call categories,
+// skills and supervisors. A test logs in as a browser does, opens menus and forms by posting the hidden fields the
 // page's script sets (HiddenFieldfunction, hiddenrecordid, hiddendelete for the double panels) and calls the page methods as JSON.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Admin portal (adminvg.aspx), issue 12: report definitions, SMTP server, report request, settings pages and the
+// Admin portal (adminvg.aspx): report definitions, SMTP server, report request, settings pages and the
 // missed-calls export, over HTTP against the running site after logging in as vgadmin. Forms are posted as a browser
 // posts them (all fields of the page with its __VIEWSTATE, the clicked button, what the page's script would have set);
 // the menus 6, 7, 8 need an enhanced licence to be shown, so the tests post their hidden fields as leftpanel(n) does.
@@ -93,7 +93,7 @@ public class AdminReportsTests
         }
     }
 
-    // job 9: a new report definition with its queues (double panel 6), then its removal
+    // a new report definition with its queues (double panel 6), then its removal
     [Fact]
     public void report_definition_is_saved_with_its_queues_and_deleted()
     {
@@ -140,7 +140,7 @@ public class AdminReportsTests
         Assert.Equal(1, Int("select count(*) from svg_ta_reportqueues where reportid = " + id));
     }
 
-    // job 10: opening the page seeds the configuration from the PBX's mail settings; the save encrypts the password
+    // opening the page seeds the configuration from the PBX's mail settings; the save encrypts the password
     [Fact]
     public void smtp_server_is_seeded_from_the_pbx_and_saved()
     {
@@ -158,7 +158,7 @@ public class AdminReportsTests
         Assert.NotEmpty(password);
     }
 
-    // job 11: the time frames of a report reach back to its queues' first call; the request is stored for the service
+    // the time frames of a report reach back to its queues' first call; the request is stored for the service
     [Fact]
     public void report_is_requested_for_a_time_frame()
     {
@@ -219,7 +219,7 @@ public class AdminReportsTests
         Assert.Equal(0, Int("select count(*) from svg_ta_globalsettings where settingname like '%informationretentiondays'"));
     }
 
-    // job 14: LDAP is switched on, then (its authentication boxes now enabled) given a user whose password is stored encrypted
+    // LDAP is switched on, then (its authentication boxes now enabled) given a user whose password is stored encrypted
     [Fact]
     public void ldap_settings_are_saved_with_encrypted_password()
     {
@@ -243,7 +243,7 @@ public class AdminReportsTests
         }
     }
 
-    // job 19: the wallboard's user display is saved, and the queues' members get their waiting-user rows
+    // the wallboard's user display is saved, and the queues' members get their waiting-user rows
     // (the member is written after the log-in, whose PBX sync removes users the PBX does not have)
     [Fact]
     public void wallboard_user_display_is_saved()
@@ -267,7 +267,7 @@ public class AdminReportsTests
         }
     }
 
-    // job 21: today's missed calls as a text download (fields with a ';' quoted)
+    // today's missed calls as a text download (fields with a ';' quoted)
     [Fact]
     public void missed_calls_are_exported_as_text()
     {

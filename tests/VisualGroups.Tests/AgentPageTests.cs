@@ -1,6 +1,6 @@
-// The agent page uservg.aspx (jobs U1-U22). It runs inside the SwyxIt! client, whose ActiveX control puts the
+// The agent page uservg.aspx. It runs inside the SwyxIt! client, whose ActiveX control puts the
 // user name, the server name and a checksum into the hidden fields HiddenField0A/0B/0C: the tests do that part.
-// Over HTTP: what Page_Load does before its licence check (U1, U2, U22) and the page methods (U5, U18-U21).
+// Over HTTP: what Page_Load does before its licence check and the page methods.
 // In-process: the jobs behind the licence check (it stays in force and fails here), the page created as the
 // ASP.NET host creates it (AgentPageHost below), the job's own method called where Page_Load would call it.
 using System;
@@ -141,7 +141,7 @@ public class AgentPageTests
     // ---------------------------------------------------------------- over HTTP, before the licence check
 
     [Fact]
-    public void u1_agent_opening_the_page_is_identified_and_registered()
+    public void agent_opening_the_page_is_identified_and_registered()
     {
         string name = uniq("apu1");
         int u = new_user(name);
@@ -152,7 +152,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u1_a_checksum_that_does_not_match_is_an_invalid_session()
+    public void a_checksum_that_does_not_match_is_an_invalid_session()
     {
         string name = uniq("apu1c");
         int u = new_user(name);
@@ -162,7 +162,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u1_a_user_unknown_to_visualgroups_is_no_agent()
+    public void a_user_unknown_to_visualgroups_is_no_agent()
     {
         string name = uniq("apu1n");
         Assert.Contains("<h4>No visible queue agent.</h4>", post_page("HiddenField0A", name, "HiddenField0B", Server, "HiddenField0C", checksum(name, Server).ToString()));
@@ -172,7 +172,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u2_without_a_licence_the_agent_sees_the_licence_screen_and_is_not_waiting()
+    public void without_a_licence_the_agent_sees_the_licence_screen_and_is_not_waiting()
     {
         string name = uniq("apu2");
         int u = new_user(name);
@@ -185,7 +185,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u22_status_indicator_turns_orange_when_the_agent_is_inactive_in_a_queue()
+    public void status_indicator_turns_orange_when_the_agent_is_inactive_in_a_queue()
     {
         string name = uniq("apu22");
         int u = new_user(name);
@@ -200,7 +200,7 @@ public class AgentPageTests
     // ---------------------------------------------------------------- page methods over HTTP
 
     [Fact]
-    public void u5_wrap_up_time_extended_and_stopped()
+    public void wrap_up_time_extended_and_stopped()
     {
         int u = new_user(uniq("apu5"));
         logged_in(u);
@@ -213,7 +213,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u18_answered_queue_call_is_categorised()
+    public void answered_queue_call_is_categorised()
     {
         int u = new_user(uniq("apu18"));
         string cat = uniq("apcat");
@@ -234,7 +234,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u19_client_events_update_the_agents_state()
+    public void client_events_update_the_agents_state()
     {
         int u = new_user(uniq("apu19"));
         logged_in(u);
@@ -251,7 +251,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u20_closing_the_page_logs_the_agent_out()
+    public void closing_the_page_logs_the_agent_out()
     {
         int u = new_user(uniq("apu20"));
         int q = new_queue(uniq("apq20"), "", u);
@@ -265,7 +265,7 @@ public class AgentPageTests
     // ---------------------------------------------------------------- in-process, behind the licence check
 
     [Fact]
-    public void u3_visible_queue_shows_the_waiting_calls()
+    public void visible_queue_shows_the_waiting_calls()
     {
         string name = uniq("apu3");
         int u = new_user(name);
@@ -280,7 +280,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u4_agent_takes_a_waiting_call()
+    public void agent_takes_a_waiting_call()
     {
         string name = uniq("apu4");
         int u = new_user(name);
@@ -293,7 +293,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u6_agent_hides_a_queue_from_the_visible_queue()
+    public void agent_hides_a_queue_from_the_visible_queue()
     {
         string name = uniq("apu6");
         int u = new_user(name);
@@ -306,7 +306,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u7_queue_preferences_list_and_one_queues_settings()
+    public void queue_preferences_list_and_one_queues_settings()
     {
         string name = uniq("apu7");
         int u = new_user(name);
@@ -321,7 +321,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u8_agent_sets_the_quantity_criterion()
+    public void agent_sets_the_quantity_criterion()
     {
         string name = uniq("apu8");
         int u = new_user(name);
@@ -331,7 +331,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u8_at_least_2_waiting_shows_and_delivers_the_call_from_2_callers()
+    public void at_least_2_waiting_shows_and_delivers_the_call_from_2_callers()
     {
         string name = uniq("apu8w");
         int u = new_user(name);
@@ -347,7 +347,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u9_agent_sets_the_time_criterion()
+    public void agent_sets_the_time_criterion()
     {
         string name = uniq("apu9");
         int u = new_user(name);
@@ -357,7 +357,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u10_agent_sets_the_notification_criterion()
+    public void agent_sets_the_notification_criterion()
     {
         string name = uniq("apu10");
         int u = new_user(name);
@@ -367,7 +367,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u11_dispatch_priority_and_the_parallel_group_of_a_strategy_5_queue()
+    public void dispatch_priority_and_the_parallel_group_of_a_strategy_5_queue()
     {
         string name = uniq("apu11");
         int u = new_user(name, 103);   // agent2 of the PBX seed
@@ -426,7 +426,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u12_agent_sets_the_visual_priority()
+    public void agent_sets_the_visual_priority()
     {
         string name = uniq("apu12");
         int u = new_user(name);
@@ -436,7 +436,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u13_colleagues_in_my_queues()
+    public void colleagues_in_my_queues()
     {
         string name = uniq("apu13");
         int u = new_user(name);
@@ -450,7 +450,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u14_missed_calls_and_their_filter()
+    public void missed_calls_and_their_filter()
     {
         string name = uniq("apu14");
         int u = new_user(name);
@@ -465,7 +465,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u15_dashboard_shows_the_queue_statistics()
+    public void dashboard_shows_the_queue_statistics()
     {
         string name = uniq("apu15");
         int u = new_user(name);
@@ -480,7 +480,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u16_dashboard_queue_choice()
+    public void dashboard_queue_choice()
     {
         string name = uniq("apu16");
         int u = new_user(name);
@@ -490,7 +490,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u17_cancelled_calls_reach_the_client()
+    public void cancelled_calls_reach_the_client()
     {
         string name = uniq("apu17");
         int u = new_user(name);
@@ -502,7 +502,7 @@ public class AgentPageTests
     }
 
     [Fact]
-    public void u21_the_swyxit_skin_chosen_by_the_script_changes_the_queue_colours()
+    public void the_swyxit_skin_chosen_by_the_script_changes_the_queue_colours()
     {
         string name = uniq("apu21");
         int u = new_user(name);

@@ -1,5 +1,5 @@
 // The reporting service's report and mail jobs, in-process on EvvaNia.Service1 as the service creates it, called as
-// init_task calls them: scheduling (J1), requests (J2), actual_send_email (J3). They sit behind the licence handshake
+// init_task calls them: scheduling, requests, actual_send_email. They sit behind the licence handshake
 // with ecrvg.aspx (function 100), which never succeeds here: the tests begin behind it, with the flag license_enhanced
 // the handshake would have set.
 using System;

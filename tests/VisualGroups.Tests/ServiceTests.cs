@@ -15,7 +15,7 @@ public class ServiceTests
 {
     const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-    // J4: a queue whose threshold is crossed gets a warning of that type and level, and only for that threshold
+    // a queue whose threshold is crossed gets a warning of that type and level, and only for that threshold
     [Fact]
     public void warning_monitor_inserts_a_warning_when_a_threshold_is_crossed()
     {
@@ -46,7 +46,7 @@ public class ServiceTests
         }
     }
 
-    // J5: a stored access token that expires within 5 minutes is renewed with the stored refresh token at the REST API;
+    // a stored access token that expires within 5 minutes is renewed with the stored refresh token at the REST API;
     // a refused refresh is logged and leaves the token as it was
     [Fact]
     public void token_watch_renews_an_access_token_about_to_expire()
@@ -89,7 +89,7 @@ public class ServiceTests
         }
     }
 
-    // J6: at the first tick of a day the open login sessions of the logged-in agents end and new ones begin
+    // at the first tick of a day the open login sessions of the logged-in agents end and new ones begin
     [Fact]
     public void daily_maintenance_splits_the_login_sessions_at_the_day_change()
     {
@@ -110,7 +110,7 @@ public class ServiceTests
         Assert.Equal(1, Convert.ToInt32(Harness.Scalar("select count(*) " + where + " and l.logout is null and l.queuenameid = " + q)));
     }
 
-    // J7: the handshake with the running site's ecrvg.aspx (function 100) finds no enhanced licence
+    // the handshake with the running site's ecrvg.aspx (function 100) finds no enhanced licence
     [Fact]
     public void licence_handshake_with_the_site_stays_without_enhanced_licence()
     {
@@ -128,7 +128,7 @@ public class ServiceTests
         Assert.Contains("Noenhancedlicense", Harness.Get("ecrvg.aspx?rid=9398517249&function=100&datasource="));
     }
 
-    // J8: every active VG user becomes a member of the PBX group VisualGroups_Status, once
+    // every active VG user becomes a member of the PBX group VisualGroups_Status, once
     [Fact]
     public void active_users_are_synced_into_the_visualgroups_status_group()
     {
@@ -146,7 +146,7 @@ public class ServiceTests
         Assert.Equal("1", Harness.Scalar("select settingvalue from svg_ta_globalsettings where settingname = 'usersynced2'"));
     }
 
-    // J9: the tracker stores the PBX presence of users without SwyxIt! as their ucstatus, and each change of it
+    // the tracker stores the PBX presence of users without SwyxIt! as their ucstatus, and each change of it
     [Fact]
     public void tracker_stores_the_presence_changes_of_users_without_swyxit()
     {
@@ -173,7 +173,7 @@ public class ServiceTests
         }
     }
 
-    // get_last_schedule, the rule of J1 whether a scheduled report is due now, and the moment it reports up to
+    // get_last_schedule, the scheduling's rule whether a scheduled report is due now, and the moment it reports up to
     [Theory]
     [InlineData(0, -1, true)]     // daily, last report yesterday: today's is due
     [InlineData(0, 0, false)]     // daily, today's report done

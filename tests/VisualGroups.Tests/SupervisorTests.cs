@@ -1,6 +1,6 @@
 // The supervisor page (supervisorvg.aspx): its page methods over HTTP against the running site, called as the
 // page's script calls them (POST supervisorvg.aspx/<method>, JSON). Login stays behind the supervisor licence,
-// which the stand-ins never report (S1); the other jobs start from a token row the test writes for a role-2 user.
+// which the stand-ins never report; the other jobs start from a token row the test writes for a role-2 user.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -89,7 +89,7 @@ public class SupervisorTests
     static int userid_of(object answer) => int.Parse(((string)answer).Split(';')[0]);
 
     [Fact]
-    public void S1_login_is_refused_without_a_supervisor_licence()
+    public void login_is_refused_without_a_supervisor_licence()
     {
         supervisor(out _);   // vgsupervisor (PBX user 101) is a VisualGroups supervisor; no supervisor licence is ever reported
 
@@ -97,13 +97,13 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S1_login_with_a_wrong_password_is_refused()
+    public void login_with_a_wrong_password_is_refused()
     {
         Assert.Equal("-1;", call("login_to_supervisor", new { user = "vgsupervisor", password = "wrong" }));
     }
 
     [Fact]
-    public void S2_token_login_answers_the_supervisor_and_renews_the_token()
+    public void token_login_answers_the_supervisor_and_renews_the_token()
     {
         int id = supervisor(out string token);
 
@@ -118,7 +118,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S3_get_alldata_shows_queues_agents_and_new_warnings()
+    public void get_alldata_shows_queues_agents_and_new_warnings()
     {
         int id = supervisor(out _);
         int q = queue(out string qname);
@@ -138,7 +138,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S4_notification_centre_lists_the_warnings()
+    public void notification_centre_lists_the_warnings()
     {
         int id = supervisor(out _);
         int w = warning(queue(out _));
@@ -151,7 +151,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S5_dismissed_warning_leaves_the_notification_centre()
+    public void dismissed_warning_leaves_the_notification_centre()
     {
         int id = supervisor(out _);
         int w = warning(queue(out _));
@@ -164,7 +164,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S6_agent_is_added_to_a_queue_changed_and_removed()
+    public void agent_is_added_to_a_queue_changed_and_removed()
     {
         int q = queue(out _);
         int a = agent(out _);
@@ -183,7 +183,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S7_queue_setting_is_changed()
+    public void queue_setting_is_changed()
     {
         int q = queue(out _);
 
@@ -195,7 +195,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S8_system_announcements_of_the_pbx_are_listed()
+    public void system_announcements_of_the_pbx_are_listed()
     {
         // the technical PBX user the configuration wizard stores (password encrypted as the program stores it)
         using (var con = new SqlConnection(Connection))
@@ -216,7 +216,7 @@ public class SupervisorTests
     }
 
     [Fact]
-    public void S9_client_message_is_logged()
+    public void client_message_is_logged()
     {
         string message = unique("view: supervisor test ");
 
