@@ -1,4 +1,4 @@
-// The uninstaller (001_VGDeinstallComponents): run as a process under Mono against its own registry and folders.
+// The uninstaller (VG_DeinstallComponents): run as a process under Mono against its own registry and folders.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,7 +6,7 @@ using Xunit;
 
 public class UninstallerTests
 {
-    static readonly string Exe = Path.Combine(Harness.Root, "001_VGDeinstallComponents/bin/VG_DeinstallComponents/VG_DeinstallComponents.exe");
+    static readonly string Exe = Path.Combine(Harness.Root, "VG_DeinstallComponents/bin/VG_DeinstallComponents/VG_DeinstallComponents.exe");
 
     // A temp machine: registry with the Tracing key of module "installer", HOME and a working folder.
     static string machine(out string registry, out string home, out string logs)
