@@ -9,7 +9,7 @@ PORT=$VG_WEB_PORT
 case "${1:-start}" in
   start)
     mkdir -p site/bin "$VG_RUN/nginx"
-    cp 002_VisualGroups/bin/VisualGroups/*.dll site/bin/
+    cp VisualGroups/bin/VisualGroups/*.dll site/bin/
     cat > "$VG_RUN/nginx/nginx.conf" <<CONF
 pid $VG_RUN/nginx/nginx.pid;
 error_log $VG_RUN/logs/nginx-error.log;

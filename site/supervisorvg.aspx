@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="supervisorvg" %>
 <!DOCTYPE html>
 <%-- The supervisor page: everything goes through the static page methods of class supervisorvg
-     (002_VisualGroups/src/VisualGroups/supervisorvg.aspx.cs). Login with PBX credentials or the stored token,
+     (VisualGroups/supervisorvg.aspx.cs). Login with PBX credentials or the stored token,
      then get_alldata is polled at the returned refreshinmilliseconds. --%>
 <html>
 <head>
