@@ -1,18 +1,18 @@
 #!/usr/bin/env bash
-# Starts/stops the reporting service (003_VisualGroupsReporting, the Windows service Service1) under Mono's mono-service,
+# Starts/stops the reporting service (VisualGroupsReporting, the Windows service Service1) under Mono's mono-service,
 # with the run folder's settings (registry seed, PBX state) against the servers of `scripts/stack.sh start web`.
 # Usage: scripts/service.sh start|stop   (lock file with the pid: $VG_RUN/service.lock; output: $VG_RUN/logs/service.log;
 #        the service's trace: $VG_RUN/logs/reporting-*.log). stop sends SIGTERM: mono-service calls OnStop and exits.
 set -u
 cd "$(dirname "$0")/.."
 source scripts/settings.sh
-EXE="$ROOT/003_VisualGroupsReporting/bin/VisualGroupsReporting/VisualGroupsReporting.exe"
+EXE="$ROOT/VisualGroupsReporting/bin/VisualGroupsReporting/VisualGroupsReporting.exe"
 LOCK="$VG_RUN/service.lock"
 running() { [ -f "$LOCK" ] && kill -0 "$(cat "$LOCK" 2>/dev/null)" 2>/dev/null; }
 case "${1:-start}" in
   start)
     if running; then echo "reporting service already running (pid $(cat "$LOCK"))"; exit 0; fi
-    [ -f "$EXE" ] || dotnet build 003_VisualGroupsReporting/VisualGroupsReporting.csproj -nologo -v q || exit 1
+    [ -f "$EXE" ] || dotnet build VisualGroupsReporting/VisualGroupsReporting.csproj -nologo -v q || exit 1
     # the licence handshake (ecrvg.aspx function 100) goes to the running site unless the admin set another URL
     runuser -u postgres -- /usr/lib/postgresql/15/bin/psql -h 127.0.0.1 -p "$VG_PG_PORT" -U postgres -d visualgroups -qc \
       "insert into svg_ta_globalsettings (settingname, settingvalue) values ('reportlicenseurl', 'http://127.0.0.1:$VG_WEB_PORT/ecrvg.aspx') on conflict do nothing" \
