@@ -476,7 +476,7 @@ public class Constants
     public const long TRACEAREA_STANDARD = 3;
     public const long TRACEAREA_TRACE = 4;
 
-    // reporting service (003): report frequency (svg_ta_reportdefinitions.frequencytype), its log levels, subscription type
+    // reporting service: report frequency (svg_ta_reportdefinitions.frequencytype), its log levels, subscription type
     public enum freqtypeEnum { freqDag = 0, freqWeek = 1, freqXWeek = 2, freq4Week = 3, freqMaand = 4 }
     public enum logEnum { Information = 1, Insert = 3 }
     public enum subsEnum { eStandard = 0 }

@@ -1,4 +1,4 @@
-/// \file uservg.aspx.cs 
+/// \file uservg.CallCategories.cs 
 /// \details 
 /// contains the code behind part of the Visualgroups web part to show all kind of allowed calls and give possibility to 
 /// wind back items in list

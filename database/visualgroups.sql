@@ -739,7 +739,7 @@ end $$;
 ------------------------------------------------------------------------------------------------
 
 -- figures of the wallboard's queues today; subqueue = JSON fragment read by the wallboard script
--- (004 syranix/wallboardvg.aspx.cs): ,"subqueueinfo":[…],"favoriteusers":[…],"activecalls":[…],
+-- (VisualGroups/ASP/wallboardvg_aspx.ClientScript.cs): ,"subqueueinfo":[…],"favoriteusers":[…],"activecalls":[…],
 -- "subqueuesignature","subusersignature","no_userdetails"
 create function svg_sp_wallboardinfo(wallboardid integer, out displayname text, out design integer, out language integer,
   out refreshinseconds integer, out waiting_parameter integer, out agentsbusy_parameter integer,
